@@ -1,0 +1,4 @@
+namespace MILATIA.Ftp
+	{
+	public delegate void FtpProgressUpdatedDelegate(long transferredData, long fileSize);
+	}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Next.Shell.WebClient.Types.RedesignCatalog.ExportBasket
+{
+    /// <summary>
+    /// Set ConfirmationResult in a handler to tell the raiser whether export goes on.
+    /// </summary>
+    public class BeforeExportBasketArgs : EventArgs
+    {
+        public bool ConfirmationResult { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ICSharpCode.SharpZipLib.Core
+{
+    /// <summary>
+    /// Delegate invoked to report progress.
+    /// </summary>
+    public delegate void ProgressHandler(object sender, ProgressEventArgs e);
+}

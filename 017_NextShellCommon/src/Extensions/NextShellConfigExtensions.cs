@@ -1,0 +1,24 @@
+using Next.Shell.Common.Constants;
+using TM.NutShell.Common.Configuration;
+
+namespace Next.Shell.Common.Extensions
+{
+    public static class NextShellConfigExtensions
+    {
+        /// <summary>
+        /// Only the WM and Pelbevik catalogues have a DMS executable. Every other CatalogId returns
+        /// false.
+        /// </summary>
+        public static bool HasDMSExecutable(this NextShellConfig config)
+        {
+            switch (config.CatalogId)
+            {
+                case CatalogIds.WM:
+                case CatalogIds.Pelbevik:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace Next.Shell.Common.Settings.Data
+{
+    public sealed class RedesignSettings
+    {
+        [XmlIgnore]
+        public string SID { get; set; }
+        public int AllowEmptyShoppingCart { get; set; } = 78;
+    }
+}

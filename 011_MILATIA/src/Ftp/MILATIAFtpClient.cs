@@ -107,10 +107,9 @@ namespace MILATIA.Ftp
                 request.EnableSsl = ftpRequest.EnableSsl;
                 request.KeepAlive = false;
 
-                // After a successful creation the status stays Undefined. Only a null WebException
-                // marks success here.
                 using ( var response = (FtpWebResponse)request.GetResponse() )
                 {
+                    ftpResponse.FtpStatusCode = response.StatusCode;
                 }
             }
             catch ( WebException e )
@@ -174,7 +173,10 @@ namespace MILATIA.Ftp
                         // 100000, 100000 and 50000, with progress reported after each.
                         long bytesToSend = remainingBytes < 100000 ? remainingBytes : 100000;
                         byte[] byteBuffer = new byte[bytesToSend];
-                        fileSteam.Read( byteBuffer, 0, ( int ) bytesToSend );
+                        bytesToSend = fileSteam.Read( byteBuffer, 0, ( int ) bytesToSend );
+                        if ( bytesToSend == 0 ) {
+                            break;
+                        }
                         requestStream.Write( byteBuffer, 0, ( int ) bytesToSend );
                         totalBytesSent += bytesToSend;
 

@@ -77,6 +77,7 @@ namespace MILATIA.Misc
         public static T1 MaxBy<T1, T2> ( this IEnumerable<T1> source, Func<T1, T2> selector ) where T2 : IComparable<T2>
         {
             T1   maxEntity = default(T1);
+            var  first     = true;
             var  val1      = default(T2);
             var  num       = default(T2);
 
@@ -85,8 +86,9 @@ namespace MILATIA.Misc
             foreach ( var item in source )
             {
                 num = selector( item );
-                if ( maxEntity == null )
+                if ( first )
                 {
+                    first     = false;
                     maxEntity = item;
                     val1      = num;
                 }

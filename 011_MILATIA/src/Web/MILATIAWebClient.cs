@@ -86,7 +86,7 @@ namespace MILATIA.Web
             }
             else
             {
-                using (var stream = new FileStream(httpDownloadRequest.DownloadFileName, FileMode.Create,
+                using (var stream = new FileStream(httpDownloadRequest.DownloadFileName, FileMode.OpenOrCreate,
                     FileAccess.Write, FileShare.Read))
                 {
                     httpDownloadData = Download(httpDownloadRequest, stream);
@@ -117,6 +117,7 @@ namespace MILATIA.Web
                                 httpDownloadRequest.Referer).GetResponse())
                         using (var stream = response.GetResponseStream())
                         {
+                            contentStream.SetLength(0);
                             var buffer = new byte[4096];
                             int bytesRead;
                             var totalContentRead = 0;

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 
 using WebServiceCommon.Exceptions;
-using WebServiceCommon.Security;
 
 namespace MILATIA.Updater.V2.Common.DataType.Web.DTO
 {

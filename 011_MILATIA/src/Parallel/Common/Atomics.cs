@@ -244,9 +244,9 @@ namespace MILATIA.Parallel.Common
                 if ((num & 1) == 0 && readVersion != num)
                     return false;
             }
-            while ((num & 1) != 0 && num != Interlocked.CompareExchange(ref version, readVersion | 1, num));
+            while ((num & 1) != 0 || num != Interlocked.CompareExchange(ref version, num | 1, num));
 
-            flag = (((num & 1) == readVersion) && (original == Interlocked.CompareExchange(ref location, value, original)));
+            flag = ((num == readVersion) && (original == Interlocked.CompareExchange(ref location, value, original)));
 
             if (!flag)
             {
@@ -270,9 +270,9 @@ namespace MILATIA.Parallel.Common
                 if ((num & 1) == 0 && readVersion != num)
                     return false;
             }
-            while ((num & 1) != 0 && num != Interlocked.CompareExchange(ref version, num | 1, num));
+            while ((num & 1) != 0 || num != Interlocked.CompareExchange(ref version, num | 1, num));
 
-            flag = (((num & 1) == readVersion) && (original == Interlocked.CompareExchange(ref location, value, original)));
+            flag = ((num == readVersion) && (original == Interlocked.CompareExchange(ref location, value, original)));
 
             if (!flag)
             {

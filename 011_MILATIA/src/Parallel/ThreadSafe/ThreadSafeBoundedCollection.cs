@@ -9,10 +9,9 @@ namespace MILATIA.Parallel.ThreadSafe
     {
         #region Fields
 
-        private readonly Lazy<RWLock> locker = new Lazy<RWLock>(() => new RWLock());
+        // RWLock is a struct: it is used in place through this field, never through a copy.
+        private RWLock locker;
         private readonly object lockerObject = new object();
-
-        protected RWLock Locker { get { return locker.Value; } }
 
         #endregion
 
@@ -20,22 +19,22 @@ namespace MILATIA.Parallel.ThreadSafe
 
         protected void EnterReadLock()
         {
-            Locker.EnterReadLock();
+            locker.EnterReadLock();
         }
 
         protected void EnterWriteLock(object sync = null)
         {
-            Locker.EnterWriteLock(sync ?? lockerObject);
+            locker.EnterWriteLock(sync ?? lockerObject);
         }
 
         protected void ExitReadLock()
         {
-            Locker.ExitReadLock();
+            locker.ExitReadLock();
         }
 
         protected void ExitWriteLock(object sync = null)
         {
-            Locker.ExitWriteLock(sync ?? lockerObject);
+            locker.ExitWriteLock(sync ?? lockerObject);
         }
 
         #endregion

@@ -367,19 +367,16 @@ namespace MILATIA.Parallel.ThreadSafe
         /// </param>
         public bool Remove(T item)
         {
-            // A new object is created on each call, and that same instance is passed to both
-            // EnterWriteLock and ExitWriteLock.
-            object removed = new object();
             try
             {
-                EnterWriteLock(removed);
+                EnterWriteLock();
                 // Only the first matching item is removed. If none matches, the list is unchanged
                 // and false is returned.
                 return innerList.Remove(item);
             }
             finally
             {
-                ExitWriteLock(removed);
+                ExitWriteLock();
             }
         }
 

@@ -168,9 +168,9 @@ namespace MILATIA.Updater.V2.Common.Helper.Controller
         /// <returns></returns>
         public string TrimPathFromDirectory(string path, string trim)
         {
-            // Only removes "trim\"; the trim argument must have no trailing backslash and must
-            // match the letter case of path, or path comes back unchanged.
-            return path.Replace(string.Format(@"{0}\", trim), string.Empty);
+            // Only removes trim and a separator; the trim argument must have no trailing separator
+            // and must match the letter case of path, or path comes back unchanged.
+            return path.Replace(trim + Path.DirectorySeparatorChar, string.Empty);
         }
     }
 }

@@ -43,9 +43,9 @@ namespace MILATIA.Updater.V2.Common.Helper.Controller
         public void UnzipUpdateFiles(string input, string output, string password)
         {
             string[] filePaths = commonHelperLogic.FileInfoController.GetAllFiles(input);
-            // Adding a backslash and taking the directory name removes any trailing separator from
+            // Adding a separator and taking the directory name removes any trailing separator from
             // input, so TrimPathFromDirectory can match it.
-            var directory = Path.GetDirectoryName(input + @"\");
+            var directory = Path.GetDirectoryName(input + Path.DirectorySeparatorChar);
             foreach (string filePath in filePaths)
             {
                 // Case-sensitive, so ".ZIP" files are skipped.
@@ -106,17 +106,19 @@ namespace MILATIA.Updater.V2.Common.Helper.Controller
         /// <param name="output"></param>
         public void ZipBackupFolder(string folder, string output)
         {
-            string outputFile = string.Format("{0}.zip", folder);
+            // The archive is named after the folder and written into output.
+            string target = Path.Combine(output, Path.GetFileName(folder.TrimEnd(Path.DirectorySeparatorChar)));
+            string outputFile = string.Format("{0}.zip", target);
             if (File.Exists(outputFile))
             {
                 int counter = 1;
                 // Picks the first free name, e.g. with "folder.zip" and "folder_1.zip" already
                 // there it uses "folder_2.zip".
-                while (File.Exists(string.Format("{0}_{1}.zip", folder, counter)))
+                while (File.Exists(string.Format("{0}_{1}.zip", target, counter)))
                 {
                     counter++;
                 }
-                outputFile = string.Format("{0}_{1}.zip", folder, counter);
+                outputFile = string.Format("{0}_{1}.zip", target, counter);
             }
 
             var filePaths = commonHelperLogic.FileInfoController.GetAllFiles(folder);
@@ -125,9 +127,7 @@ namespace MILATIA.Updater.V2.Common.Helper.Controller
             if (filePaths == null || filePaths.Length == 0)
                 return;
 
-            // GetPath is given a path built from folder; if that path is absolute, Path.Combine
-            // throws away output.
-            using (ZipOutputStream zipStream = new ZipOutputStream(File.Create((commonHelperLogic.FileInfoController.GetPath(output, outputFile)))))
+            using (ZipOutputStream zipStream = new ZipOutputStream(File.Create((commonHelperLogic.FileInfoController.GetPath(outputFile)))))
             {
                 zipStream.SetLevel(9);
 
@@ -135,8 +135,8 @@ namespace MILATIA.Updater.V2.Common.Helper.Controller
                 {
                     FileInfo fileInfo = new FileInfo(sourcePath);
 
-                    // Entry names are relative to folder, with the leading backslash removed.
-                    ZipEntry entry = new ZipEntry(sourcePath.Substring(folder.Length).TrimStart('\\'));
+                    // Entry names are relative to folder, with the leading separator removed.
+                    ZipEntry entry = new ZipEntry(sourcePath.Substring(folder.Length).TrimStart(Path.DirectorySeparatorChar));
                     entry.DateTime = fileInfo.LastWriteTime;
                     // The size is set ahead of time, so the file must not change size while it is
                     // copied.
@@ -164,7 +164,7 @@ namespace MILATIA.Updater.V2.Common.Helper.Controller
         {
             string[] filePaths = commonHelperLogic.FileInfoController.GetAllFiles(input);
             // Removes any trailing separator from input so the relative path can be trimmed.
-            var directory = Path.GetDirectoryName(input + @"\");
+            var directory = Path.GetDirectoryName(input + Path.DirectorySeparatorChar);
             foreach (string filePath in filePaths)
             {
                 // Each file gets its own archive named after it, e.g. a.dll becomes a.dll.zip in

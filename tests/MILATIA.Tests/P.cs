@@ -1,0 +1,1 @@
+namespace MILATIA.Tests { public class Placeholder { [Xunit.Fact] public void Runs() { } } }

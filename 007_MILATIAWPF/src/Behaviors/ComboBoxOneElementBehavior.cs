@@ -42,7 +42,7 @@ namespace MILATIA.WPF.Behaviors
         protected override void OnDetaching()
         {
             if (AssociatedObject.Items != null)
-                AssociatedObject.Items.CollectionChanged -= ComboBoxOneElementBehavior_CollectionChanged;
+                ((INotifyCollectionChanged)AssociatedObject.Items).CollectionChanged -= ComboBoxOneElementBehavior_CollectionChanged;
             AssociatedObject.Loaded -= AssociatedObject_Loaded;
 
             base.OnDetaching();
@@ -55,7 +55,7 @@ namespace MILATIA.WPF.Behaviors
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
             if (AssociatedObject.Items != null)
-                AssociatedObject.Items.CollectionChanged += ComboBoxOneElementBehavior_CollectionChanged;
+                ((INotifyCollectionChanged)AssociatedObject.Items).CollectionChanged += ComboBoxOneElementBehavior_CollectionChanged;
         }
 
         private void ComboBoxOneElementBehavior_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -14,12 +14,12 @@ namespace MILATIA.WPF.Behaviors
         {
             base.OnAttached();
             if (AssociatedObject.Items != null)
-                AssociatedObject.Items.CollectionChanged += ComboBoxSelectFirstItemBehavior_CollectionChanged;
+                ((INotifyCollectionChanged)AssociatedObject.Items).CollectionChanged += ComboBoxSelectFirstItemBehavior_CollectionChanged;
         }
         protected override void OnDetaching()
         {
             if (AssociatedObject.Items != null)
-                AssociatedObject.Items.CollectionChanged -= ComboBoxSelectFirstItemBehavior_CollectionChanged;
+                ((INotifyCollectionChanged)AssociatedObject.Items).CollectionChanged -= ComboBoxSelectFirstItemBehavior_CollectionChanged;
             base.OnDetaching();
         }
 

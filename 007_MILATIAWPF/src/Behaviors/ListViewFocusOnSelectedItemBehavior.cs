@@ -117,7 +117,7 @@ namespace MILATIA.WPF.Behaviors
                     // Если ListView не настроен то надо хотябы DataContex проверить
                     && ancestorOfTypeListBoxItem.DataContext != null
                     && CommandEnterOnListViewItem.CanExecute(ancestorOfTypeListBoxItem.DataContext))
-                    CommandEnterOnListViewItem.Execute(AssociatedObject.SelectedItem);
+                    CommandEnterOnListViewItem.Execute(ancestorOfTypeListBoxItem.DataContext);
             }
         }
 

@@ -5,8 +5,7 @@ namespace MILATIA.WPF.Helpers
     public class ObjectAsStringComparer : IComparer
     {
         /// <summary>
-        /// Compares upper-cased text; if either side is null the result is -1, even when both are
-        /// null.
+        /// Compares upper-cased text; null sorts before any value, and two nulls are equal.
         /// </summary>
         public int Compare(object x, object y)
         {
@@ -16,7 +15,7 @@ namespace MILATIA.WPF.Helpers
             }
             else
             {
-                return -1;
+                return x == null ? (y == null ? 0 : -1) : 1;
             }
         }
     }

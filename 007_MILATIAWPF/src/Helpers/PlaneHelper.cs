@@ -13,6 +13,6 @@ namespace MILATIA.WPF.Helpers
         /// <summary>
         /// Divides by the normal's length, so the normal need not be unit length.
         /// </summary>
-        public static double PerpendicularDistance(ref Vector3 point, ref Plane plane) => System.Math.Abs((plane.Normal.X * point.X + plane.Normal.Y * point.Y + plane.Normal.Z * point.Z) / System.Math.Sqrt(plane.Normal.X * plane.Normal.X + plane.Normal.Y * plane.Normal.Y + plane.Normal.Z * plane.Normal.Z));
+        public static double PerpendicularDistance(ref Vector3 point, ref Plane plane) => System.Math.Abs((plane.Normal.X * point.X + plane.Normal.Y * point.Y + plane.Normal.Z * point.Z + plane.D) / System.Math.Sqrt(plane.Normal.X * plane.Normal.X + plane.Normal.Y * plane.Normal.Y + plane.Normal.Z * plane.Normal.Z));
     }
 }

@@ -103,7 +103,7 @@ namespace MILATIA.WPF.Common.Helpers
 			{
 				if (Dictionary?.Count > 0)
 				{
-					Parallel.ForEach(Dictionary.Values, (item) => { item.PropertyChanged -= Item_PropertyChanged; });
+					System.Threading.Tasks.Parallel.ForEach(Dictionary.Values, (item) => { item.PropertyChanged -= Item_PropertyChanged; });
 				}
 				Dictionary = null;
 			});
@@ -132,23 +132,15 @@ namespace MILATIA.WPF.Common.Helpers
 
 			if (items.Count > 0)
 			{
-				if (Dictionary.Count > 0)
+				if (items.Keys.Any((k) => Dictionary.ContainsKey(k)))
 				{
-					if (items.Keys.Any((k) => Dictionary.ContainsKey(k)))
-					{
-						throw new ArgumentException("An item with the same key has already been added.");
-					}
-					else
-					{
-						foreach (var item in items)
-						{
-							Dictionary.Add(item);
-						}
-					}
+					throw new ArgumentException("An item with the same key has already been added.");
 				}
-				else
+
+				foreach (var item in items)
 				{
-					Dictionary = new Dictionary<TKey, TValue>(items);
+					item.Value.PropertyChanged += Item_PropertyChanged;
+					Dictionary.Add(item);
 				}
 
 				OnCollectionChanged(NotifyCollectionChangedAction.Add, items.ToArray());
@@ -269,8 +261,9 @@ namespace MILATIA.WPF.Common.Helpers
 		{
 			if (sender is TValue && !StopCollectionChangedTriggeringOnPropertyChange)
 			{
-				KeyValuePair<TKey, TValue> item = new KeyValuePair<TKey, TValue>(default(TKey), (TValue)sender);
-				OnCollectionChanged(NotifyCollectionChangedAction.Add, item);
+				// The changed value is reported as a replacement of its own entry.
+				KeyValuePair<TKey, TValue> item = Dictionary.FirstOrDefault(pair => ReferenceEquals(pair.Value, sender));
+				OnCollectionChanged(NotifyCollectionChangedAction.Replace, item, item);
 			}
 		}
 

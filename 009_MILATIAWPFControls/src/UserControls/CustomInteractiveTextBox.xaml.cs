@@ -168,17 +168,17 @@ namespace MILATIA.WPF.Controls.UserControls
 
         public static readonly DependencyProperty ClearButtonPathProperty =
             DependencyProperty.Register("ClearButtonPath",
-                typeof(Geometry),
+                typeof(System.Windows.Media.Geometry),
                 typeof(CustomInteractiveTextBox), new PropertyMetadata(null));
 
         public static readonly DependencyProperty ActionButtonPathProperty =
             DependencyProperty.Register("ActionButtonPath",
-                typeof(Geometry),
+                typeof(System.Windows.Media.Geometry),
                 typeof(CustomInteractiveTextBox), new PropertyMetadata(null));
 
         public static readonly DependencyProperty DropDownButtonPathProperty =
             DependencyProperty.Register("DropDownButtonPath",
-                typeof(Geometry),
+                typeof(System.Windows.Media.Geometry),
                 typeof(CustomInteractiveTextBox), new PropertyMetadata(null));
         
         /// <summary>
@@ -428,21 +428,21 @@ namespace MILATIA.WPF.Controls.UserControls
             set => SetValue(MenuItemStyleProperty, value);
         }
 
-        public Geometry ClearButtonPath
+        public System.Windows.Media.Geometry ClearButtonPath
         {
-            get => (Geometry)GetValue(ClearButtonPathProperty);
+            get => (System.Windows.Media.Geometry)GetValue(ClearButtonPathProperty);
             set => SetValue(ClearButtonPathProperty, value);
         }
 
-        public Geometry ActionButtonPath
+        public System.Windows.Media.Geometry ActionButtonPath
         {
-            get => (Geometry)GetValue(ActionButtonPathProperty);
+            get => (System.Windows.Media.Geometry)GetValue(ActionButtonPathProperty);
             set => SetValue(ActionButtonPathProperty, value);
         }
 
-        public Geometry DropDownButtonPath
+        public System.Windows.Media.Geometry DropDownButtonPath
         {
-            get => (Geometry) GetValue(DropDownButtonPathProperty);
+            get => (System.Windows.Media.Geometry) GetValue(DropDownButtonPathProperty);
             set => SetValue(DropDownButtonPathProperty, value);
         }
 

@@ -120,8 +120,15 @@ namespace MILATIA.Net
                     milatiaProxy = WebRequest.DefaultWebProxy;
 
                 }
+                else if (this.MILATIAWebProxyServerSettings == EDVSEWebProxyServerSettings.Detect)
+                {
+                    milatiaProxy = WebRequest.GetSystemWebProxy();
+                }
 
-                if (this.MILATIAWebProxyServerAuthentication == EDVSEWebProxyServerAuthentication.Custom)
+                // Basic and Digest use the custom credentials; the proxy picks the scheme.
+                if (this.MILATIAWebProxyServerAuthentication == EDVSEWebProxyServerAuthentication.Custom
+                    || this.MILATIAWebProxyServerAuthentication == EDVSEWebProxyServerAuthentication.Basic
+                    || this.MILATIAWebProxyServerAuthentication == EDVSEWebProxyServerAuthentication.Digest)
                     milatiaProxy.Credentials = new NetworkCredential(this.ProxyUsername, this.ProxyPassword, this.ProxyDomain);
                 else if(this.MILATIAWebProxyServerAuthentication == EDVSEWebProxyServerAuthentication.Windows)
                     milatiaProxy.Credentials = CredentialCache.DefaultCredentials;

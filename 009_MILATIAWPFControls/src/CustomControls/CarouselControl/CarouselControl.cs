@@ -463,7 +463,9 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
 
         protected virtual void OnSelectedItemChanged(DependencyPropertyChangedEventArgs e)
         {
-            if (e.NewValue != null && SelectedItem != e.NewValue)
+            // SelectElement updates the index before it sets SelectedItem, so only a change made
+            // from outside, such as a binding, rotates the carousel here.
+            if (e.NewValue != null && GetChildIndex(e.NewValue) != selectedItemIndex)
             {
                 for (var i = 0; i < ItemsSource?.Count; i++)
                 {
@@ -743,7 +745,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
 
         private void Unloaded_Handler(object sender, RoutedEventArgs e)
         {
-            MouseLeftButtonDown -= ItemMouseLeftButtonDown;
+            ((FrameworkElement)sender).MouseLeftButtonDown -= ItemMouseLeftButtonDown;
         }
 
         #endregion
@@ -1107,7 +1109,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         }
 
         /// <summary>
-        /// Sets SelectedItem before computing the index. SelectionChanged is raised every time this
+        /// Computes the index before setting SelectedItem. SelectionChanged is raised every time this
         /// runs, even when the same item is selected again. A null element is ignored. The
         /// element's DataContext must be an item of ItemsSource, otherwise the index becomes -1.
         /// </summary>
@@ -1117,9 +1119,9 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
             if (element != null)
             {
                 previousRotationTime = DateTime.Now;
-                SelectedItem = element.DataContext;
-
                 selectedItemIndex = GetChildIndex(element.DataContext);
+
+                SelectedItem = element.DataContext;
 
                 RotateToElement(selectedItemIndex, rotationType);
 

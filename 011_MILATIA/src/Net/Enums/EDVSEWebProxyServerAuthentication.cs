@@ -19,6 +19,16 @@ namespace MILATIA.Net.Enums
 		/// Use custom authentication to authenticate
 		/// with proxy server
 		/// </summary>
-		Custom = 2
+		Custom = 2,
+
+		/// <summary>
+		/// Use custom credentials with basic authentication
+		/// </summary>
+		Basic = 3,
+
+		/// <summary>
+		/// Use custom credentials with digest authentication
+		/// </summary>
+		Digest = 4
 		}
 	}

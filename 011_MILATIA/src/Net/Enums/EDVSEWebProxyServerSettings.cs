@@ -14,6 +14,11 @@ namespace MILATIA.Net.Enums
 		/// Use custom settings to
 		/// set up the web proxy server
 		/// </summary>
-		Custom = 2
+		Custom = 2,
+
+		/// <summary>
+		/// Detect the web proxy server of the system
+		/// </summary>
+		Detect = 3
 		}
 	}

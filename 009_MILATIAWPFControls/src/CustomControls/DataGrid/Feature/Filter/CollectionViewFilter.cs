@@ -106,10 +106,11 @@ namespace MILATIA.WPF.Controls.CustomControls.DataGrid.Feature.Filter
                     if (fieldInfos.TryGetValue(displayIndex, out var fieldInfo))
                     {
                         // Resolves the property by name on each row's runtime type, once per row
-                        // on every pass; a missing property or a null value throws here.
+                        // on every pass; a missing property throws here, a null value matches
+                        // only an empty term.
                         var pi = source.GetType().GetProperty(fieldInfo.PropertyName);
                         var val = pi.GetValue(source, null);
-                        string value = val.ToString();
+                        string value = val?.ToString() ?? string.Empty;
 
                         // Case-sensitive matching uses the current culture, while the insensitive
                         // one compares ordinally, so the two modes can differ beyond letter case.

@@ -1,8 +1,8 @@
 using Next.Shell.Controls;
 using System.Windows;
-using WELDAZO.NutShell.Common.Constants;
-using WELDAZO.NutShell.Common.Controls;
-using WELDAZO.NutShell.Common.Core.Interfaces;
+using TM.NutShell.Common.Constants;
+using TM.NutShell.Common.Controls;
+using TM.NutShell.Common.Core.Interfaces;
 
 namespace Next.Shell.View
 {

@@ -8,10 +8,10 @@ using Next.Shell.Common;
 using Next.Shell.Common.CefBrowser.JSObjects;
 using Next.Shell.Common.Translations;
 using Next.Shell.View.ChromiumBrowserUserControls.CefJSObjects;
-using WELDAZO.NutShell.Common.CefBrowser.Enums;
-using WELDAZO.NutShell.Common.CefBrowser.Errors.Cef.EventArgs;
-using WELDAZO.NutShell.Common.CefBrowser.Errors.Http.EventArgs;
-using WELDAZO.NutShell.Common.CefBrowser.Handlers;
+using TM.NutShell.Common.CefBrowser.Enums;
+using TM.NutShell.Common.CefBrowser.Errors.Cef.EventArgs;
+using TM.NutShell.Common.CefBrowser.Errors.Http.EventArgs;
+using TM.NutShell.Common.CefBrowser.Handlers;
 
 namespace Next.Shell.View.ChromiumBrowserUserControls
 {

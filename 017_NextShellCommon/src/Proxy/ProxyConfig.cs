@@ -1,4 +1,3 @@
-using Next.Shell.Common.Utils;
 using Next.Shell.Common.Settings.Data;
 using System;
 using System.ComponentModel;

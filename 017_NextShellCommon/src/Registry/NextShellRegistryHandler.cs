@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using Next.Shell.Common.Exceptions;
-using Next.Shell.Common.HelperTypes;
 using Next.Shell.Common.Interfaces;
 using System;
 using System.Diagnostics;
@@ -12,7 +11,6 @@ using TM.NutShell.Common.HelperTypes;
 using TM.NutShell.Common.Interfaces;
 using TM.NutShell.Common.Logging;
 using TM.NutShell.Common.Registry;
-using TM.NutShell.Common.Helpers;
 using static System.Environment;
 
 namespace Next.Shell.Common.Registry {

@@ -9,12 +9,13 @@ using Next.Shell.Common.Configuration;
 using Next.Shell.Common.Settings.Data.Login;
 using Next.Shell.Common.Settings.Models;
 using TM.NutShell.Common.Configuration;
-using TM.NutShell.Common.Crypto;
+using TM.Protect.ProtectAPI.Crypton;
 using TM.NutShell.Common.Logging;
 using TM.Protect.DataShield;
 using TM.Protect.ProtectAPI;
 using Next.Shell.Common.Enums;
 using Next.Shell.Common.Settings.Data;
+using SettingsBase = Next.Shell.Common.Settings.Models.SettingsBase;
 
 namespace Next.Shell.Common.Settings
 {

@@ -76,6 +76,7 @@ namespace Next.Shell.Common.Translations
                         foreach (DataRow row in table.Rows)
                         {
                             LanguageMappings.Add((short)row.ItemArray[0], row.ItemArray[2].ToString());
+                            SupportedLanguages.Add(new Language((short)row.ItemArray[0], row.ItemArray[1].ToString(), null));
                         }
                     }
                 }
@@ -92,6 +93,20 @@ namespace Next.Shell.Common.Translations
         public static ResourceDictionary TranslationsResourceDictionary { get; private set; }
 
         public short CurrentLanguageId { get; private set; }
+
+        /// <summary>
+        /// The languages of the languages table, in its order.
+        /// </summary>
+        public List<Language> SupportedLanguages { get; } = new List<Language>();
+
+        /// <summary>
+        /// The id of the language with the ISO code, or German's when there is none.
+        /// </summary>
+        public short GetLangaugeId(string isoCode)
+        {
+            var mapping = LanguageMappings.FirstOrDefault(lng => lng.Value == isoCode);
+            return mapping.Value == null ? DefaultLanguage : mapping.Key;
+        }
 
         /// <summary>
         /// Sets the application language based on a ISO-3166 country code.
@@ -125,7 +140,8 @@ namespace Next.Shell.Common.Translations
             if (mappings == null && CurrentLanguageId != DefaultLanguage)
             {
                 // Fallback to german language
-                mappings = GetLanguage(DefaultLanguage);
+                id = DefaultLanguage;
+                mappings = GetLanguage(id);
             }
 
             // Current language and fallback language doesn't exist

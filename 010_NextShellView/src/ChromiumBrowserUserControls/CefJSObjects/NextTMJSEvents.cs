@@ -1,6 +1,6 @@
 using System;
-using WELDAZO.NutShell.Common.CefBrowser.Events;
-using WELDAZO.NutShell.Common.Events;
+using TM.NutShell.Common.CefBrowser.Events;
+using TM.NutShell.Common.Events;
 
 namespace Next.Shell.View.ChromiumBrowserUserControls.CefJSObjects
 {

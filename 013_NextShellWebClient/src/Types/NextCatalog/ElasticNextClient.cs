@@ -5,9 +5,9 @@ using Next.Shell.WebClient.Interfaces;
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using WELDAZO.NutShell.Common.Configuration;
-using WELDAZO.NutShell.Common.Extensions;
-using WELDAZO.NutShell.Common.Logging;
+using TM.NutShell.Common.Configuration;
+using TM.NutShell.Common.Extensions;
+using TM.NutShell.Common.Logging;
 
 namespace Next.Shell.WebClient.Types.NextCatalog
 {

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using TM.NutShell.Common.Events;
-using TM.NutShell.Common.Settings;
 using MILATIA.WPF.Common.MVVM;
-using MILATIA.WPF.Common.Helper;
 using System;
 using MILATIA.WPF.Common;
 using Next.Shell.Common.Translations;
@@ -495,6 +493,7 @@ namespace Next.Shell.Common.Settings.Models
 			}
 
 			SavedCustomerCredentials.Remove(customer);
+			Settings.SavedLoginCredentials?.RemoveAll(loginData => loginData.CustomerNr == customer);
 			SavedCustomerNumbers.Remove(customer);
 			InitAllUsers();
 
@@ -510,6 +509,7 @@ namespace Next.Shell.Common.Settings.Models
 		private void ExecuteDeleteSavedTraderIdCommand(int traderId)
 		{
 			SavedTraderCredentials.Remove(traderId);
+			Settings.SavedLoginCredentials?.RemoveAll(loginData => loginData.TraderId == traderId);
 			SavedTraderIds.Remove(traderId);
 			InitAllUsers();
 

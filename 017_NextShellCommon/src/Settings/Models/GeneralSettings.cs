@@ -62,7 +62,6 @@ namespace Next.Shell.Common.Settings.Models
             IsDeleteNameCommaEnabled = other.IsDeleteNameCommaEnabled;
             LanguageId = other.LanguageId;
             DisplayLabelId = other.DisplayLabelId;
-            Proxy = other.Proxy;
             OrderEncoding = other.OrderEncoding;
             HideIncludedWorks = other.HideIncludedWorks;
             IsClearCacheEnabled = other.IsClearCacheEnabled;

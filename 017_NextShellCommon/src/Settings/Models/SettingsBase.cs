@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using WELDAZO.NutShell.Common.Core.Types;
+using TM.NutShell.Common.Core.Types;
 
 namespace Next.Shell.Common.Settings.Models
 {

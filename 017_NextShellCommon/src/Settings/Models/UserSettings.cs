@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WELDAZO.NutShell.Common.Core.Types;
+using TM.NutShell.Common.Core.Types;
 
 namespace Next.Shell.Common.Settings.Models
 {

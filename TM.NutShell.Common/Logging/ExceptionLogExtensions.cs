@@ -1,0 +1,47 @@
+using System;
+using System.Diagnostics;
+
+namespace TM.NutShell.Common.Logging
+{
+    public static class ExceptionLogExtensions
+    {
+        /// <summary>
+        /// Logs the exception as an error to each given target; targets that are not registered
+        /// (null) are skipped.
+        /// </summary>
+        public static void Error(this Exception exception, params ITracer[] tracers)
+        {
+            foreach (var tracer in tracers)
+            {
+                tracer?.Error(exception);
+            }
+        }
+
+        /// <summary>
+        /// Logs the exception as critical to each given target that is registered.
+        /// </summary>
+        public static void Fatal(this Exception exception, params ITracer[] tracers)
+        {
+            foreach (var tracer in tracers)
+            {
+                tracer?.Critical(exception);
+            }
+        }
+
+        /// <summary>
+        /// Writes the exception to the Windows application event log; where there is no event log,
+        /// to the trace listeners.
+        /// </summary>
+        public static void EventLogError(this Exception exception, string source = "Application")
+        {
+            try
+            {
+                EventLog.WriteEntry(source, exception.ToString(), EventLogEntryType.Error);
+            }
+            catch (Exception)
+            {
+                Trace.TraceError(exception.ToString());
+            }
+        }
+    }
+}

@@ -126,7 +126,7 @@ namespace Next.Shell.Common
                     return;
                 }
 
-                var sID = address.Split('&').Where(p => p.Contains(SessionId)).SingleOrDefault();
+                var sID = address.Split('?', '&').Where(p => p.StartsWith(SessionId)).FirstOrDefault();
                 if (string.IsNullOrWhiteSpace(sID))
                 {
                     return;

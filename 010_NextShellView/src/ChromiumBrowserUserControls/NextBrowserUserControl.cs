@@ -17,7 +17,7 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
 {
   public partial class NextBrowserUserControl : UserControl
   {
-    private readonly Dictionary<ECefMenuCommands, int> cefCommandTranslationIndexes;
+    private readonly Dictionary<ECefMenuCommands, int> cefCommandTranslationIndexes = new Dictionary<ECefMenuCommands, int>();
     
     private readonly NextTMJSEvents tMJSEvents;
     private readonly NextTMJSShellMeta tMjsLog;
@@ -29,8 +29,20 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
       tMJSEvents = jsEvents;
       tMjsLog = jsLog;
 
-      NextBrowser.RegisterJsObject(tMJSEvents.JSEventKey, tMJSEvents);
-      NextBrowser.RegisterJsObject(tMjsLog.JSEventKey, tMjsLog);
+      InitializeBrowser(tMJSEvents.JSEventKey, tMJSEvents, tMjsLog.JSEventKey, tMjsLog);
+    }
+
+    public NextBrowserUserControl(NextBrowserUserControlParameters parameters)
+    {
+      InitializeComponent();
+
+      InitializeBrowser(parameters.JsEvents.JSEventKey, parameters.JsEvents, parameters.TMJsMeta.JSEventKey, parameters.TMJsMeta);
+    }
+
+    private void InitializeBrowser(string jsEventsKey, object jsEvents, string jsMetaKey, object jsMeta)
+    {
+      NextBrowser.RegisterJsObject(jsEventsKey, jsEvents);
+      NextBrowser.RegisterJsObject(jsMetaKey, jsMeta);
 
       NextBrowser.CefBrowserContextMenuHandler = new BaseContextMenuHandler(NextBrowser.GetBrowser());
       NextBrowser.BrowserRequestHandler = new NextShellCefRequestHandler();
@@ -42,15 +54,17 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
       var cefBrowserDownloadHandler = new CefBrowserDownloadHandler();
       cefBrowserDownloadHandler.DownloadAndExecute += OnDownloadAndExecute;
       NextBrowser.BrowserDownloadHandler = cefBrowserDownloadHandler;
-      
-      cefCommandTranslationIndexes = new Dictionary<ECefMenuCommands, int>();
+
       InitializeContextMenuTranslations();
     }
 
     public event EventHandler<string> BrowserDownloadAndExecute;
 
+    public event EventHandler<string> DownloadAndExecute;
+
     public static readonly DependencyProperty AddressProperty =
-      DependencyProperty.Register("Address", typeof(string), typeof(NextBrowserUserControl));
+      DependencyProperty.Register("Address", typeof(string), typeof(NextBrowserUserControl),
+        new PropertyMetadata(null, (d, e) => ((NextBrowserUserControl)d).NextBrowser.Address = (string)e.NewValue));
 
     public string Address
     {
@@ -88,6 +102,22 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
       NextBrowser.ExecuteJavaScriptAsync("parent.postMessage({ addOePartsToBasket: x }, '*');");
     }
 
+    /// <summary>
+    /// Gives the context menu the texts of a catalogue's own language.
+    /// </summary>
+    public void UpdateContextMenuItems(short languageId)
+    {
+      var contextMenuDescriptions = new Dictionary<ECefMenuCommands, string>();
+
+      foreach (var translation in cefCommandTranslationIndexes)
+      {
+        contextMenuDescriptions.Add(translation.Key,
+          LanguageManager.Instance.GetTranslation(translation.Value, languageId));
+      }
+
+      NextBrowser.UpdateDescription(contextMenuDescriptions);
+    }
+
     public void UpdateContextMenuItems()
     {
       var contextMenuDescriptions = new Dictionary<ECefMenuCommands, string>();
@@ -120,6 +150,7 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
     private void OnDownloadAndExecute(object sender, string e)
     {
       BrowserDownloadAndExecute?.Invoke(sender, e);
+      DownloadAndExecute?.Invoke(sender, e);
     }
     
     private void InitializeContextMenuTranslations()

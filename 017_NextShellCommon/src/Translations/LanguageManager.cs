@@ -158,6 +158,20 @@ namespace Next.Shell.Common.Translations
             return translations.TryGetValue(id, out var text) ? text : null;
         }
 
+        /// <summary>
+        /// The text in the given language, or its default when that language has none.
+        /// </summary>
+        public string GetTranslation(int id, short languageId)
+        {
+            var language = GetLanguage(languageId);
+            if (language != null && language.TryGetValue(id, out var text))
+            {
+                return text;
+            }
+
+            return TranslationFields.TryGetValue(id, out var field) ? field.Item2 : null;
+        }
+
         public string GetLanguageMapping(short id)
         {
             if (!LanguageMappings.TryGetValue(id, out var iso))

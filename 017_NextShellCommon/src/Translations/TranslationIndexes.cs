@@ -276,6 +276,8 @@ namespace Next.Shell.Common.Translations
         public const int IntegrationTestNST = 126;
         [DefaultValue("Use National Code search")]
         public const int UseNationalCodeNST = 127;
+        [DefaultValue("Close Dev Tools")]
+        public const int CloseDevToolsNST = 128;
 
         /// <summary>
         /// Environment names sit in a separate range from 1000 so new interface texts can be added

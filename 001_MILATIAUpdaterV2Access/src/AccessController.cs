@@ -28,8 +28,8 @@ namespace MILATIA.Updater.V2.Access
 
         #region Fields
         /// <summary>
-        /// Base address given to the web client, and the value used when the server reports no
-        /// updater URL.
+        /// Base address given to the web client when the registry holds no URL, and the value used
+        /// when the server reports no updater URL.
         /// </summary>
         private const string DefaultUrl = "https://updates.example";
 
@@ -343,9 +343,11 @@ namespace MILATIA.Updater.V2.Access
             if (serviceURLAlreadySet)
                 return;
 
-            InitializeWebApiClient(expect100Continue, keepAlive, proxy);
+            InitializeWebApiClient(expect100Continue, proxy: proxy);
 
             string serverURL = await GetUpdaterUrlAsync();
+            // Later calls go to the updater URL the server named.
+            InitializeWebApiClient(expect100Continue, proxy: proxy, forceReload: true, baseURL: serverURL);
 
             // Set only after the server has answered. A failed request throws before this line, so
             // the next check tries again.
@@ -405,7 +407,7 @@ namespace MILATIA.Updater.V2.Access
 
             // Reaching this line means the HTTPS call completed.
             IsSecureConnectionPossible = true;
-            return result.CurrentVersion;
+            return result?.CurrentVersion;
         }
 
         private async Task<string> GetUpdaterUrlAsync()
@@ -418,21 +420,25 @@ namespace MILATIA.Updater.V2.Access
             return response?.UpdaterURL ?? GetBaseUrl();
         }
 
+        /// <summary>
+        /// The URL value under the updater's registry key, or the default when it is missing.
+        /// </summary>
         private string GetBaseUrl()
         {
-            return DefaultUrl;
+            string url = logic.GetRegistryValue(AccessConstants.RegistryURLKey, string.Empty);
+            return string.IsNullOrWhiteSpace(url) ? DefaultUrl : url;
         }
 
         /// <summary>
-        /// Keeps the existing client unless forceReload is set. The base address always comes from
-        /// GetBaseUrl.
+        /// Keeps the existing client unless forceReload is set. The base address is baseURL, or
+        /// GetBaseUrl when none is given.
         /// </summary>
-        private void InitializeWebApiClient(bool expect100Continue, bool infiniteTimeout = false, MILATIAWebProxy proxy = null, bool forceReload = false)
+        private void InitializeWebApiClient(bool expect100Continue, bool infiniteTimeout = false, MILATIAWebProxy proxy = null, bool forceReload = false, string baseURL = null)
         {
             if (webApiClient != null && !forceReload)
                 return;
 
-            webApiClient = new WebApiClient(GetBaseUrl(), expect100Continue, infiniteTimeout, proxy);
+            webApiClient = new WebApiClient(baseURL ?? GetBaseUrl(), expect100Continue, infiniteTimeout, proxy);
         }
 
         #endregion

@@ -10,7 +10,7 @@ namespace MILATIA.Updater.V2.Access.DataTypes
     /// <summary>
     /// Saved as config.xml for the updater by AccessLogic.SaveClientConfig. Children are written as
     /// separate files in their own folders. This config refers to them only by the folder paths
-    /// that saving adds to ChildClientsPaths, so ChildClientsPaths grows on every save.
+    /// that saving writes to ChildClientsPaths.
     /// ApplicationID becomes a folder name, so it must be usable as a path segment.
     /// </summary>
     [Serializable]

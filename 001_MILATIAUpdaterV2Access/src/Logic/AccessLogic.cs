@@ -14,7 +14,7 @@ namespace MILATIA.Updater.V2.Access.Logic
     /// Writes configs under the roaming profile and starts the updater exe. It holds no state
     /// between calls.
     /// </summary>
-    internal sealed class AccessLogic
+    public sealed class AccessLogic
     {
         /// <summary>
         /// Return the value of a registry-key that is set in
@@ -47,6 +47,8 @@ namespace MILATIA.Updater.V2.Access.Logic
         {
             if (clientConfig.ChildClients != null)
             {
+                // Rebuilt on every save, so each child is listed once.
+                clientConfig.ChildClientsPaths = new List<string>();
                 string userConfigPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                     "MILATIA GmbH", "Updater");
 
@@ -59,10 +61,6 @@ namespace MILATIA.Updater.V2.Access.Logic
 
                     if (!Directory.Exists(childConfigPath))
                         Directory.CreateDirectory(childConfigPath);
-
-                    // Appends to any existing list. The list is not cleared between saves.
-                    if (clientConfig.ChildClientsPaths == null)
-                        clientConfig.ChildClientsPaths = new List<string>();
 
                     clientConfig.ChildClientsPaths.Add(childConfigPath);
 

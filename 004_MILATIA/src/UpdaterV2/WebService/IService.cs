@@ -8,6 +8,9 @@ namespace MILATIA.UpdaterV2.WebService {
         System.Threading.Tasks.Task<MILATIA.UpdaterV2.WebService.GetBackBin> ExecuteBinAsync(byte[] head, byte[] data);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IService/ExecuteXml", ReplyAction="http://tempuri.org/IService/ExecuteXmlResponse")]
+        MILATIA.UpdaterV2.WebService.GetBackXml ExecuteXml(string head, string data);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IService/ExecuteXml", ReplyAction="http://tempuri.org/IService/ExecuteXmlResponse")]
         System.Threading.Tasks.Task<MILATIA.UpdaterV2.WebService.GetBackXml> ExecuteXmlAsync(string head, string data);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IService/ExecuteJSON", ReplyAction="http://tempuri.org/IService/ExecuteJSONResponse")]

@@ -4,6 +4,7 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
     using MILATIA.Updater.V2.Common.DataType;
     using MILATIA.Updater.V2.Common.DataType.Web;
     using MILATIA.Updater.V2.Common.DataType.Web.WebMethodCall;
+    using MILATIA.Updater.V2.Common.Logic.Properties;
     using MILATIA.Net;
     using MILATIA.UpdaterV2.WebService;
     using System;
@@ -24,7 +25,7 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
 
         private CommonLogic logic;
 
-        private const string UnsecureUrl = "http://updates.example/Service.svc";
+        private static string UnsecureUrl => Settings.Default.UnsecureServiceURL;
 
         private ServiceClient updaterV2WebService;
 
@@ -268,6 +269,11 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
                         InternalError = getBack.Code
                     };
                 }
+            }
+            catch (WebServiceCommon.Exceptions.WebServiceException)
+            {
+                // The server answered with its error code, which reaches the caller unchanged.
+                throw;
             }
             catch (Exception fault)
             {

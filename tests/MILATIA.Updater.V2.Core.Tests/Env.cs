@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using MILATIA.Updater.V2.Common.Logic.Properties;
+using Microsoft.Win32;
+using StandInServer;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MILATIA.Updater.V2.Core.Tests
+{
+    /// <summary>
+    /// One test's surroundings: a temp folder, the stand-in server on a free port of 127.0.0.1, the
+    /// updater's registry key (URL pointing at the server; restored afterwards), the web service
+    /// settings (secure address on a closed port, plain one at the server) and %AppData% in the
+    /// temp folder (XDG_CONFIG_HOME under Mono).
+    /// </summary>
+    public sealed class Env : IDisposable
+    {
+        public const string KeyPath = @"SOFTWARE\MILATIA GmbH\MILATIA.Updater.V2";
+
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "updater-core-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly Server Server;
+        private readonly Dictionary<string, object> savedValues = new Dictionary<string, object>();
+        private readonly bool keyExisted;
+
+        public Env(string handedOutUrl = null)
+        {
+            Directory.CreateDirectory(Path.Combine(Root, "data"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "appdata"));
+            Server = Program.Start(FreePort(), Path.Combine(Root, "data"), handedOutUrl);
+            Settings.Default["SecureServiceURL"] = "https://127.0.0.1:" + FreePort() + "/Service.svc";
+            Settings.Default["UnsecureServiceURL"] = Server.BaseUrl + "Service.svc";
+
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(KeyPath))
+            {
+                keyExisted = key != null;
+                foreach (string name in key?.GetValueNames() ?? new string[0])
+                {
+                    savedValues[name] = key.GetValue(name);
+                }
+            }
+
+            SetRegistry("URL", Server.BaseUrl);
+        }
+
+        public string AppData => Path.Combine(Root, "appdata");
+
+        public static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// A folder under the temp folder with files given as path, content, path, content ...
+        /// </summary>
+        public string Folder(string relativePath, params string[] filesAndContents)
+        {
+            string folder = Path.Combine(Root, relativePath);
+            Directory.CreateDirectory(folder);
+            for (int i = 0; i < filesAndContents.Length; i += 2)
+            {
+                string file = Path.Combine(folder, filesAndContents[i]);
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, filesAndContents[i + 1]);
+            }
+
+            return folder;
+        }
+
+        /// <summary>
+        /// A version on the server, with an optional ApplicationVersionConfig.
+        /// </summary>
+        public string AddVersion(string applicationID, string version, string configXml, params string[] filesAndContents)
+        {
+            string folder = Folder(Path.Combine("data", "updater", applicationID, version), filesAndContents);
+            if (configXml != null)
+            {
+                File.WriteAllText(folder + ".xml", configXml);
+            }
+
+            return folder;
+        }
+
+        /// <summary>
+        /// The updater's install folder with a client exe that writes its arguments to args.txt,
+        /// registered as InstallPath.
+        /// </summary>
+        public string InstallUpdater()
+        {
+            string installPath = Folder("updater", "MILATIA.Updater.V2.Client.UI.exe", "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$(dirname \"$0\")/args.txt\"\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(installPath, "MILATIA.Updater.V2.Client.UI.exe") + "\"").WaitForExit();
+            SetRegistry("InstallPath", installPath);
+            return installPath;
+        }
+
+        public void SetRegistry(string name, object value)
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(KeyPath))
+            {
+                key.SetValue(name, value);
+            }
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            Registry.LocalMachine.DeleteSubKeyTree(KeyPath, false);
+            if (keyExisted)
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(KeyPath))
+                {
+                    foreach (var value in savedValues)
+                    {
+                        key.SetValue(value.Key, value.Value);
+                    }
+                }
+            }
+
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+            Directory.Delete(Root, true);
+        }
+    }
+}

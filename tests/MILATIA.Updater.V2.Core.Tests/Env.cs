@@ -15,8 +15,8 @@ namespace MILATIA.Updater.V2.Core.Tests
     /// <summary>
     /// One test's surroundings: a temp folder, the stand-in server on a free port of 127.0.0.1, the
     /// updater's registry key (URL pointing at the server; restored afterwards), the web service
-    /// settings (secure address on a closed port, plain one at the server) and %AppData% in the
-    /// temp folder (XDG_CONFIG_HOME under Mono).
+    /// settings (https at the server, which speaks plain HTTP only, so the plain one is used) and
+    /// %AppData% in the temp folder (XDG_CONFIG_HOME under Mono).
     /// </summary>
     public sealed class Env : IDisposable
     {
@@ -32,7 +32,7 @@ namespace MILATIA.Updater.V2.Core.Tests
             Directory.CreateDirectory(Path.Combine(Root, "data"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "appdata"));
             Server = Program.Start(FreePort(), Path.Combine(Root, "data"), handedOutUrl);
-            Settings.Default["SecureServiceURL"] = "https://127.0.0.1:" + FreePort() + "/Service.svc";
+            Settings.Default["SecureServiceURL"] = Server.BaseUrl.Replace("http:", "https:") + "Service.svc";
             Settings.Default["UnsecureServiceURL"] = Server.BaseUrl + "Service.svc";
 
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(KeyPath))

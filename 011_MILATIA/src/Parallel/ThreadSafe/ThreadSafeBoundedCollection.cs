@@ -310,7 +310,7 @@ namespace MILATIA.Parallel.ThreadSafe
                     return;
                 }
 
-                Add(key, value);
+                innerDictionary.Add(key, value);
             }
             finally
             {
@@ -331,10 +331,10 @@ namespace MILATIA.Parallel.ThreadSafe
 
                 if (ContainsKey(key))
                 {
-                    return this[key];
+                    return innerDictionary[key];
                 }
 
-                Add(key, value);
+                innerDictionary.Add(key, value);
 
                 return value;
             }

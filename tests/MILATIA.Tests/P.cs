@@ -1,1 +1,0 @@
-namespace MILATIA.Tests { public class Placeholder { [Xunit.Fact] public void Runs() { } } }

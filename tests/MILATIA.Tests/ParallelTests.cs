@@ -84,26 +84,30 @@ namespace MILATIA.Tests
         [Fact]
         public void StoreConditionalCountsUnderConcurrentUseAndLeavesTheVersionEven()
         {
-            int counter = 0, version = 0;
-            OnThreads(4, t =>
-            {
-                for (var i = 0; i < 1000; i++)
-                {
-                    int readVersion, seen;
-                    do seen = Atomics.LoadLinked(ref counter, ref version, out readVersion);
-                    while (!Atomics.StoreConditional(ref counter, seen + 1, seen, ref version, readVersion));
-                }
-            });
-            Assert.Equal(4000, counter);
-            Assert.Equal(8000, version);
-
             string text = "a";
             int textVersion = 0;
             Atomics.LoadLinked(ref text, ref textVersion, out var stale);
             Assert.True(Atomics.StoreConditional(ref text, "b", "a", ref textVersion, stale));
+            Assert.Equal(2, textVersion);
             Assert.False(Atomics.StoreConditional(ref text, "c", "b", ref textVersion, stale));
             Assert.Equal("b", Atomics.Read(ref text, ref textVersion));
-            Assert.Equal(2, textVersion);
+
+            void Increment(ref int location, ref int version)
+            {
+                int readVersion, seen;
+                do seen = Atomics.LoadLinked(ref location, ref version, out readVersion);
+                while (!Atomics.StoreConditional(ref location, seen + 1, seen, ref version, readVersion));
+            }
+            int counter = 0, counterVersion = 0;
+            Increment(ref counter, ref counterVersion);
+            Assert.Equal(2, counterVersion);
+            OnThreads(4, t =>
+            {
+                for (var i = 0; i < 1000; i++)
+                    Increment(ref counter, ref counterVersion);
+            });
+            Assert.Equal(4001, counter);
+            Assert.Equal(8002, counterVersion);
         }
 
         [Fact]

@@ -112,7 +112,7 @@ namespace MILATIA.Updater.V2.Tests
             }
             finally
             {
-                Directory.Delete(folder, true);
+                Directory.Delete(Path.GetDirectoryName(folder), true);
             }
         }
     }

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Next.Shell.Common.Enums;
+using Next.Shell.Common.Translations;
 
 namespace Next.Shell.Common.CommandLine
 {
@@ -26,5 +29,44 @@ namespace Next.Shell.Common.CommandLine
         public bool IsTerminalEnabled2 { get; }
         public bool IsSystemsEnabled { get; }
         public bool IsNoUpdateEnabled { get; }
+
+        /// <summary>
+        /// The switches that are on, e.g. "/sys" and "/noupdate".
+        /// </summary>
+        public IList<string> ActiveArguments
+        {
+            get
+            {
+                var active = new List<string>();
+                if (IsSystemsEnabled) active.Add("/sys");
+                if (IsTerminalEnabled) active.Add("/ts");
+                if (IsTerminalEnabled2) active.Add("/ts2");
+                if (IsNoUpdateEnabled) active.Add("/noupdate");
+                return active;
+            }
+        }
+
+        private ObservableCollection<string> statusTexts;
+        private string statusTextsSystemKey;
+
+        /// <summary>
+        /// The status bar's texts of the switches that are on, in the current language; /sys names the
+        /// selected system. The texts are made again when the system changes or forceUpdate asks so.
+        /// </summary>
+        public ObservableCollection<string> ToObservableCollection(LanguageManager languageManager, string systemAddressKey, bool forceUpdate = false)
+        {
+            if (statusTexts != null && !forceUpdate && statusTextsSystemKey == systemAddressKey)
+            {
+                return statusTexts;
+            }
+
+            statusTextsSystemKey = systemAddressKey;
+            statusTexts = new ObservableCollection<string>();
+            if (IsSystemsEnabled) statusTexts.Add(string.Format(languageManager.GetTranslation(TranslationIndexes.SysActivatedNST) ?? "{0}", systemAddressKey));
+            if (IsTerminalEnabled) statusTexts.Add(languageManager.GetTranslation(TranslationIndexes.TSActivatedNST));
+            if (IsTerminalEnabled2) statusTexts.Add(languageManager.GetTranslation(TranslationIndexes.TS2ActivatedNST));
+            if (IsNoUpdateEnabled) statusTexts.Add(languageManager.GetTranslation(TranslationIndexes.NoUpdateActivatedNST));
+            return statusTexts;
+        }
     }
 }

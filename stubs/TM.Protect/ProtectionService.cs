@@ -23,7 +23,9 @@ namespace TM.Protect.ProtectAPI
         }
 
         /// <summary>
-        /// The text protected by EncryptInMemoryData; null or empty text is returned as it is.
+        /// The text protected by EncryptInMemoryData; null or empty text, and text that is not
+        /// protected (callers also hand in plain passwords, e.g. a typed proxy password), is
+        /// returned as it is.
         /// </summary>
         public static string DecryptInMemoryData(string data, byte[] optionalEntropy = null, DataProtectionScope scope = DataProtectionScope.CurrentUser)
         {
@@ -32,7 +34,14 @@ namespace TM.Protect.ProtectAPI
                 return data;
             }
 
-            return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(data), optionalEntropy, scope));
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(data), optionalEntropy, scope));
+            }
+            catch (Exception exception) when (exception is FormatException || exception is CryptographicException)
+            {
+                return data;
+            }
         }
 
         /// <summary>

@@ -503,13 +503,14 @@ namespace Next.Shell.Common.Settings
 				return true;
 			}
 
-			// Customer number and trader id count only when the previous settings had them.
-			if (oldCatalogSettings.HasCustomerNumber && (oldCatalogSettings.CustomerNumber != newCatalogSettings.CustomerNumber))
+			// Customer number and trader id count only when the catalogue has them; the snapshot
+			// copies no such runtime flag, so they are read from the current settings.
+			if (newCatalogSettings.HasCustomerNumber && (oldCatalogSettings.CustomerNumber != newCatalogSettings.CustomerNumber))
 			{
 				return true;
 			}
 
-			if (oldCatalogSettings.HasTraderId && (oldCatalogSettings.TraderId != newCatalogSettings.TraderId))
+			if (newCatalogSettings.HasTraderId && (oldCatalogSettings.TraderId != newCatalogSettings.TraderId))
 			{
 				return true;
 			}

@@ -1,0 +1,83 @@
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using MILATIA.Net;
+using MILATIA.Net.Enums;
+using Newtonsoft.Json;
+using Next.Shell.Common.Enums;
+using Next.Shell.Common.Extensions;
+using Next.Shell.Common.Settings.Data;
+using Xunit;
+
+namespace Next.Shell.Common.Tests
+{
+    [Collection(EnvCollection.Name)]
+    public class ProxyTests
+    {
+        [Fact]
+        public void ProxySettingsGiveTheWebProxyAndComeBack()
+        {
+            var settings = new ProxySettings
+            {
+                UseProxy = true,
+                ServerOption = EServerOption.Custom,
+                AuthenticationOption = EAuthenticationOption.Custom,
+                MILATIAWebProxy = new MILATIAWebProxy
+                {
+                    UseProxy = true,
+                    MILATIAWebProxyServerSettings = EDVSEWebProxyServerSettings.Custom,
+                    MILATIAWebProxyServerAuthentication = EDVSEWebProxyServerAuthentication.Basic,
+                    ProxyServerAddress = "http://proxy.invalid:8080",
+                    ProxyUsername = "proxyUser",
+                    ProxyPassword = "proxyPassword"
+                }
+            };
+
+            var webProxy = (WebProxy)settings.MILATIAWebProxy.GetProxy("http://catalog.invalid/");
+            Assert.Equal("proxy.invalid:8080", webProxy.Address.Authority);
+            Assert.Equal("proxyPassword", ((NetworkCredential)webProxy.Credentials).Password);
+
+            var copy = new ProxySettings(settings);
+            var saved = JsonConvert.DeserializeObject<ProxySettings>(JsonConvert.SerializeObject(settings));
+            Assert.NotSame(settings.MILATIAWebProxy, copy.MILATIAWebProxy);
+            Assert.True(copy == settings);
+            Assert.True(saved == settings);
+            copy.MILATIAWebProxy.ProxyUsername = "other";
+            Assert.True(copy != settings);
+        }
+
+        [Fact]
+        public void TestConnectionWantsOkForHead()
+        {
+            var port = FreePort();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+                listener.Start();
+                var server = Task.Run(() =>
+                {
+                    for (var i = 0; i < 2; i++)
+                    {
+                        var context = listener.GetContext();
+                        context.Response.StatusCode = context.Request.HttpMethod != "HEAD" ? 405 : context.Request.Url.AbsolutePath == "/ok" ? 200 : 204;
+                        context.Response.Close();
+                    }
+                });
+
+                WebRequest.Create($"http://127.0.0.1:{port}/ok").TestConnection(new ProxySettings());
+                Assert.Throws<HttpRequestException>(() => WebRequest.Create($"http://127.0.0.1:{port}/empty").TestConnection(new ProxySettings()));
+                Assert.True(server.Wait(5000));
+            }
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+    }
+}

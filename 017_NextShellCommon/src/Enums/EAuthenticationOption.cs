@@ -7,6 +7,8 @@ namespace Next.Shell.Common.Enums
     {
         None,
         Windows,
-        Custom
+        Custom,
+        BasicAuthentication,
+        DigestAuthentication
     }
 }

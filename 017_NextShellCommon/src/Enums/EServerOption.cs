@@ -6,6 +6,10 @@ namespace Next.Shell.Common.Enums
     public enum EServerOption
     {
         InternetExplorer,
-        Custom
+        Custom,
+
+        // The names the proxy dialog uses for the same two choices.
+        Auto = InternetExplorer,
+        Manual = Custom
     }
 }

@@ -7,6 +7,14 @@ namespace TM.NutShell.Common.Constants
     {
         MainWindow,
         CatalogSelection,
-        EWindowStateChangeOrigin_FolderPickerWindow_Constructor
+        EWindowStateChangeOrigin_FolderPickerWindow_Constructor,
+        Settings,
+        About,
+        Splash,
+        Message,
+        ProxySettings,
+        Login,
+        News,
+        HttpsAccess
     }
 }

@@ -88,12 +88,11 @@ namespace MILATIA.Updater.V2.Client.Logic
             out string newVersion)
         {
             // All three values must be present, otherwise no client update check is made. The
-            // install path comes from the registry and the executable name is appended to it
-            // directly, so the stored path has to end with a separator.
+            // install path comes from the registry, with or without a trailing separator.
             string applicationID = Constants.EParameter.ClientApplicationID;
             string installPath = Convert.ToString(commonLogic.UpdaterCommonController.GetRegistryValue("InstallPath", string.Empty));
             string versionNo = Convert.ToString(commonLogic.UpdaterCommonController.GetRegistryValue("ClientVersion", string.Empty));
-            string applicationPath = installPath + @"MILATIA.Updater.V2.Client.UI.exe";
+            string applicationPath = Path.Combine(installPath, "MILATIA.Updater.V2.Client.UI.exe");
 
             if (string.IsNullOrWhiteSpace(applicationID) || string.IsNullOrWhiteSpace(installPath) || string.IsNullOrWhiteSpace(versionNo))
             {
@@ -668,12 +667,12 @@ namespace MILATIA.Updater.V2.Client.Logic
         }
 
         /// <summary>
-        /// Returns true when no third-party software is listed. Otherwise it returns true as soon
-        /// as any listed application meets its requirements, and false only when none of them does.
+        /// Returns true as soon as a listed third-party application meets its requirements (is to be
+        /// installed), and false when none does or none is listed.
         /// </summary>
         private bool CheckThirdPartyRequirements(ClientConfig clientConfig, string currentVersion)
         {
-            bool result = true;
+            bool result = false;
 
             string downloadUrl = string.Empty;
             ApplicationVersionConfig applicationVersionConfig = commonLogic.WebServiceController.GetApplicationVersionConfig(clientConfig.ApplicationID, currentVersion, out downloadUrl);

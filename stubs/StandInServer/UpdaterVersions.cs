@@ -55,7 +55,8 @@ namespace StandInServer
 
         /// <summary>
         /// The version's ApplicationVersionConfig as XML: its &lt;version&gt;.xml, or an empty one,
-        /// with Name (the application id when missing) and PackageSize (the bytes of its files).
+        /// with Name (the application id when missing) and PackageSize (the bytes of its files when
+    /// missing).
         /// Null when the version does not exist.
         /// </summary>
         public string GetConfig(string applicationID, string version)
@@ -73,8 +74,12 @@ namespace StandInServer
                 config.Add(new XElement("Name", Path.GetFileName(Path.GetDirectoryName(versionFolder))));
             }
 
-            long packageSize = helper.FileInfoController.GetDirectorySize(versionFolder);
-            config.SetElementValue("PackageSize", packageSize);
+            // A version config may give the space the version needs; else it is the bytes of its files.
+            if (config.Element("PackageSize") == null)
+            {
+                config.Add(new XElement("PackageSize", helper.FileInfoController.GetDirectorySize(versionFolder)));
+            }
+
             return config.ToString();
         }
 

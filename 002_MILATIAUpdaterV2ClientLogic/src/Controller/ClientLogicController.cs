@@ -114,9 +114,16 @@ namespace MILATIA.Updater.V2.Client.Logic.Controller
                 foreach (int processId in shutdownApplication.ProcessIds)
                 {
                     // GetProcessById throws ArgumentException if the process has already exited
-                    // since the IDs were collected; nothing here catches it, so the loop stops
-                    // there.
-                    var process = Process.GetProcessById(processId);
+                    // since the IDs were collected; such a process needs no closing.
+                    Process process;
+                    try
+                    {
+                        process = Process.GetProcessById(processId);
+                    }
+                    catch (ArgumentException)
+                    {
+                        continue;
+                    }
 
                     // An ID may have been reused by another program since it was recorded, so both
                     // name and full path must still match before anything is closed.

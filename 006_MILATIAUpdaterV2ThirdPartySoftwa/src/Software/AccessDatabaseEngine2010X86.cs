@@ -69,8 +69,7 @@ namespace MILATIA.Updater.V2.ThirdPartySoftware.Software
             };
 
             //execute ACEredist file in background mode
-            var pr = Process.Start(process);
-            pr.WaitForExit();
+            RunSetup(process);
             File.Delete(localPath);
         }
 

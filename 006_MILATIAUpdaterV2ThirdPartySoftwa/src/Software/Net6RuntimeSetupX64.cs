@@ -63,7 +63,7 @@ namespace MILATIA.Updater.V2.ThirdPartySoftware.Software
             };
 
             //execute setup file in background mode
-            Process.Start(process).WaitForExit();
+            RunSetup(process);
             File.Delete(localPath);
         }
 

@@ -27,6 +27,15 @@ namespace MILATIA.Updater.V2.Common.Logic.Helpers
                 SetUpdaterRegistryValue(RegistryView.Registry32, registryItem, value);
         }
 
+        /// <summary>
+        /// Writes a value under a key other than the updater's, named with its root, e.g.
+        /// HKEY_CURRENT_USER\Software\Vendor\Product; the key is created when missing.
+        /// </summary>
+        public static void SetRegistryValue(string registryPath, string registryItem, object value)
+        {
+            Registry.SetValue(registryPath, registryItem, value);
+        }
+
         private static void SetUpdaterRegistryValue(RegistryView view, string registryItem, object value)
         {
             // Opened writable, so this needs write access to HKLM; the key is never created, so a

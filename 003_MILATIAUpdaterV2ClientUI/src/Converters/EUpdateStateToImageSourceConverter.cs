@@ -6,8 +6,9 @@ using MILATIA.Updater.V2.Common.DataType.Constants;
 namespace MILATIA.Updater.V2.Client.UI.Converters
 {
     /// <summary>
-    /// Same as EStateToImageSourceConverter, but with no warning icon. Every state except Error and
-    /// Finished, including None, shows the in-progress icon.
+    /// Same as EStateToImageSourceConverter, but with no warning icon. Every state except the failed
+    /// (Error, DownloadFailed) and the finished ones (Finished, Completed), including None, shows the
+    /// in-progress icon.
     /// </summary>
     public class EUpdateStateToImageSourceConverter: IValueConverter
     {
@@ -20,8 +21,10 @@ namespace MILATIA.Updater.V2.Client.UI.Converters
                 switch(state)
                 {
                     case EUpdateState.Error:
+                    case EUpdateState.DownloadFailed:
                         return "/MILATIA.Updater.V2.Client.UI;component/Resources/Images/Error.png";
                     case EUpdateState.Finished:
+                    case EUpdateState.Completed:
                         return "/MILATIA.Updater.V2.Client.UI;component/Resources/Images/Success.png";
                     default:
                         return "/MILATIA.Updater.V2.Client.UI;component/Resources/Images/InProgress.png";

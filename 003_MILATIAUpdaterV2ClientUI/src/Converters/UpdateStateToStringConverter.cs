@@ -20,16 +20,21 @@ namespace MILATIA.Updater.V2.Client.UI.Converters
                 switch (state)
                 {
                     case EUpdateState.Copying:
+                    case EUpdateState.Updating:
                         return "Copying";
                     case EUpdateState.Deleting:
+                    case EUpdateState.CleanUp:
                         return "Deleting old files";
                     case EUpdateState.Downloading:
                         return "Downloading";
                     case EUpdateState.Error:
+                    case EUpdateState.DownloadFailed:
                         return "Finished with error";
                     case EUpdateState.Finished:
+                    case EUpdateState.Completed:
                         return "Finished";
                     case EUpdateState.Installing:
+                    case EUpdateState.InstallingThirdPartySoftware:
                         return "Installing third party components";
                     case EUpdateState.None:
                         return string.Empty;

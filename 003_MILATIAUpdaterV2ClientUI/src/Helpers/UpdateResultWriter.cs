@@ -1,5 +1,6 @@
 using MILATIA.Updater.V2.Access.DataTypes;
 using MILATIA.Updater.V2.Client.UI.ViewModel;
+using MILATIA.Updater.V2.Common.Logic.Helpers;
 using System;
 
 namespace MILATIA.Updater.V2.Client.UI.Helpers

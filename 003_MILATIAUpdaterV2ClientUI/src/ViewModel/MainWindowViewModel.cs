@@ -7,7 +7,6 @@ using MILATIA.Updater.V2.Client.UI.Language;
 using MILATIA.Updater.V2.Common.DataType;
 using MILATIA.Updater.V2.Common.DataType.Constants;
 using MILATIA.Updater.V2.Common.DataType.EventArgs;
-using MILATIA.Updater.V2.Common.DataType.Extensions;
 using MILATIA.Updater.V2.Common.DataType.Interfaces;
 using MILATIA.Updater.V2.Common.DataType.MVVMHelper;
 using System;
@@ -19,7 +18,6 @@ using MILATIA.Updater.V2.Common.Helper.Logging;
 using MILATIA.Updater.V2.Client.UI.WPFControls.WaitControl;
 using System.Windows;
 using System.ComponentModel;
-using MILATIA.Updater.V2.Common.Helper.Commandline;
 using MILATIA.Updater.V2.Client.UI.WPFControls.Progress;
 using MILATIA.Updater.V2.Client.UI.ViewModel.Message;
 using MILATIA.Updater.V2.Client.UI.WPFControls.Details;
@@ -625,9 +623,9 @@ namespace MILATIA.Updater.V2.Client.UI.ViewModel
         UpdateResultWriter.ResetUpdateStatus();
         var result = updaterClientLogic.Update(this.ClientConfig);
 
-        // Any result other than ProcessFinished records an error status, including the disk-space
-        // case below.
-        if (result != EUpdateResult.ProcessFinished)
+        // Any result other than a successful update or none being available records an error
+        // status, including the disk-space case below.
+        if (result != EUpdateResult.Successful && result != EUpdateResult.NoUpdateAvailable)
           UpdateResultWriter.WriteErrorUpdateStatus();
 
         if (result == EUpdateResult.NoFreeSpait)

@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using MILATIA.Updater.V2.Common.Logic.Properties;
 using Microsoft.Win32;
 using StandInServer;
@@ -27,8 +29,22 @@ namespace MILATIA.Updater.V2.Core.Tests
         private readonly Dictionary<string, object> savedValues = new Dictionary<string, object>();
         private readonly bool keyExisted;
 
+        // The updater's test assemblies run side by side and share the registry key: one process at
+        // a time holds the Envs (a lock file with its process id; a dead owner's lock is taken over).
+        private static readonly string LockFile = Path.Combine(Path.GetTempPath(), "milatia-updater-tests.lock");
+        private static FileStream machineLock;
+        private static int lockCount;
+
         public Env(string handedOutUrl = null)
         {
+            lock (LockFile)
+            {
+                if (lockCount++ == 0)
+                {
+                    machineLock = AcquireMachineLock();
+                }
+            }
+
             Directory.CreateDirectory(Path.Combine(Root, "data"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "appdata"));
             Server = Program.Start(FreePort(), Path.Combine(Root, "data"), handedOutUrl);
@@ -126,6 +142,62 @@ namespace MILATIA.Updater.V2.Core.Tests
 
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
             Directory.Delete(Root, true);
+            lock (LockFile)
+            {
+                if (--lockCount == 0)
+                {
+                    machineLock.Dispose();
+                }
+            }
+        }
+
+        private static FileStream AcquireMachineLock()
+        {
+            while (true)
+            {
+                try
+                {
+                    FileStream stream = new FileStream(LockFile, FileMode.CreateNew, FileAccess.Write, FileShare.Read, 16, FileOptions.DeleteOnClose);
+                    byte[] owner = Encoding.ASCII.GetBytes(Process.GetCurrentProcess().Id.ToString());
+                    stream.Write(owner, 0, owner.Length);
+                    stream.Flush();
+                    return stream;
+                }
+                catch (IOException)
+                {
+                    int owner;
+                    if (int.TryParse(ReadLockFile(), out owner) && !IsRunning(owner))
+                    {
+                        File.Delete(LockFile);
+                    }
+
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        private static string ReadLockFile()
+        {
+            try
+            {
+                return File.ReadAllText(LockFile);
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+        }
+
+        private static bool IsRunning(int processId)
+        {
+            try
+            {
+                return !Process.GetProcessById(processId).HasExited;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
     }
 }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using MILATIA.Updater.V2.Access.DataTypes;
+using MILATIA.Updater.V2.Common.DataType;
 using Microsoft.CSharp;
 using Microsoft.Win32;
 
@@ -24,6 +25,18 @@ namespace MILATIA.Updater.V2.Client.Tests
         public static ClientConfig Container(params ClientConfig[] children)
         {
             return new ClientConfig { ContainerConfig = true, ChildClients = children.ToList() };
+        }
+
+        /// <summary>
+        /// Removes the download folders that the client logic made in the temp folder for the tree.
+        /// </summary>
+        public static void DeleteDownloads(DataDownloadInformation information)
+        {
+            Directory.Delete(information.DownloadDataFolderPath, true);
+            foreach (DataDownloadInformation child in information.ChildDataDownloadInformations.Values)
+            {
+                DeleteDownloads(child);
+            }
         }
 
         /// <summary>

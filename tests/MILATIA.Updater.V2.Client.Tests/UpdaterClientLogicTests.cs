@@ -44,6 +44,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal(env.Server.BaseUrl + "data", shell.UpdaterURL);
                 Assert.Equal(EUpdateState.Completed, shell.UpdateState);
                 Assert.Single(Directory.GetFiles(Path.Combine(env.AppData, "MILATIA GmbH", "Updater", "Backup"), "shell_*.zip"));
+                DeleteDownloads(collected);
             }
         }
 
@@ -57,12 +58,18 @@ namespace MILATIA.Updater.V2.Client.Tests
                 env.AddVersion("Shell", serverVersion, configXml, "a.txt", "new");
                 string installPath = env.Folder("shell", "a.txt", "old");
                 UpdaterClientLogic logic = new UpdaterClientLogic();
-                logic.DownloadInformationsCollectedEvent += (sender, e) => { };
+                DataDownloadInformation collected = null;
+                logic.DownloadInformationsCollectedEvent += (sender, e) => collected = e.DataDownloadInformation;
 
                 Assert.Equal(expected, logic.Update(Container(Config("Shell", "1.0.0.0", installPath))));
 
                 Assert.Equal("old", File.ReadAllText(Path.Combine(installPath, "a.txt")));
                 Assert.False(Directory.Exists(Path.Combine(env.AppData, "MILATIA GmbH", "Updater", "Backup")));
+                Assert.Equal(expected == EUpdateResult.NoUpdateAvailable, collected == null);
+                if (collected != null)
+                {
+                    DeleteDownloads(collected);
+                }
             }
         }
 
@@ -74,11 +81,17 @@ namespace MILATIA.Updater.V2.Client.Tests
                 env.AddVersion("Shell", "2.0.0.0", null, "a.txt", "new");
                 string installPath = env.Folder("shell", "a.txt", "old");
                 UpdaterClientLogic logic = new UpdaterClientLogic();
-                logic.DownloadInformationsCollectedEvent += (sender, e) => env.Server.Dispose();
+                DataDownloadInformation collected = null;
+                logic.DownloadInformationsCollectedEvent += (sender, e) =>
+                {
+                    collected = e.DataDownloadInformation;
+                    env.Server.Dispose();
+                };
 
                 Assert.Equal(EUpdateResult.NetworkError, logic.Update(Container(Config("Shell", "1.0.0.0", installPath))));
 
                 Assert.Equal("old", File.ReadAllText(Path.Combine(installPath, "a.txt")));
+                DeleteDownloads(collected);
             }
         }
 
@@ -109,6 +122,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal(EUpdateState.DownloadFailed, collected.ChildDataDownloadInformations["CorruptSecond"].UpdateState);
                 Assert.Equal("old", File.ReadAllText(Path.Combine(first, "a.txt")));
                 Assert.Equal("old", File.ReadAllText(Path.Combine(second, "b.txt")));
+                DeleteDownloads(collected);
             }
         }
 
@@ -131,6 +145,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal("old", File.ReadAllText(Path.Combine(installPath, "a.txt")));
                 Assert.Equal(EUpdateResult.Successful, logic.Update(information));
                 Assert.Equal("new", File.ReadAllText(Path.Combine(installPath, "a.txt")));
+                DeleteDownloads(information);
             }
         }
 

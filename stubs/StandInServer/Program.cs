@@ -34,6 +34,7 @@ namespace StandInServer
         {
             Server server = new Server(port);
             server.Register(new UpdaterRoutes(dataFolder, updaterUrl ?? server.BaseUrl));
+            server.Register(new CatalogRoutes(dataFolder));
             server.Start();
             return server;
         }

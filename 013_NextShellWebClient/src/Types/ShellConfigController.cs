@@ -52,7 +52,7 @@ namespace Next.Shell.WebClient.Types
             // Only a null Data or a null CatalogInfos list throws; an empty list is returned as
             // is.
             if (response.Data?.CatalogInfos == null)
-                throw new CatalogInfoNotFoundException("Function: GetConfigsAsync", ids);
+                throw new CatalogInfoNotFoundException("Function: GetConfigs", ids);
 
             return response.Data.CatalogInfos;
         }

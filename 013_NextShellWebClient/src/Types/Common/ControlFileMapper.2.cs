@@ -6,22 +6,6 @@ using System.Linq;
 using TM.NutShell.Common.ControlFile;
 using TM.NutShell.Common.Extensions;
 using TM.NutShell.Common.Logging;
-using TM.NutShell.Common.Messages;
-using TM.NutShell.Common.Messages.InputMessages;
-using TM.NutShell.Common.Messages.OutputMessages;
-using TM.NutShell.Common.Messages.Types;
-using TM.NutShell.Common.Messages.Types.Address.AddressCategory;
-using TM.NutShell.Common.Messages.Types.Customer;
-using TM.NutShell.Common.Messages.Types.Customer.AddressInformation;
-using TM.NutShell.Common.Messages.Types.Customer.CustomerCategory;
-using TM.NutShell.Common.Messages.Types.Customer.GeneralAddresses;
-using TM.NutShell.Common.Messages.Types.Customer.KindOfUsage;
-using TM.NutShell.Common.Messages.Types.Customer.NotAnimated;
-using TM.NutShell.Common.Messages.Types.Vehicle.RegistrationInformation;
-using TM.NutShell.Common.Messages.Types.Vehicle.RegistrationInformation.Enums;
-using TM.NutShell.Common.Messages.Types.Vehicle.VehicleCategory;
-using UpdateAddressReference = TM.NutShell.Common.Messages.Provider.InputMessages.V2.UpdateAddressReference;
-using AddVehicleReference = TM.NutShell.Common.Messages.Provider.InputMessages.V2.AddVehicleReference;
 
 namespace Next.Shell.WebClient.Types.Common
 {
@@ -57,25 +41,15 @@ namespace Next.Shell.WebClient.Types.Common
                         InitializeVehicle(request);
                         InitializeVehicleType(request);
                         InitializeControlIndicators(request);
-                        // The indicator parameters are always addressed at index 0 after this Add.
-                        // Only the type and the RegistrationNoType parameter are set here; the
-                        // number itself comes from a later SELECT entry.
-                        request.controlIndicators.Add(new ExpandoObject());
-                        request.controlIndicators[0].type = "14";
-                        request.controlIndicators[0].parameters = new List<ExpandoObject> { new ExpandoObject() };
-                        request.controlIndicators[0].parameters[0].id = "RegistrationNoType";
-                        request.controlIndicators[0].parameters[0].value = attribute.Value;
+                        // Only the RegistrationNoType parameter is set here; the number itself
+                        // comes from a SELECT entry.
+                        RegistrationParameter(request, "RegistrationNoType").value = attribute.Value;
                         break;
                     case SELECT:
                         InitializeVehicle(request);
                         InitializeVehicleType(request);
                         InitializeControlIndicators(request);
-                        // This case does not create the indicator or its parameter list. It relies
-                        // on an earlier SELECTBY or KBANR entry having added controlIndicators[0]
-                        // with its first parameter, so the registration number lands at index 1.
-                        request.controlIndicators[0].parameters.Add(new ExpandoObject());
-                        request.controlIndicators[0].parameters[1].id = "RegistrationNo";
-                        request.controlIndicators[0].parameters[1].value = attribute.Value;
+                        RegistrationParameter(request, "RegistrationNo").value = attribute.Value;
                         break;
                     case VIN:
                         InitializeVehicle(request);
@@ -97,21 +71,14 @@ namespace Next.Shell.WebClient.Types.Common
                         InitializeVehicle(request);
                         InitializeVehicleRegistrationInfo(request);
                         request.vehicle.registrationInformation.registrationNo = attribute.Value;
-                        // With the flag on, a full registration lookup indicator of type 14 is
-                        // built in one step. It carries RegistrationNoType "4" and the same number
-                        // stored in registrationInformation.
+                        // With the flag on, the registration lookup indicator of type 14 gets
+                        // RegistrationNoType "4" and the same number stored in
+                        // registrationInformation, so this path does not depend on a SELECT entry.
                         if (isNatCodeSearchEnabled)
                         {
                             InitializeControlIndicators(request);
-                            request.controlIndicators.Add(new ExpandoObject());
-                            request.controlIndicators[0].type = "14";
-                            // Both parameters are created together here, so this path does not
-                            // depend on a following SELECT entry.
-                            request.controlIndicators[0].parameters = new List<ExpandoObject> { new ExpandoObject(), new ExpandoObject() };
-                            request.controlIndicators[0].parameters[0].id = "RegistrationNoType";
-                            request.controlIndicators[0].parameters[0].value = "4";
-                            request.controlIndicators[0].parameters[1].id = "RegistrationNo";
-                            request.controlIndicators[0].parameters[1].value = attribute.Value;
+                            RegistrationParameter(request, "RegistrationNoType").value = "4";
+                            RegistrationParameter(request, "RegistrationNo").value = attribute.Value;
                         }
                         break;
                     case MCODE:
@@ -188,6 +155,31 @@ namespace Next.Shell.WebClient.Types.Common
             }
         }
 
+        /// <summary>
+        /// The parameter with the id of the one registration lookup indicator (type 14) at index
+        /// 0; SELECTBY, SELECT and KBANR in any order fill the same indicator, and a later entry
+        /// overwrites the value of an earlier one.
+        /// </summary>
+        private static dynamic RegistrationParameter(dynamic request, string id)
+        {
+            if (request.controlIndicators.Count == 0)
+            {
+                request.controlIndicators.Add(new ExpandoObject());
+                request.controlIndicators[0].type = "14";
+                request.controlIndicators[0].parameters = new List<ExpandoObject>();
+            }
+
+            foreach (dynamic parameter in request.controlIndicators[0].parameters)
+            {
+                if (parameter.id == id)
+                    return parameter;
+            }
+
+            dynamic added = new ExpandoObject();
+            added.id = id;
+            request.controlIndicators[0].parameters.Add(added);
+            return added;
+        }
 
         /// <summary>
         /// Keys include the square brackets exactly as they appear in the control file, and

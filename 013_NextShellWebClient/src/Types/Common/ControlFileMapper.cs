@@ -6,10 +6,6 @@ using System.IO;
 using TM.NutShell.Common.Configuration;
 using TM.NutShell.Common.ControlFile;
 using TM.NutShell.Common.Logging;
-using TM.NutShell.Common.Property;
-using TM.NutShell.Common.Sec;
-using TM.NutShell.Common.Utilities;
-using TM.NutShell.Common.VehicleIdentification;
 
 namespace Next.Shell.WebClient.Types.Common
 {

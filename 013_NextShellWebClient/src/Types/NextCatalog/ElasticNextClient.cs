@@ -1,23 +1,31 @@
 using Next.Shell.Common.Logging;
-using Next.Shell.Common.Settings.Data;
+using Next.Shell.Common.Settings;
+using Next.Shell.Common.Settings.Models;
 using Next.Shell.WebClient.Exceptions;
 using Next.Shell.WebClient.Interfaces;
+using Next.Shell.WebClient.Types.NextCatalog.ShellConfig;
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using TM.NutShell.Common.Configuration;
 using TM.NutShell.Common.Extensions;
 using TM.NutShell.Common.Logging;
 
 namespace Next.Shell.WebClient.Types.NextCatalog
 {
-    internal sealed class ElasticNextClient : ITracer
+    public sealed class ElasticNextClient : ITracer
     {
         private const string ElasticLog = "next-shell-";
         private readonly IWebClient client;
+        private readonly CatalogInfo catalogInfo;
+        private readonly ISettingsController settingsController;
 
-        public ElasticNextClient(IWebClient webClient)
+        /// <summary>
+        /// Logs of the catalogue, with the user, customer and system of its settings.
+        /// </summary>
+        public ElasticNextClient(CatalogInfo catalogInfo, ISettingsController settingsController, IWebClient webClient)
         {
+            this.catalogInfo = catalogInfo;
+            this.settingsController = settingsController;
             client = webClient ?? throw new ArgumentNullException("webClient can not be null");
             client.SetDefaultRequestHeaders();
         }
@@ -78,12 +86,13 @@ namespace Next.Shell.WebClient.Types.NextCatalog
 
         private void SetCommonProperties(ElasticLog log)
         {
-            log.CustomerNo = SettingsManager.Instance.Settings.CustomerNumber;
+            var settings = (ICatalogSettings)settingsController.Settings.GetSettings(catalogInfo.Id.ToString());
+            log.CustomerNo = settings.CustomerNumber;
             log.ShellVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(4);
-            log.SystemName = NextShellConfig.Factory.Create(true).SystemName;
+            log.SystemName = catalogInfo.SystemDisplayName;
             log.TimeStamp = DateTime.Now;
-            log.Url = SettingsManager.Instance.Settings.NextLoginAddress;
-            log.UserName = SettingsManager.Instance.Settings.NextUserName;
+            log.Url = settings.SelectedSystemUrl;
+            log.UserName = settings.User;
         }
     }
 }

@@ -21,12 +21,12 @@ namespace Next.Shell.WebClient.Types.NextCatalog
   /// Client for the catalogue service: sends JSON bodies, reads JSON replies with their trace id,
   /// and sets language and bearer headers on a shared HttpClient.
   /// </summary>
-  internal sealed class NextClient : ClientBase
+  public sealed class NextClient : ClientBase
   {
     private HttpClient httpClient;
     private Uri address;
 
-    public NextClient(string host, string subResourceUri, IWebProxy webProxy, bool isInfiniteTimeoutEnabled)
+    public NextClient(string host, string subResourceUri, IWebProxy webProxy, bool isInfiniteTimeoutEnabled = false)
     {
       // A relative sub path resolves against the host; without a trailing slash on the host, its
       // last segment is replaced.
@@ -182,16 +182,22 @@ namespace Next.Shell.WebClient.Types.NextCatalog
     public override void SetDefaultRequestHeaders(dynamic head)
     {
       // The language header is always refreshed, so a null head still updates Accept-Language
-      // while keeping any earlier Authorization.
+      // while keeping any earlier Authorization. A head's language (the catalogue's) replaces
+      // the shell's.
       this.SetDefaultRequestHeaders();
       if (head == null) return;
+      this.SetAcceptLanguage((string)head.Language);
       this.httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue((string)head.Schema, (string)head.Token);
 
     }
     public override void SetDefaultRequestHeaders()
     {
       var languageId = Shell.Common.Settings.Data.SettingsManager.Instance.Settings.LanguageId;
-      var mappedLanguage = Shell.Common.Translations.LanguageManager.Instance.GetLanguageMapping(languageId);
+      this.SetAcceptLanguage(Shell.Common.Translations.LanguageManager.Instance.GetLanguageMapping(languageId));
+    }
+
+    private void SetAcceptLanguage(string mappedLanguage)
+    {
       // With no mapping, the previous Accept-Language values stay in place.
       if (string.IsNullOrWhiteSpace(mappedLanguage) == true) return;
 

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
-using Next.Shell.Common.CefBrowser.JSObjects;
-using Next.Shell.Common.Elastic;
-using Next.Shell.Common.Settings.Data;
+using Next.Shell.Common.CefJsObjects;
+using Next.Shell.Common.Settings;
+using Next.Shell.Common.Settings.Models;
 using Next.Shell.Common.Translations;
 using Next.Shell.WebClient.Exceptions;
 using Next.Shell.WebClient.Interfaces;
@@ -24,7 +24,7 @@ using TM.NutShell.Common.Extensions;
 
 namespace Next.Shell.WebClient.Types.NextCatalog
 {
-    internal sealed class NextController : Common.Controller, ICloseOrder, ILogController
+    public sealed class NextController : Common.Controller, INextController, ICloseOrder, ILogController
     {
         private const string AuthorityV1 = "/data/TM.Next.Authority/api/shell/login/v1/";
         private const string DmsV1 = "/data/TM.Next.Dms/api/portal/service/v1/Gsi/";
@@ -59,7 +59,15 @@ namespace Next.Shell.WebClient.Types.NextCatalog
         private IWebClient logClient;
         private RequestHead requestHead;
         private IEnumerable<ItemErpInformationDto> itemErpInformations;
-        private bool useInfiniteTimeout;
+        private readonly ISettingsController settingsController;
+
+        /// <summary>
+        /// The host, the login and DMS clients, the authority and the language of the catalogue.
+        /// </summary>
+        public NextControllerParameters Parameters
+        {
+            get;
+        }
 
         public string NextVersion
         {
@@ -73,26 +81,26 @@ namespace Next.Shell.WebClient.Types.NextCatalog
             private set;
         }
 
-        public NextController(string host, bool useInfiniteTimeout)
+        public NextController(NextControllerParameters parameters, SecurityProtocolType securityProtocol, ISettingsController settingsController)
         {
-            hostAddress = host;
-            this.useInfiniteTimeout = useInfiniteTimeout;
+            Parameters = parameters;
+            hostAddress = parameters.Host;
+            this.settingsController = settingsController;
 
-            var proxy = SettingsManager.Instance.Settings.ProxySettings.MILATIAWebProxy.GetProxy(host);
+            authClient = parameters.LoginClient;
+            dmsClient = parameters.DmsClient;
+            logClient = parameters.LogClient;
 
-            authClient = new NextClient(host, AuthorityV1, proxy, useInfiniteTimeout);
-            dmsClient = new NextClient(host, DmsV1, proxy, useInfiniteTimeout);
-
-            // This sets TLS 1.2 process-wide through ServicePointManager, so it affects every HTTP
-            // connection in the application, not just this controller's.
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-
-            ElasticLogFactory.Instance.Register(host, useInfiniteTimeout);
+            // This sets the protocol process-wide through ServicePointManager, so it affects every
+            // HTTP connection in the application, not just this controller's.
+            ServicePointManager.SecurityProtocol = securityProtocol;
         }
 
         public async Task LogShellMetaData(NextTMJSShellMeta tMJSShellMeta)
         {
-            await logClient.PostAsync("shell", tMJSShellMeta);
+            // Before login there is no log client, and nothing is sent.
+            if (logClient != null)
+                await logClient.PostAsync("shell", tMJSShellMeta);
         }
 
         [DebuggerStepThrough]
@@ -109,8 +117,9 @@ namespace Next.Shell.WebClient.Types.NextCatalog
         protected override async Task InitRequestHeadAsync(string user,
             string pass, string customerNo, int? traderId, string externalSessionId = null)
         {
-            // method is overwritten, because we need to add the token to the dms clients
-            var authority = this.GetAuthority(user, pass, customerNo, traderId, externalSessionId);
+            // method is overwritten, because we need to add the token to the dms clients. The
+            // authority of the parameters goes first; without one it is chosen by catalogue.
+            var authority = Parameters.Authority ?? this.GetAuthority(user, pass, customerNo, traderId, externalSessionId);
             // Both the token and the customer data come from the auth response. A null Data makes
             // the property reads below throw before requestHead is assigned.
             var response = await authClient.PostAsync<GetAuthTokenResponse>(authority.GetAuthTokenMethod, authority.Request);
@@ -119,7 +128,7 @@ namespace Next.Shell.WebClient.Types.NextCatalog
 
             requestHead = new RequestHead
             {
-                Language = LanguageManager.Instance.GetLanguageMapping(LanguageManager.Instance.CurrentLanguageId),
+                Language = LanguageManager.Instance.GetLanguageMapping(Parameters.CurrentLanguageId),
                 Schema = response.Data.Schema,
                 Token = response.Data.Token
             };
@@ -127,10 +136,9 @@ namespace Next.Shell.WebClient.Types.NextCatalog
             CustomerNo = response.Data.CustomerNo;
             NextVersion = response.Data.NextVersion;
 
-            // The log client is only created after login, so LogShellMetaData and
-            // SetAcceptLanguage fail on a null reference if they are called before
-            // InitRequestHeadAsync.
-            logClient = new NextClient(hostAddress, Logging, SettingsManager.Instance.Settings.ProxySettings.MILATIAWebProxy.GetProxy(hostAddress), useInfiniteTimeout);
+            // Without a log client of the parameters, one is created at login; before it,
+            // LogShellMetaData sends nothing and SetAcceptLanguage leaves it out.
+            logClient = Parameters.LogClient ?? new NextClient(hostAddress, Logging, GetProxy());
 
             // Every client receives the same head, so the token and schema from this login go on
             // all later requests until the next login replaces them.
@@ -144,8 +152,7 @@ namespace Next.Shell.WebClient.Types.NextCatalog
             // it, CloseExportedOrder does nothing.
             if ((config.CatalogId == 27) && (NextVersion == "Velsavio"))
             {
-                var proxy = SettingsManager.Instance.Settings.ProxySettings.MILATIAWebProxy.GetProxy(hostAddress);
-                basketClient = new NextClient(hostAddress, BasketV1, proxy, useInfiniteTimeout);
+                basketClient = new NextClient(hostAddress, BasketV1, GetProxy());
                 basketClient.SetDefaultRequestHeaders(requestHead);
             }
         }
@@ -182,7 +189,24 @@ namespace Next.Shell.WebClient.Types.NextCatalog
         {
             authClient.SetDefaultRequestHeaders();
             dmsClient.SetDefaultRequestHeaders();
-            logClient.SetDefaultRequestHeaders();
+            logClient?.SetDefaultRequestHeaders();
+        }
+
+        /// <summary>
+        /// The catalogue's language goes on the following requests; before login it is the
+        /// language the login takes.
+        /// </summary>
+        public override void SetAcceptLanguage(short languageId)
+        {
+            Parameters.CurrentLanguageId = languageId;
+            if (requestHead == null)
+                return;
+
+            requestHead.Language = LanguageManager.Instance.GetLanguageMapping(languageId);
+            authClient.SetDefaultRequestHeaders(requestHead);
+            dmsClient.SetDefaultRequestHeaders(requestHead);
+            logClient.SetDefaultRequestHeaders(requestHead);
+            basketClient?.SetDefaultRequestHeaders(requestHead);
         }
 
         public override async Task<string> LoginAsync(string user,
@@ -193,9 +217,9 @@ namespace Next.Shell.WebClient.Types.NextCatalog
             this.IfNotAuthorizedThrow();
 
             var builder = new UriBuilder(hostAddress);
-            // The token and current language id go straight into the query string of the portal
-            // URL that is returned.
-            return $"{hostAddress}?token={requestHead.Token}&loginType=1&lang={LanguageManager.Instance.CurrentLanguageId}";
+            // The token and the catalogue's language id go straight into the query string of the
+            // portal URL that is returned.
+            return $"{hostAddress}?token={requestHead.Token}&loginType=1&lang={Parameters.CurrentLanguageId}";
         }
 
         public override async Task<string> OpenControlFileAsync(TM.NutShell.Common.ControlFile.ControlFile controlfile)
@@ -211,7 +235,7 @@ namespace Next.Shell.WebClient.Types.NextCatalog
                 string portalUrl = string.Empty;
                 // If the mapper rejects the commands, no request is sent and the empty URL falls
                 // through to the exception below.
-                if (mapper.ProcessCommands(ref request, controlfile, SettingsManager.Instance.Settings.IsNatCodeSearchEnabled))
+                if (mapper.ProcessCommands(ref request, controlfile, settingsController.Settings.GetSettings<GeneralSettings>().IsNatCodeSearchEnabled))
                 {
 
                     // A TcdBest3/Aw3 load goes to the TcdBest import endpoint. Every other control
@@ -244,10 +268,10 @@ namespace Next.Shell.WebClient.Types.NextCatalog
                 }).ContinueWith(t =>
                 {
                    // For any encoding other than UTF-8, the XML is parsed and rewritten under a
-                   // new declaration so the file header matches the non-UTF-8 bytes. A null
-                   // payload reaches XDocument.Parse on this path and throws there.
+                   // new declaration naming that encoding, so the file header matches its bytes. A
+                   // null payload reaches XDocument.Parse on this path and throws there.
                    if (encoding != Encoding.UTF8)
-                       string.Format("<?xml version=\"1.0\" encoding=\"ANSI\"?> {0} {1}", Environment.NewLine, XDocument.Parse(t.Result?.TcdBest3Aw3Xml))
+                       string.Format("<?xml version=\"1.0\" encoding=\"{2}\"?> {0} {1}", Environment.NewLine, XDocument.Parse(t.Result?.TcdBest3Aw3Xml), encoding.WebName)
                            .WriteToDisk(Path.Combine(exportPath, TcdBest3Aw3XmlFileName), encoding);
                    else
                        t.Result?.TcdBest3Aw3Xml?.WriteToDisk(Path.Combine(exportPath, TcdBest3Aw3XmlFileName), encoding);
@@ -329,9 +353,14 @@ namespace Next.Shell.WebClient.Types.NextCatalog
             if (config.CatalogId == 6)
                 return new CalteVexAuth(user, pass, customerNo);
             if (config.CatalogId == 196)
-                return new AlrilixAuth(user, pass, customerNo, config.AuthId, externalSessionId);
+                return new AlrilixAuth(user, pass, customerNo, config.AuthId, Parameters.CurrentLanguageId, externalSessionId);
             else
-                return new SolmevikAuth(user, pass, customerNo, config.AuthId, traderId, externalSessionId);
+                return new SolmevikAuth(user, pass, customerNo, config.AuthId, Parameters.CurrentLanguageId, traderId, externalSessionId);
+        }
+
+        private IWebProxy GetProxy()
+        {
+            return settingsController.Settings.GetSettings<GeneralSettings>().Proxy.MILATIAWebProxy.GetProxy(hostAddress);
         }
 
         public async Task CloseExportedOrder(string worktaskId)

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MILATIA.Serialization;
 using Next.Shell.Common.Settings.Data;
-using Next.Shell.WebClient.ArticleExtension;
 using Next.Shell.WebClient.BasketWebService;
 using TM.NutShell.Common.Configuration;
 using TM.NutShell.Common.Extensions;

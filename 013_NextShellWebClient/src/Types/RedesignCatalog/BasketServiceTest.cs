@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Next.Shell.WebClient.ArticleExtension;
 using Next.Shell.WebClient.BasketWebService;
 
 namespace Next.Shell.WebClient.Types.RedesignCatalog

@@ -17,7 +17,6 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
     using Exceptions;
     using TM.NutShell.Common.ControlFile;
     using TM.NutShell.Common.Extensions;
-    using TM.NutShell.Common.Logger;
     using TM.Protect.ProtectAPI;
     using InvalidControlFileException = Exceptions.InvalidControlFileException;
     public class RedesignContoller : Controller, IExportBasketEvents
@@ -272,12 +271,12 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
         {
             // CatalogId must be numeric or int.Parse throws.
             int catalogId = int.Parse(this.parameters.Config.CatalogId);
-            // The SID is the catalogue id and language id each padded to three digits, e.g.
-            // catalogue 7 and language 1 give "007001".
+            // The SID is the catalogue id and the catalogue's language id each padded to three
+            // digits, e.g. catalogue 7 and language 1 give "007001".
             return await Task.Run(() => this.parameters.RedesignHostUrl
                                         + "/loginh.aspx?SID="
                                         + catalogId.ToString("D3")
-                                        + LanguageManager.Instance.CurrentLanguageId.ToString("D3")
+                                        + this.parameters.CurrentLanguageId.ToString("D3")
                                         + "&user="
                                         + EscapeQueryValue(user)
                                         + "&PW="

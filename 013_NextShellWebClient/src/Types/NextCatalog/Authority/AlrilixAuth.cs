@@ -11,7 +11,7 @@ namespace Next.Shell.WebClient.Types.NextCatalog.Authority
     private static readonly int alrilixTraderId = 271;
 
 
-    public AlrilixAuth(string user, string pass, string customerNo, string authId, string externalSessionId = null) : base(user, pass, customerNo, authId, alrilixTraderId, externalSessionId) { }
+    public AlrilixAuth(string user, string pass, string customerNo, string authId, short languageId, string externalSessionId = null) : base(user, pass, customerNo, authId, languageId, alrilixTraderId, externalSessionId) { }
 
   }
 }

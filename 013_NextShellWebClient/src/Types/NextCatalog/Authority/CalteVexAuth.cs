@@ -5,7 +5,7 @@ using TM.Protect.ProtectAPI;
 
 namespace Next.Shell.WebClient.Types.NextCatalog.Authority
 {
-    internal class CalteVexAuth : IAuthority
+    public class CalteVexAuth : IAuthority
     {
         private readonly IRequest request;
 

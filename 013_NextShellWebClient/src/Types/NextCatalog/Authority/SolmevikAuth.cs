@@ -1,11 +1,10 @@
-using Next.Shell.Common.Translations;
 using Next.Shell.WebClient.Interfaces;
 using System.Security.Cryptography;
 using TM.Protect.ProtectAPI;
 
 namespace Next.Shell.WebClient.Types.NextCatalog.Authority
 {
-    internal class SolmevikAuth : IAuthority
+    public class SolmevikAuth : IAuthority
     {
         private readonly IRequest request;
 
@@ -16,13 +15,14 @@ namespace Next.Shell.WebClient.Types.NextCatalog.Authority
         IRequest IAuthority.Request => this.request;
 
         /// <summary>
-        /// TraderId defaults to zero, not null; pass null explicitly to leave it unset.
+        /// The login takes the catalogue's language. TraderId defaults to zero, not null; pass null
+        /// explicitly to leave it unset.
         /// </summary>
-        public SolmevikAuth(string user, string pass, string customerNo, string authId, int? traderId = 0, string externalSessionId = null)
+        public SolmevikAuth(string user, string pass, string customerNo, string authId, short languageId, int? traderId = 0, string externalSessionId = null)
         {
             this.request = new GetAuthTokenRequest
             {
-                LanguageId = LanguageManager.Instance.CurrentLanguageId,
+                LanguageId = languageId,
                 Password = ProtectionService.DecryptInMemoryData(pass, null, DataProtectionScope.CurrentUser),
                 Username = user,
                 AuthId = authId,

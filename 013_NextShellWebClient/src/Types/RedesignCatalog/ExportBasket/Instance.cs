@@ -9,6 +9,12 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog.ExportBasket
     [Serializable, XmlRoot("Instance")]
     public class Instance
     {
+        /// <summary>
+        /// Set where the instances are grouped by vehicle; otherwise null and not written.
+        /// </summary>
+        [XmlElement(DataType = "integer")]
+        public string Id { get; set; }
+        public VehicleInformation VehicleInformation { get; set; }
         public MainWorkCollection MainWorks { get; set; }
         public PartsCollection Parts { get; set; }
 

@@ -117,5 +117,10 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog.ExportBasket
         public IncludedWorkCollection IncludedWork { get; set; }
     }
 
-    public class MainWorkCollection : System.Collections.Generic.List<MainWork> { }
+    public class MainWorkCollection : System.Collections.Generic.List<MainWork>
+    {
+        public MainWorkCollection() { }
+
+        public MainWorkCollection(System.Collections.Generic.IEnumerable<MainWork> mainWorks) : base(mainWorks) { }
+    }
 }

@@ -281,7 +281,12 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog.ExportBasket
     /// Concrete list type so an instance's parts serialize as a collection.
     /// </summary>
     [Serializable]
-    public class PartsCollection : System.Collections.Generic.List<Part> { }
+    public class PartsCollection : System.Collections.Generic.List<Part>
+    {
+        public PartsCollection() { }
+
+        public PartsCollection(System.Collections.Generic.IEnumerable<Part> parts) : base(parts) { }
+    }
 
     [Serializable]
     public class ProductGroup

@@ -1,9 +1,15 @@
 using System;
 using System.CodeDom.Compiler;
+using System.Configuration;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Next.Shell.Common.Settings;
 using Next.Shell.Common.Settings.Models;
 using Next.Shell.WebClient.Types.NextCatalog;
@@ -28,8 +34,13 @@ namespace Next.Shell.WebClient.Tests
         public static readonly Guid NextId = new Guid("11111111-1111-1111-1111-111111111111");
         public static readonly Guid RedesignId = new Guid("22222222-2222-2222-2222-222222222222");
 
+        // Under Mono, the first SOAP client switches the process to the web configuration system,
+        // whose appSettings are empty; a test's end puts back the one it began with.
+        private static readonly FieldInfo ConfigSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+
         public readonly string Root = Path.Combine(Path.GetTempPath(), "webclient-tests-" + Guid.NewGuid().ToString("N"));
         public readonly Server Server;
+        private readonly object configSystem = ConfigSystem?.GetValue(null);
 
         static TestEnv()
         {
@@ -76,6 +87,18 @@ namespace Next.Shell.WebClient.Tests
             return string.Format(File.ReadAllText(Path.Combine(Root, "data", "catalog", name)), catalogId, Host);
         }
 
+        /// <summary>
+        /// What the server shows at the address (the portal: user, voucher and its language).
+        /// </summary>
+        public static async Task<JObject> GetJson(string address)
+        {
+            using (var client = new HttpClient())
+            {
+                var reader = new JsonTextReader(new StringReader(await client.GetStringAsync(address))) { DateParseHandling = DateParseHandling.None };
+                return JObject.Load(reader);
+            }
+        }
+
         public static string Protect(string password)
         {
             return ProtectionService.EncryptInMemoryData(password, null, DataProtectionScope.CurrentUser);
@@ -96,7 +119,7 @@ namespace Next.Shell.WebClient.Tests
         /// A Next controller of the catalogue Next as the shell makes it (authority null: chosen
         /// by the controller).
         /// </summary>
-        public NextController Next(Interfaces.IAuthority authority = null, short languageId = 4)
+        public NextController Next(Interfaces.IAuthority authority = null, short languageId = 1)
         {
             return new NextController(new NextControllerParameters
             {
@@ -131,6 +154,7 @@ namespace Next.Shell.WebClient.Tests
         public void Dispose()
         {
             Server.Dispose();
+            ConfigSystem?.SetValue(null, configSystem);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
             Directory.Delete(Root, true);
         }

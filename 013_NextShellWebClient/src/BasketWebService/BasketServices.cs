@@ -387,6 +387,18 @@ namespace Next.Shell.WebClient.BasketWebService {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="MILATIA.Web.Services.V31")]
     public enum EErpAvailabilityStatus {
+        
+        /// <remarks/>
+        Unknown,
+        
+        /// <remarks/>
+        Available,
+        
+        /// <remarks/>
+        PartlyAvailable,
+        
+        /// <remarks/>
+        NotAvailable,
     }
     
     /// <remarks/>

@@ -1093,6 +1093,18 @@ namespace Next.Shell.WebClient.BasketWebServiceIntegration {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="MILATIA.Web.Services.V31")]
     public enum EErpAvailabilityStatus {
+        
+        /// <remarks/>
+        Unknown,
+        
+        /// <remarks/>
+        Available,
+        
+        /// <remarks/>
+        PartlyAvailable,
+        
+        /// <remarks/>
+        NotAvailable,
     }
     
     /// <remarks/>

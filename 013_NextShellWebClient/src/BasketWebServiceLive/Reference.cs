@@ -1881,5 +1881,17 @@ namespace Next.Shell.WebClient.BasketWebServiceLive {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="MILATIA.Web.Services.V31")]
     public enum EErpAvailabilityStatus {
+        
+        /// <remarks/>
+        Unknown,
+        
+        /// <remarks/>
+        Available,
+        
+        /// <remarks/>
+        PartlyAvailable,
+        
+        /// <remarks/>
+        NotAvailable,
     }
 }

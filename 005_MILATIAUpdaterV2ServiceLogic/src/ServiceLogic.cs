@@ -146,6 +146,13 @@ namespace MILATIA.Updater.V2.Service.Logic
                     }
                 }
 
+                // No updater client is registered (InstallPath or ClientVersion missing).
+                if (clientConfig == null)
+                {
+                    result = EUpdateResult.NoUpdate;
+                    return result;
+                }
+
                 serverVersion = commonLogic.WebServiceController.GetCurrentVersion(clientConfig.ApplicationID);
                 // Throws on a version string that Version cannot parse; that exception is not a
                 // WebServiceException, so it propagates to the caller.
@@ -188,9 +195,9 @@ namespace MILATIA.Updater.V2.Service.Logic
                         FilesToDownload = fileNamesToDownload,
                         Level = 1,
                         UpdaterURL = urlData,
+                        DownloadDataFolderPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName,
                     };                    
 
-                    commonLogic.UpdaterCommonController.DownloadFiles(dataDownloadInformation);
                     // Check Disc Space
                     if (!CheckRequiredDiscSpace(dataDownloadInformation))
                     {
@@ -200,6 +207,8 @@ namespace MILATIA.Updater.V2.Service.Logic
                         // from above in place.
                         return result;
                     }
+
+                    commonLogic.UpdaterCommonController.DownloadFiles(dataDownloadInformation);
 
                     foreach (ProgressDetail progress in dataDownloadInformation.Details)
                     {
@@ -309,8 +318,7 @@ namespace MILATIA.Updater.V2.Service.Logic
         /// </summary>
         private ClientConfig GenerateUpdaterClientConfig()
         {
-            // Emergency config: returns null when the ID, InstallPath or ClientVersion is blank,
-            // and callers then dereference it.
+            // Emergency config: returns null when the ID, InstallPath or ClientVersion is blank.
             string updaterClientGuid = EParameter.ClientApplicationID;
             string installPath = Convert.ToString(GetRegistryValue("InstallPath", string.Empty));
             string clientVersion = Convert.ToString(GetRegistryValue("ClientVersion", string.Empty));

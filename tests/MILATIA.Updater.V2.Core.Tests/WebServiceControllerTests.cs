@@ -10,7 +10,6 @@ using MILATIA.Updater.V2.Common.DataType.Web.WebMethodCall;
 using MILATIA.Updater.V2.Common.Logic;
 using MILATIA.Updater.V2.Common.Logic.Constants;
 using MILATIA.Updater.V2.Common.Logic.Controller;
-using MILATIA.Updater.V2.Common.Logic.Properties;
 using WebServiceCommon.Exceptions;
 using Xunit;
 
@@ -70,6 +69,7 @@ namespace MILATIA.Updater.V2.Core.Tests
             using (Env env = new Env())
             {
                 env.AddVersion("Shell", "1.0.0.0", null);
+                env.SetRegistry("URL", env.Server.BaseUrl.Replace("http:", "https:"));
                 WebServiceController controller = new CommonLogic().WebServiceController;
                 Assert.StartsWith("https://", controller.GetActiveDataURL());
 
@@ -99,7 +99,7 @@ namespace MILATIA.Updater.V2.Core.Tests
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                 }, null);
-                Settings.Default["UnsecureServiceURL"] = "http://127.0.0.1:" + port + "/Service.svc";
+                env.SetRegistry("URL", "http://127.0.0.1:" + port + "/");
 
                 WebServiceException error = Assert.Throws<WebServiceException>(() => new CommonLogic().WebServiceController.GetCurrentVersion("Shell"));
 

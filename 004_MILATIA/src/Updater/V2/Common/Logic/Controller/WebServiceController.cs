@@ -4,6 +4,7 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
     using MILATIA.Updater.V2.Common.DataType;
     using MILATIA.Updater.V2.Common.DataType.Web;
     using MILATIA.Updater.V2.Common.DataType.Web.WebMethodCall;
+    using MILATIA.Updater.V2.Common.Logic.Helpers;
     using MILATIA.Updater.V2.Common.Logic.Properties;
     using MILATIA.Net;
     using MILATIA.UpdaterV2.WebService;
@@ -165,7 +166,12 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
 
         public void InitWebAccess()
         {
-            this.updaterV2WebService = new ServiceClient(ServiceClient.EndpointConfiguration.secureHttpBinding);
+            // The updater URL under the updater's key (the server names it, CheckServiceURL stores
+            // it) is the base of the web service; without one the settings' address is used.
+            string url = Convert.ToString(RegistryHelper.GetRegistryValue("URL", string.Empty));
+            this.updaterV2WebService = string.IsNullOrWhiteSpace(url)
+                ? new ServiceClient(ServiceClient.EndpointConfiguration.secureHttpBinding)
+                : new ServiceClient(url.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? ServiceClient.EndpointConfiguration.secureHttpBinding : ServiceClient.EndpointConfiguration.unsecureHttpBinding, url.TrimEnd('/') + "/Service.svc");
 
             this.webMethodsAsyncDelegates = new Dictionary<string, WebMethodCompletedDelegate>();
         }

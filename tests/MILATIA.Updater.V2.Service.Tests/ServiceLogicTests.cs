@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading;
 using MILATIA.Updater.V2.Access.DataTypes;
 using MILATIA.Updater.V2.Common.DataType.Constants;
@@ -59,7 +61,7 @@ namespace MILATIA.Updater.V2.Service.Tests
                     "a.txt", "new", Path.Combine("bin", "b.dll"), "b");
                 ServiceLogic logic = new ServiceLogic();
 
-                Assert.Equal(EUpdateResult.Success, logic.UpdateClient(true));
+                Assert.Equal(EUpdateResult.Success, UpdateClient(logic));
 
                 Assert.Equal("new", File.ReadAllText(Path.Combine(installPath, "a.txt")));
                 Assert.Equal("b", File.ReadAllText(Path.Combine(installPath, "bin", "b.dll")));
@@ -107,7 +109,7 @@ namespace MILATIA.Updater.V2.Service.Tests
                 env.SetRegistry("ClientVersion", "2.0.0.0");
                 env.AddVersion(ClientID, "2.5.0.0", "<ApplicationVersionConfig><PackageSize>9000000000000000000</PackageSize></ApplicationVersionConfig>", "a.txt", "new");
 
-                Assert.Equal(EUpdateResult.NotEnoughDiscSpace, new ServiceLogic().UpdateClient(true));
+                Assert.Equal(EUpdateResult.NotEnoughDiscSpace, UpdateClient(new ServiceLogic()));
                 Assert.Equal(0, dataRequests.Count);
             }
         }
@@ -125,7 +127,7 @@ namespace MILATIA.Updater.V2.Service.Tests
                     "a.txt", "new");
                 ServiceLogic logic = new ServiceLogic();
 
-                Assert.Throws<ArgumentNullException>(() => logic.UpdateClient(true));
+                Assert.Throws<ArgumentNullException>(() => UpdateClient(logic));
 
                 Assert.Equal("old", File.ReadAllText(Path.Combine(installPath, "a.txt")));
                 Assert.Equal("2.0.0.0", logic.GetRegistryValue("ClientVersion", null));
@@ -182,6 +184,25 @@ namespace MILATIA.Updater.V2.Service.Tests
                 Assert.True(Guid.TryParse(id, out Guid guid));
                 Assert.Equal(id, Registry.LocalMachine.OpenSubKey(Env.KeyPath).GetValue("ID"));
                 Assert.Equal(id, new ServiceLogic().GetPCIdentifier());
+            }
+        }
+
+        /// <summary>
+        /// UpdateClient(true), then the download folder it leaves in the temp folder is removed.
+        /// </summary>
+        private static EUpdateResult UpdateClient(ServiceLogic logic)
+        {
+            string[] before = Directory.GetDirectories(Path.GetTempPath());
+            try
+            {
+                return logic.UpdateClient(true);
+            }
+            finally
+            {
+                foreach (string folder in Directory.GetDirectories(Path.GetTempPath()).Except(before).Where(x => Regex.IsMatch(Path.GetFileName(x), "^[0-9a-f]{32}$")))
+                {
+                    Directory.Delete(folder, true);
+                }
             }
         }
 

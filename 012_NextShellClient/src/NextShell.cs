@@ -12,12 +12,15 @@ using Next.Shell.Common.CommandLine;
 using TM.NutShell.Common.Configuration;
 using TM.NutShell.Common.ControlFile;
 using TM.NutShell.Common.CefBrowser.Events;
+using Next.Shell.Client.Startup;
 using Next.Shell.Common;
+using Next.Shell.Common.Constants;
 using Next.Shell.Common.Enums;
 using Next.Shell.Common.Exceptions;
 using Next.Shell.Common.Extensions;
 using Next.Shell.Common.Registry;
 using Next.Shell.Common.Settings.Data;
+using Next.Shell.Common.Settings.Models;
 using Next.Shell.Common.Translations;
 using Next.Shell.View;
 using Next.Shell.View.ChromiumBrowserUserControls;
@@ -25,12 +28,15 @@ using Next.Shell.View.ChromiumBrowserUserControls.CefJSObjects;
 using Next.Shell.View.Settings;
 using Next.Shell.View.Settings.UserControls;
 using Next.Shell.ViewModel;
+using Next.Shell.ViewModel.Parameters;
+using Next.Shell.ViewModel.Startup;
 using Next.Shell.ViewModel.Update;
 using Next.Shell.WebClient;
 using Next.Shell.WebClient.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Configuration;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -47,7 +53,9 @@ using TM.NutShell.Common;
 using TM.NutShell.Common.Com;
 using TM.NutShell.Common.Constants;
 using TM.NutShell.Common.Events;
+using TM.NutShell.Common.Core.Models.FolderPicker;
 using TM.NutShell.Common.Extensions;
+using TM.NutShell.Common.HelperTypes;
 using TM.NutShell.Common.Interfaces;
 using TM.NutShell.Common.Logging;
 
@@ -67,31 +75,29 @@ namespace Next.Shell.Client
         public EWindowButtonOption WindowButtonOptions { get; private set; }
         public IUnhandledExceptionHandler UnhandledExceptionHandler { get; private set; }
 
-        private NextBrowserUserControl nextBrowser;
-        private NextTMJSEvents jsEvents;
-        private NextTMJSShellMeta tmJsMetaData;
-        private MainWindowViewModel mainDataContext;
+        private MainWindowDataContext mainDataContext;
         private NextShellArguments shellArguments;
+        private AppConfigurator configurator;
 
         [ImportMany(typeof(IShellPlugin))]
         private List<IShellPlugin> nextShellContent;
 
-        public Task<bool> Initialize(INutShell shell)
+        public async Task<bool> Initialize(INutShell shell)
         {
             var shellCommandLineParser = new NextShellCommandLineParser(Environment.GetCommandLineArgs());
             shellArguments = shellCommandLineParser.Parse();
 
-            var isFirstInstance = shell.IsFirstInstance(NextShellConfig.Factory.Create().UpdaterId);
+            var isFirstInstance = shell.IsFirstInstance(NextShellConfig.Factory.Create()?.UpdaterId);
 
             if (((shellArguments.IsTerminalEnabled2 && (Process.GetCurrentProcess().IsNotCurrentUser() && isFirstInstance)) || !shellArguments.IsTerminalEnabled) && !isFirstInstance)
-                return Task.FromResult(false);
-
-            AppDomain.CurrentDomain.AssemblyResolve += CefSharpAssemblyEventHandler;
+                return false;
 
             UnhandledExceptionHandler = new UnhandledExceptionHandler();
 
             var viewService = this.RegisterViews();
-            viewService.OpenDialog(new SplashWindowViewModel());
+            // The splash is modal: it opens once this start awaits, and the start closes it.
+            var splash = new SplashWindowDataContext();
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => viewService.OpenDialog(splash)));
 
             Application.Current.MainWindow = new Window
             {
@@ -102,25 +108,47 @@ namespace Next.Shell.Client
             shell.ApplicationManager.UnregisterOnRestart += shell.UnregisterOnRestart;
 
             shell.ResourceProvider = new Resources.NextShellResourceProvider();
-            MainWindowViewModel.ApplicationManager = shell.ApplicationManager;
 
-            SettingsManager.LoadSettingsFailed += OnLoadSettingsFailed;
-            NextShellSettings.Instance.PluginId = SettingsManager.Instance.Settings.NextShellPluginId;
+            // Catalogues, settings, registry, loggers, language, update or news, login and the
+            // browser engine: the configurator does them.
+            configurator = new AppConfigurator();
+            var isConfigured = await configurator.ConfigureAsync(splash);
+            viewService.CloseWindow(splash);
 
-            var isTerminalServerModeEnabled = shellArguments.IsTerminalEnabled || shellArguments.IsTerminalEnabled2;
+            if (!isConfigured)
+                return false;
 
-            CreateLoggers(isTerminalServerModeEnabled);
-            CreateControlFileRegistryHook(isTerminalServerModeEnabled);
+            LogServiceProvider.Instance.Register(ELogService.DefaultLog, configurator.NextShellLogger);
 
-            this.SetNextShellLanguage();
-
-            if (SettingsManager.Instance.Settings.IsClearCacheEnabled)
+            foreach (var catalogSystem in configurator.Cache.Values)
             {
-                CefSharpConstants.CachePath.SafeDeleteDir();
-                CefSharpConstants.GPUCache.SafeDeleteDir();
+                catalogSystem.ExportShoppingBasket += OnExportShoppingBasket;
+                catalogSystem.BeforeExportBasket += OnBeforeExportBasket;
+                catalogSystem.AfterExportBasket += OnAfterExportBasket;
+                catalogSystem.DownloadAndExecute += OnBrowserDownloadAndExecute;
+                catalogSystem.LanguageChanged += OnLanguageChanged;
+                catalogSystem.ServiceEvents.PartsLink24Redirected += OnPartsLink24Redirect;
             }
 
-            NextShellSettings.Instance.Content = new NextShellGeneralSettingsUserControl();
+            this.mainDataContext = new MainWindowDataContext(new MainSystemParameters
+            {
+                IsGhostSystem = configurator.IsGhostSystem,
+                IsInTerminalServerMode = configurator.IsInTerminalServerMode,
+                IsUniversalNextShell = configurator.IsUniversalNextShell,
+                Arguments = configurator.Arguments,
+                ConfigServiceController = configurator.ConfigServiceController,
+                NextShellAppManager = shell.ApplicationManager,
+                NextShellRegistryController = configurator.NextShellRegistryController,
+                SettingsController = configurator.SettingsController,
+                NextShellLogger = configurator.NextShellLogger,
+                Catalogs = configurator.Cache,
+                UniversalCatalogInfos = configurator.CatalogInfos
+            });
+            this.mainDataContext.SettingsWindowClosed += MainDataContext_SettingsWindowClosed;
+            this.mainDataContext.AddressChanged += OnAddressChanged;
+            this.mainDataContext.ForceUpdateRaised += (sender, e) => configurator.UpdateNextShell(true);
+
+            CreateControlFileRegistryHook(configurator.IsInTerminalServerMode);
 
             try
             {
@@ -128,91 +156,17 @@ namespace Next.Shell.Client
             }
             catch (Exception e)
             {
-                e.Error(LogServiceProvider.Instance.Get(ELogService.Serilog));
+                e.Error(configurator.NextShellLogger);
             }
 
-            try
-            {
-                this.tmJsMetaData = this.GetJSMetaObject();
-            }
-            catch (Exception e)
-            {
-                e.Fatal(LogServiceProvider.Instance.Get(ELogService.Serilog));
-            }
-
-            var loginUrl = this.NextLogin();
-
-            try
-            {
-                var bpath = Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase,
-                    Environment.Is64BitProcess ? "cef_x64" : "cef_x86", "CefSharp.BrowserSubprocess.exe");
-                var updaterId = NextShellConfig.Factory.Create().UpdaterId;
-
-                if (Environment.CommandLine.Contains("/ts") || Environment.CommandLine.Contains("/ts2"))
-                    updaterId = Guid.NewGuid().ToString();
-
-                CefSharpBrowser.OnCefSharpStart(bpath, SettingsManager.Instance.Settings.ProxySettings.MILATIAWebProxy,
-                    Path.Combine(CefSharpConstants.CachePath, updaterId));
-            }
-            catch (Exception e)
-            {
-                e.Fatal(LogServiceProvider.Instance.Get(ELogService.Serilog),
-                    LogServiceProvider.Instance.Get(ELogService.ElasticSearch));
-            }
-
-            this.jsEvents = new NextTMJSEvents();
-            this.jsEvents.PartsLink24Redirected += OnPartsLink24Redirect;
-            this.jsEvents.LanguageChange += OnLanguageChanged;
-            this.jsEvents.ExportShoppingBasket += OnExportShoppingBasket;
-
-            this.nextBrowser = new NextBrowserUserControl(this.jsEvents, this.tmJsMetaData)
-            {
-                Address = loginUrl
-            };
-            this.nextBrowser.BrowserDownloadAndExecute += OnBrowserDownloadAndExecute;
-
-            var tabContent = new CustomTabItem
-            {
-                Header = "NextNST",
-                Content = this.nextBrowser,
-                Visibility = Visibility.Hidden,
-            };
-
-            this.mainDataContext = new MainWindowViewModel(new List<CustomTabItem>() { tabContent }, shellArguments);
-            this.mainDataContext.SettingsWindowClosed += MainDataContext_SettingsWindowClosed;
-            this.mainDataContext.AddressChanged += OnAddressChanged;
-
-            this.MainContent = new WindowContentUserControl();
-            this.WindowHeaderLeftContent = new TitleBarLeftAreaUserControl();
-            this.WindowStatusBarContent = new StatusBarUserControl();
+            this.MainContent = new WindowContentUserControl { DataContext = this.mainDataContext };
+            this.WindowHeaderLeftContent = new TitleBarLeftAreaUserControl { DataContext = this.mainDataContext };
+            this.WindowStatusBarContent = new StatusBarUserControl { DataContext = this.mainDataContext };
             this.WindowButtonOptions = EWindowButtonOption.Minimize |
                                        EWindowButtonOption.Maximize |
                                        EWindowButtonOption.Close;
 
-            this.MainContent.DataContext = this.mainDataContext;
-            this.mainDataContext.NavigateBackCommand = new RelayCommand(nextBrowser.GoBack, () => nextBrowser.CanGoBack);
-            this.mainDataContext.NavigateForwardCommand = new RelayCommand(nextBrowser.GoForward, () => nextBrowser.CanGoForward);
-
-            return Task.FromResult(true);
-        }
-
-        private NextTMJSShellMeta GetJSMetaObject()
-        {
-            var nextUpdaterClientVersion = NextShellUpdateContext.Instance.GetUpdaterClientRegistryVersion();
-            var processor = Microsoft.Win32.Registry.LocalMachine.Read<string>(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0", "ProcessorNameString");
-            var cpu = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432");
-            var assemblyVersion = Assembly.GetEntryAssembly().GetName().Version;
-
-            return new NextTMJSShellMeta
-            {
-                NextShellVersion = assemblyVersion.ToString(),
-                OSVersion = Environment.OSVersion.Version.ToString(),
-                SystemPlatform = processor,
-                Is64bitCpu = string.IsNullOrEmpty(cpu),
-                MILATIAUpdaterV2ClientVersion = nextUpdaterClientVersion.GetClientVersion(),
-                MILATIAUpdaterV2ServiceVersion = nextUpdaterClientVersion.GetServiceVersion(),
-                Catalog = NextShellConfig.Factory.Create().SystemName
-            };
+            return true;
         }
 
         private void CheckDesktopIcon()
@@ -276,17 +230,10 @@ namespace Next.Shell.Client
             (this.MainContent as WindowContentUserControl)?.FocusContent();
         }
 
-        private void OnLoadSettingsFailed(object sender, EventArgs e)
-        {
-            LanguageManager.Instance.SetLanguage(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
-
-            var viewService = ServiceManager.GetService<IViewService>();
-            var vmLoadSettingsError = new MessageWindowViewModel(LanguageManager.Instance.GetTranslation(91), true, false, false, false);
-            viewService.OpenDialogInParent(vmLoadSettingsError, null);
-        }
-
         private void OnBrowserDownloadAndExecute(object sender, string e)
         {
+            var catalogSystem = (CatalogSystem)sender;
+            var proxySettings = catalogSystem.SettingsController.Settings.GetSettings<GeneralSettings>().Proxy;
             FileInfo localFile = null;
             this.mainDataContext.ShowLoading = true;
 
@@ -294,8 +241,7 @@ namespace Next.Shell.Client
             {
                 Task.Run(() =>
                 {
-                    var config = NextShellConfig.Factory.Create();
-                    var directoryName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Log.MILATIAGmbh, config.SystemDisplayName, config.NextShellProjectId, "Downloads");
+                    var directoryName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Log.MILATIAGmbh, catalogSystem.Info.SystemDisplayName, ConfigurationManager.AppSettings["LogDir"], "Downloads");
 
                     if (!Directory.Exists(directoryName))
                         Directory.CreateDirectory(directoryName);
@@ -310,8 +256,8 @@ namespace Next.Shell.Client
                         var webRequest = (HttpWebRequest)WebRequest.Create(uri);
                         webRequest.Method = "HEAD";
 
-                        if (SettingsManager.Instance.Settings.ProxySettings.UseProxy)
-                            webRequest.Proxy = SettingsManager.Instance.Settings.ProxySettings.MILATIAWebProxy.GetProxy(e);
+                        if (proxySettings.UseProxy)
+                            webRequest.Proxy = proxySettings.MILATIAWebProxy.GetProxy(e);
 
                         using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
                         {
@@ -321,10 +267,10 @@ namespace Next.Shell.Client
 
                     if (remoteLastModified > localFile.LastWriteTime)
                     {
-                        using (var webClient = new WebClient())
+                        using (var webClient = new System.Net.WebClient())
                         {
-                            if (SettingsManager.Instance.Settings.ProxySettings.UseProxy)
-                                webClient.Proxy = SettingsManager.Instance.Settings.ProxySettings.MILATIAWebProxy.GetProxy(e);
+                            if (proxySettings.UseProxy)
+                                webClient.Proxy = proxySettings.MILATIAWebProxy.GetProxy(e);
 
                             webClient.DownloadFile(uri, filename);
                         }
@@ -337,14 +283,14 @@ namespace Next.Shell.Client
                     }
                     catch (InvalidOperationException ex)
                     {
-                        ex.Error(LogServiceProvider.Instance.Get(ELogService.Serilog));
+                        ex.Error(catalogSystem.Logger);
                     }
 
                 }).ContinueWith(t => this.mainDataContext.ShowLoading = false);
             }
             catch (Exception ex)
             {
-                ex.Error(LogServiceProvider.Instance.Get(ELogService.Serilog));
+                ex.Error(catalogSystem.Logger);
 
                 if (localFile?.Exists ?? false)
                     localFile.FullName.SafeDelete();
@@ -353,31 +299,19 @@ namespace Next.Shell.Client
             }
         }
 
-        private Assembly CefSharpAssemblyEventHandler(object sender, ResolveEventArgs args)
-        {
-            if (args.Name?.StartsWith("CefSharp") ?? false)
-            {
-                var path = (args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll").GetCefBasePath();
-
-                if (File.Exists(path))
-                    return Assembly.LoadFrom(path);
-            }
-
-            return null;
-        }
-
         private void OnBeforeExportBasket(object sender, IBeforeExportBasketArgs e)
         {
-            var allowEmptyCart = SettingsManager.Instance.Settings.RedesignSettings.AllowEmptyShoppingCart;
+            var catalogSystem = (CatalogSystem)sender;
+            var allowEmptyCart = ((IRedesignCatalogSettings)catalogSystem.SettingsController.Settings.GetSettings(catalogSystem.Info.Id.ToString())).ShoppingCartMode;
 
             if (allowEmptyCart == 'N')
             {
-                MainWindowViewModel.Instance.ShowLoading = false;
+                this.mainDataContext.ShowLoading = false;
                 var vmAllowEmptyCart = new MessageWindowViewModel(LanguageManager.Instance.GetTranslation(81), false, true, true, false);
                 var viewService = ServiceManager.GetService<IViewService>();
-                viewService.OpenDialogInParent(vmAllowEmptyCart, MainWindowViewModel.Instance);
+                viewService.OpenDialogInParent(vmAllowEmptyCart, this.mainDataContext);
                 e.ConfirmationResult = vmAllowEmptyCart.Result == EMessageWindowResult.Yes;
-                MainWindowViewModel.Instance.ShowLoading = true;
+                this.mainDataContext.ShowLoading = true;
             }
             else
                 e.ConfirmationResult = allowEmptyCart == 'O';
@@ -385,53 +319,28 @@ namespace Next.Shell.Client
 
         private void OnAfterExportBasket(object sender, EventArgs e)
         {
-            Application.Current?.Dispatcher.Invoke(() => nextBrowser.ReloadPage());
+            Application.Current?.Dispatcher.Invoke(() => (((CatalogSystem)sender).TabItem.Content as NextBrowserUserControl)?.ReloadPage());
         }
 
-        private void OnAddressChanged(object sender, string e)
+        private void OnAddressChanged(object sender, CatalogAddressChangedEventArgs e)
         {
-            if (string.IsNullOrWhiteSpace(e))
+            if (string.IsNullOrWhiteSpace(e.NewAddress))
                 return;
 
             Application.Current?.Dispatcher.Invoke(() =>
             {
-                nextBrowser.Address = e;
+                if (e.Catalog.TabItem.Content is NextBrowserUserControl browser)
+                    browser.Address = e.NewAddress;
             });
-        }
-
-        private void OnNextShellLogout(object sender, EventArgs e)
-        {
-            jsEvents.NextShellLogout -= OnNextShellLogout;
-
-            var exportBasketEvents = ControllerFactory.Instance.Get() as IExportBasketEvents;
-
-            if (exportBasketEvents != null)
-            {
-                exportBasketEvents.AfterExportBasketCompleted -= OnAfterExportBasket;
-                exportBasketEvents.BeforeExportBasketCompleted -= OnBeforeExportBasket;
-            }
-
-            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-            {
-                Application.Current.MainWindow.Visibility = Visibility.Hidden;
-                ControlFileWatcherProvider.UnRegister();
-                registryKeyWatcher?.Stop();
-                if (NextShellConfig.Factory.Create().IsRedesign)
-                    nextBrowser.Address = "about:empty";
-                var loginUrl = this.NextLogin(true);
-                MainWindowViewModel.Instance.CreateControlFileWatcher();
-                registryKeyWatcher?.Start();
-                nextBrowser.Address = loginUrl;
-                Application.Current.MainWindow.Visibility = Visibility.Visible;
-
-            }), System.Windows.Threading.DispatcherPriority.ContextIdle);
         }
 
         private async void OnExportShoppingBasket(object sender, GenericEventArgs<string> e)
         {
+            var catalogSystem = (CatalogSystem)sender;
+
             try
             {
-                var orderPath = NextShellRegistryHandler.Factory.Get().ReadOrderPath();
+                var orderPath = catalogSystem.RegistryController.GetEntry(RegistryController.OrderKey);
                 var workTaskId = e.Value;
 
                 if (string.IsNullOrEmpty(orderPath) || string.IsNullOrEmpty(workTaskId))
@@ -439,17 +348,17 @@ namespace Next.Shell.Client
                     return;
                 }
 
-                var settings = SettingsManager.Instance.Settings;
+                var settings = catalogSystem.SettingsController.Settings.GetSettings<GeneralSettings>();
                 this.mainDataContext.ShowLoading = true;
-                var controller = ControllerFactory.Instance.Get();
+                var controller = catalogSystem.ServiceController;
 
                 await controller.ExportBasketAsync(orderPath, workTaskId,
                     settings.OrderEncoding == EEncoding.UTF8 ? Encoding.UTF8 : Encoding.GetEncoding(1252),
                     settings.HideIncludedWorks);
 
-                var config = NextShellConfig.Factory.Create();
+                var config = catalogSystem.Config;
 
-                if (config.CatalogId == 27)
+                if (config.CatalogId == CatalogIds.Jalnetra.ToString())
                 {
                     if ((controller as ICloseOrder)?.NextVersion == "Velsavio")
                     {
@@ -459,14 +368,14 @@ namespace Next.Shell.Client
                         {
                             executablePath.RunProcess($"IMPORT=NEXTSHELL CATALOGID={((ICloseOrder)(controller)).CustomerNo}");
                             await ((ICloseOrder)controller).CloseExportedOrder(workTaskId);
-                            nextBrowser.ReloadPage();
+                            (catalogSystem.TabItem.Content as NextBrowserUserControl)?.ReloadPage();
                         }
                     }
                 }
 
                 if (config.HasDMSExecutable())
                 {
-                    var path = settings.DmsProgramPath;
+                    var path = ((ICatalogSettings)catalogSystem.SettingsController.Settings.GetSettings(catalogSystem.Info.Id.ToString())).DmsProgramPath;
 
                     if (!string.IsNullOrEmpty(path) && File.Exists(path) && !path.IsRunning())
                         path.RunProcess();
@@ -476,16 +385,16 @@ namespace Next.Shell.Client
             {
                 foreach (var exception in ex.Flatten().InnerExceptions)
                 {
-                    exception.Error(LogServiceProvider.Instance.Get(ELogService.Serilog), LogServiceProvider.Instance.Get(ELogService.ElasticSearch));
+                    exception.Error(catalogSystem.Logger, catalogSystem.ElasticLogger);
                 }
             }
             catch (RegistryKeyNotFoundException)
             {
-                LogServiceProvider.Instance.Get(ELogService.Serilog).Critical("WVC Clinet is not installed!!!");
+                catalogSystem.Logger.Critical("WVC Clinet is not installed!!!");
             }
             catch (Exception ex)
             {
-                ex.Error(LogServiceProvider.Instance.Get(ELogService.Serilog), LogServiceProvider.Instance.Get(ELogService.ElasticSearch));
+                ex.Error(catalogSystem.Logger, catalogSystem.ElasticLogger);
             }
             finally
             {
@@ -493,18 +402,12 @@ namespace Next.Shell.Client
             }
         }
 
-        private void OnLanguageChanged(object sender, LanguageChangeEventArgs e)
+        private void OnLanguageChanged(object sender, EventArgs e)
         {
-            short languageId = 0;
-
-            if (string.IsNullOrWhiteSpace(e.Value) || !short.TryParse(e.Value, out languageId))
-            {
-                return;
-            }
-
-            LanguageManager.Instance.SetLanguage(languageId);
-            SettingsManager.Instance.Settings.LanguageId = languageId;
-            SettingsManager.Instance.SaveSettings();
+            // The catalogue has taken the page's language (its settings, controller and context
+            // menu); the plug-in tabs and the status bar follow it.
+            var catalogSystem = (CatalogSystem)sender;
+            var languageId = catalogSystem.CurrentLanguageId;
 
             if (this.nextShellContent?.Count > 0)
             {
@@ -514,9 +417,7 @@ namespace Next.Shell.Client
                 }
             }
 
-            nextBrowser.UpdateContextMenuItems();
-            Application.Current.Dispatcher.Invoke(() => mainDataContext.CreateStatusBar());
-            ControllerFactory.Instance.Get().SetAcceptLanguage();
+            Application.Current.Dispatcher.Invoke(() => catalogSystem.RaiseUpdateStatusBar());
         }
 
         private void OnPartsLink24Redirect(object sender, GenericEventArgs<string> e)
@@ -526,34 +427,24 @@ namespace Next.Shell.Client
             if (pl24Content == null || string.IsNullOrWhiteSpace(e.Value))
                 return;
 
-            MainWindowViewModel.Instance.PluginTabSelectedIndex = pl24Content.TabIndex;
-
             pl24Content.Navigate(e.Value);
-        }
-
-        private void CreateLoggers(bool isTerminalServerModeEnabled)
-        {
-            var config = NextShellConfig.Factory.Create();
-
-            var serilogger = new ShellLogger(Path.Combine("MILATIA Gmbh", config.SystemName, config.NextShellProjectId), new TraceSource("Next Shell"), isTerminalServerModeEnabled);
-            LogServiceProvider.Instance.Register(ELogService.Serilog, new LogService(serilogger));
-
-            ElasticLogFactory.Instance.Register();
         }
 
         private IViewService RegisterViews()
         {
             var viewService = ServiceManager.RegisterService<IViewService>(new ViewService());
 
-            viewService.RegisterView(typeof(SettingsWindow), typeof(SettingsWindowViewModel));
-            viewService.RegisterView(typeof(AboutWindow), typeof(AboutWindowViewModel));
-            viewService.RegisterView(typeof(SplashWindow), typeof(SplashWindowViewModel));
+            viewService.RegisterView(typeof(SettingsWindow), typeof(SettingsWindowDataContext));
+            viewService.RegisterView(typeof(AboutWindow), typeof(AboutWindowDataContext));
+            viewService.RegisterView(typeof(SplashWindow), typeof(SplashWindowDataContext));
             viewService.RegisterView(typeof(MessageWindow), typeof(MessageWindowViewModel));
-            viewService.RegisterView(typeof(ProxySettingsWindow), typeof(ProxySettingsWindowViewModel));
-            viewService.RegisterView(typeof(LoginWindow), typeof(LoginWindowViewModel));
+            viewService.RegisterView(typeof(ProxySettingsWindow), typeof(ProxySettingsDataContext));
+            viewService.RegisterView(typeof(LoginWindow), typeof(LoginWindowDataContext));
             viewService.RegisterView(typeof(NewsWindow), typeof(NewsWindowViewModel));
             viewService.RegisterView(typeof(FolderPickerWindow), typeof(FolderPickerViewModel));
             viewService.RegisterView(typeof(HttpsAccessWindow), typeof(HttpsAccessWindowViewModel));
+            viewService.RegisterView(typeof(CatalogSelectionWindow), typeof(CatalogSelectionWindowDataContext));
+            viewService.RegisterView(typeof(ConnectionErrorWindow), typeof(ConnectionErrorWindowDataContext));
 
             return viewService;
         }
@@ -564,7 +455,7 @@ namespace Next.Shell.Client
             {
                 if (isTerminalServerModeEnabled)
                 {
-                    var queryString = $@"SELECT * FROM RegistryValueChangeEvent WHERE HIVE = 'HKEY_LOCAL_MACHINE' AND KeyPath = '{(NextShellRegistryHandler.Factory.Get() as NextShellRegistryHandler).GetRegistryKeyPath()}' AND ValueName='Control'";
+                    var queryString = $@"SELECT * FROM RegistryValueChangeEvent WHERE HIVE = 'HKEY_LOCAL_MACHINE' AND KeyPath = '{configurator.NextShellRegistryController.GetUsedPath()}' AND ValueName='Control'";
                     WqlEventQuery query = new WqlEventQuery(queryString.Replace(@"\", @"\\"));
 
                     registryKeyWatcher = new ManagementEventWatcher(query);
@@ -575,7 +466,7 @@ namespace Next.Shell.Client
             }
             catch (Exception e)
             {
-                e.Error(LogServiceProvider.Instance.Get(ELogService.Serilog), LogServiceProvider.Instance.Get(ELogService.ElasticSearch));
+                e.Error(configurator.NextShellLogger);
             }
         }
 
@@ -583,47 +474,18 @@ namespace Next.Shell.Client
         {
             try
             {
-                var ControlFileWatcher = new ControlFileWatcher(Path.Combine(NextShellRegistryHandler.Factory.Get().ReadControlFilePath(), "Controlfile.cf"),
-                        SettingsManager.Instance.Settings?.IsKdNameSwitched ?? false, SettingsManager.Instance.Settings?.IsDeleteNameCommaEnabled ?? false,
-                        (SettingsManager.Instance.Settings?.ControlfileLoadPostAction ?? 'p') == 'a');
+                var settings = configurator.SettingsController.Settings.GetSettings<GeneralSettings>();
+                var ControlFileWatcher = new ControlFileWatcher(Path.Combine(configurator.NextShellRegistryController.GetEntry(RegistryController.ControlKey), "Controlfile.cf"),
+                        settings.IsKdNameSwitched, settings.IsDeleteNameCommaEnabled);
 
-                ControlFileWatcher.ControlFileConfirmation += MainWindowViewModel.Instance.OnControlFileConfirmationRequired;
-                ControlFileWatcher.ControlFileChanged += async (s, controlFile) => await MainWindowViewModel.Instance.OpenControlFile(s, controlFile);
+                ControlFileWatcher.ControlFileConfirmation += this.mainDataContext.OnControlFileConfirmationRequired;
+                ControlFileWatcher.ControlFileChanged += this.mainDataContext.OpenControlFile;
                 ControlFileWatcherProvider.Register(ControlFileWatcher);
             }
             catch (Exception ex)
             {
-                ex.Error(LogServiceProvider.Instance.Get(ELogService.Serilog), LogServiceProvider.Instance.Get(ELogService.ElasticSearch));
+                ex.Error(configurator.NextShellLogger);
             }
-        }
-
-        private string NextLogin(bool isAutoLoginAllowed = false)
-        {
-            var viewService = ServiceManager.GetService<IViewService>();
-            var vmLogin = new LoginWindowViewModel(this.shellArguments, this.tmJsMetaData, isAutoLoginAllowed);
-            
-            viewService.OpenDialog(vmLogin);
-            Application.Current.Dispatcher.BeginInvoke((System.Action)(() => jsEvents.NextShellLogout += this.OnNextShellLogout));
-            var exportBasketEvents = ControllerFactory.Instance.Get() as IExportBasketEvents;
-
-            if (exportBasketEvents != null)
-            {
-                exportBasketEvents.AfterExportBasketCompleted += OnAfterExportBasket;
-                exportBasketEvents.BeforeExportBasketCompleted += OnBeforeExportBasket;
-            }
-
-            return vmLogin.LoginUrl;
-        }
-
-        private void SetNextShellLanguage()
-        {
-            if (SettingsManager.Instance.Settings.LanguageId == 0)
-            {
-                LanguageManager.Instance.SetLanguage(System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
-                SettingsManager.Instance.Settings.LanguageId = LanguageManager.Instance.CurrentLanguageId;
-            }
-            else
-                LanguageManager.Instance.SetLanguage(SettingsManager.Instance.Settings.LanguageId);
         }
 
         private IShellPlugin GetNextShellContentById(string id)

@@ -19,9 +19,7 @@ namespace Next.Shell.Client
                 return false;
             }
 
-            e.Exception.Error(
-                LogServiceProvider.Instance.Get(ELogService.Log4Net), 
-                LogServiceProvider.Instance.Get(ELogService.Trace));
+            e.Exception.Error(LogServiceProvider.Instance.Get(ELogService.DefaultLog));
 
             // Returning true tells the caller the exception was logged and can be marked handled.
             return true;

@@ -3,7 +3,6 @@ using MILATIA.WPF.Common.MVVM;
 using MILATIA.WPF.Enums;
 using MILATIA.WPF.Interfaces.Service;
 using MILATIA.WPF.Service;
-using Next.Shell.Common.Helper;
 using Next.Shell.Common.Models;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +22,7 @@ namespace Next.Shell.ViewModel
 
         public CatalogSelectionWindowDataContext(MainSystemParameters mainSystem, string message)
         {
-            // OK is enabled only while SelectCount is above zero. Whatever binds SelectCount must
-            // keep it in step with the checked items.
+            // OK is enabled only while SelectCount, the number of checked items, is above zero.
             OkCommand = new RelayCommand(ExecuteOkCommand, () => SelectCount > 0);
             CancelCommand = new RelayCommand(ExecuteCancelCommand);
 
@@ -38,6 +36,8 @@ namespace Next.Shell.ViewModel
                 IsChecked = true,
                 Id = c.Key
             }).ToList();
+            SelectCount = CatalogSystems.Count;
+            CatalogSystems.ForEach(c => c.PropertyChanged += (s, e) => SelectCount = CatalogSystems.Count(x => x.IsChecked));
         }
 
         /// <summary>

@@ -341,10 +341,15 @@ namespace Next.Shell.ViewModel
                 await elasticLogger.LogAsync(log)
                     .ContinueWith(t =>
                     {
+                        if (!t.IsFaulted)
+                        {
+                            return;
+                        }
+
                         catalogLogger.Warning("Elastic log failed for catalog: " + log.CatalogId);
                         Settings.SelectedDms = null;
                         parameters.CatalogSystem.SettingsController.Save();
-                    }, TaskContinuationOptions.OnlyOnFaulted);
+                    });
             }
             catch (Exception e)
             {

@@ -16,26 +16,20 @@ using MILATIA.WPF.Service;
 using TM.NutShell.Common.ControlFile;
 using TM.NutShell.Common.Core.Commands;
 using TM.NutShell.Common.Core.Commands.Types;
-using TM.NutShell.Common.Core.Errors;
 using TM.NutShell.Common.Logging;
-using TM.NutShell.Common.ProxyService;
 using TM.NutShell.Updater;
 using Next.Shell.Common.Registry;
 using Next.Shell.Common.Settings;
 using Next.Shell.Common.Settings.Models;
 using Next.Shell.Common.Translations;
-using Next.Shell.Common.Utilities.Menu;
 using Next.Shell.ViewModel.Parameters;
 using Next.Shell.ViewModel.Startup;
 using Next.Shell.ViewModel.Update;
-using Next.Shell.WebClient.Message;
 using MILATIA.WPF.Common;
 using TM.NutShell.Common;
 using Next.Shell.Common;
-using Next.Shell.WebClient.Subscriptions;
 using Next.Shell.WebClient;
 using MILATIA.Net;
-using MILATIA.Updater.V2.Config;
 
 namespace Next.Shell.ViewModel
 {

@@ -22,11 +22,12 @@ namespace Next.Shell.ViewModel
 
         #region Constructors
 
-        public MessageWindowViewModel(string message, bool isOkVisible = true, bool isYesVisible = false, bool isNoVisible = false, bool isUniveralButtonVisible = false, string universalButtonText = null, string windowTitle = null)
+        public MessageWindowViewModel(string message, bool isOkVisible = true, bool isYesVisible = false, bool isNoVisible = false, bool isUniveralButtonVisible = false, string universalButtonText = null, string windowTitle = null, string subject = null)
         {
             this.Message = message;
-            // A null title is stored as an empty string, so the title binding never receives null.
-            this.WindowTitle = windowTitle ?? string.Empty;
+            // The subject names the message in the title where no window title is given. A null
+            // title is stored as an empty string, so the title binding never receives null.
+            this.WindowTitle = windowTitle ?? subject ?? string.Empty;
             // The command parameter is the result value, so each button passes its own
             // EMessageWindowResult and one command serves every button.
             this.CloseCommand = new RelayCommand<EMessageWindowResult>(this.ExecuteCloseCommand);

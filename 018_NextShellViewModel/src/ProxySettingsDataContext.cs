@@ -11,7 +11,6 @@ using MILATIA.WPF.Service;
 using TM.NutShell.Common.Core.Commands;
 using TM.NutShell.Common.Core.Commands.Types;
 using TM.NutShell.Common.Logging;
-using TM.NutShell.Common.ProxyService;
 using TM.Protect.ProtectAPI;
 using Next.Shell.Common.Enums;
 using Next.Shell.Common.Settings.Data;
@@ -44,8 +43,8 @@ namespace Next.Shell.ViewModel
             serverOption = proxySettings.ServerOption.GetValueOrDefault();
             authenticationOption = proxySettings.AuthenticationOption.GetValueOrDefault();
             name = proxySettings.MILATIAWebProxy.ProxyUsername;
-            // The stored password is passed through DecryptInMemoryData with CurrentUser scope.
-            // The same call is applied again in CreateMILATIAWebProxy and in the change check.
+            // The stored password is encrypted with CurrentUser scope (CreateMILATIAWebProxy);
+            // the dialog shows it decrypted, and the change check compares the decrypted text.
             domainPassword = ProtectionService.DecryptInMemoryData(proxySettings.MILATIAWebProxy.ProxyPassword, null, DataProtectionScope.CurrentUser);
             domain = proxySettings.MILATIAWebProxy.ProxyDomain;
             serverAddress = proxySettings.MILATIAWebProxy.ProxyServerAddress;
@@ -114,9 +113,9 @@ namespace Next.Shell.ViewModel
             {
                 if (SetPropertySafe(ref domainPassword, value))
                 {
-                    // The edited value is compared after the same transform used on save, so
-                    // retyping the original password does not enable Save.
-                    hasPasswordChanged = ProtectionService.DecryptInMemoryData(domainPassword, null, DataProtectionScope.CurrentUser) != proxySettings.MILATIAWebProxy.ProxyPassword;
+                    // The edited value is compared with the decrypted stored one, so retyping the
+                    // original password does not enable Save.
+                    hasPasswordChanged = domainPassword != ProtectionService.DecryptInMemoryData(proxySettings.MILATIAWebProxy.ProxyPassword, null, DataProtectionScope.CurrentUser);
                 }
             }
         }
@@ -227,7 +226,7 @@ namespace Next.Shell.ViewModel
             var milatiaWebProxy = new MILATIAWebProxy
             {
                 ProxyUsername = Name,
-                ProxyPassword = ProtectionService.DecryptInMemoryData(DomainPassword, null, DataProtectionScope.CurrentUser),
+                ProxyPassword = ProtectionService.EncryptInMemoryData(DomainPassword, null, DataProtectionScope.CurrentUser),
                 ProxyDomain = Domain,
                 ProxyServerAddress = ServerAddress,
                 MILATIAWebProxyServerSettings = ServerOption == EServerOption.Manual ? EDVSEWebProxyServerSettings.Custom : EDVSEWebProxyServerSettings.Detect,

@@ -7,7 +7,6 @@ using Next.Shell.Common.Configuration;
 using Next.Shell.Common.Extensions;
 using Next.Shell.Common.Logging;
 using Next.Shell.Common.Models;
-using Next.Shell.Common.Models.VersionModels;
 using Next.Shell.Common.Registry;
 using Next.Shell.Common.Settings.Data;
 using Next.Shell.Common.Settings.Models;
@@ -28,7 +27,6 @@ using System.Windows;
 using System.Windows.Input;
 using TM.NutShell.Common.Core.Commands;
 using TM.NutShell.Common.Core.Commands.Types;
-using TM.NutShell.Common.Core.Errors;
 using TM.NutShell.Common.Core.Models.FolderPicker;
 using TM.NutShell.Common.Core.Models.FolderPicker.Models;
 using TM.NutShell.Common.Core.Models.TreeView;
@@ -310,13 +308,13 @@ namespace Next.Shell.ViewModel
       {
         ShowLoading = true;
 
-        // Example: %AppData%\<Log.MILATIAGmbh>\<install folder name>\<LogDir setting>\Configuration.
-        // The install folder name is the last segment of the base directory.
+        // Example: %AppData%\<Log.MILATIAGmbh>\<CatalogName setting>\<LogDir setting>\Configuration,
+        // where the start-up (BackCompatibility) reads the catalogues' configurations.
         var appPath =
           Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
             Log.MILATIAGmbh,
-            new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Name,
+            ConfigurationManager.AppSettings["CatalogName"],
             ConfigurationManager.AppSettings["LogDir"],
             "Configuration");
 
@@ -579,9 +577,14 @@ namespace Next.Shell.ViewModel
         await elasticLogger.LogAsync(log, System.Diagnostics.TraceEventType.Information)
           .ContinueWith(t =>
           {
+            if (!t.IsFaulted)
+            {
+              return;
+            }
+
             logger.Warning("Elastic log failed for catalog: " + log.CatalogId);
             catalogSettings.SelectedDms = null;
-          }, TaskContinuationOptions.OnlyOnFaulted);
+          });
 
         catalogSettings.SelectedDms = catalogSettings.SelectedDmsKeyValue.Key;
       }

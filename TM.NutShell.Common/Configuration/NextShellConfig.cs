@@ -59,7 +59,8 @@ namespace TM.NutShell.Common.Configuration
 
             /// <summary>
             /// Reads the configuration file; with useCached the one read before is returned, if any.
-            /// With isServer the URLs are the live systems only.
+            /// With isServer the URLs are the live systems only. Null when there is no such file (the
+            /// shell's catalogues then have their own configurations).
             /// </summary>
             public static NextShellConfig Create(bool useCached = false, bool isServer = false)
             {
@@ -71,6 +72,11 @@ namespace TM.NutShell.Common.Configuration
 
                 var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration",
                     ConfigurationManager.AppSettings["CatalogConfigName"] ?? string.Empty);
+                if (!File.Exists(file))
+                {
+                    return null;
+                }
+
                 return cached = new NextShellConfig(StringExtensions.ReadConfiguration(file, true), isServer);
             }
         }

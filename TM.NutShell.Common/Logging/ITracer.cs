@@ -18,6 +18,6 @@ namespace TM.NutShell.Common.Logging
 
         void Log(object data, TraceEventType type);
 
-        Task LogAsync(object data, TraceEventType type);
+        Task LogAsync(object data, TraceEventType type = TraceEventType.Information);
     }
 }

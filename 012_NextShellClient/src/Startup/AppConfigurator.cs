@@ -9,6 +9,7 @@ using Next.Shell.ViewModel;
 using Next.Shell.ViewModel.Parameters;
 using Next.Shell.ViewModel.Startup;
 using Next.Shell.ViewModel.Update;
+using Next.Shell.View;
 using Next.Shell.View.ChromiumBrowserUserControls;
 using Next.Shell.WebClient;
 using Next.Shell.WebClient.Types;
@@ -552,9 +553,9 @@ namespace Next.Shell.Client.Startup
                     Environment.Exit(-105);
                 }
             }
-            // Reached only when the request failed and the user did not cancel. Callers get null
-            // instead of a list.
-            return null;
+            // Reached only when the request failed and the user did not cancel: the list is fetched
+            // again (with the proxy the dialog may have changed).
+            return await GetCatalogInfoListAsync(proxySettings);
         }
 
         private async Task<NextShellConfig> GetOldConfigurationAsync(string configDir, string configFilename)

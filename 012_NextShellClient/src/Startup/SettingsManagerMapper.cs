@@ -6,6 +6,7 @@ using Next.Shell.ViewModel.Startup;
 using System.Linq;
 using Next.Shell.Common.Settings.Models;
 using TM.Protect.DataShield;
+using TM.Protect.ProtectAPI;
 using System.IO;
 using TM.NutShell.Common.Extensions;
 using TM.NutShell.Common.Logging;

@@ -1,3 +1,4 @@
+using Next.Shell.Common.Configuration;
 using Next.Shell.Common.Constants;
 using TM.NutShell.Common.Configuration;
 
@@ -19,6 +20,14 @@ namespace Next.Shell.Common.Extensions
                 default:
                     return false;
             }
+        }
+
+        /// <summary>
+        /// The same for a catalogue's configuration.
+        /// </summary>
+        public static bool HasDMSExecutable(this INextShellConfiguration config)
+        {
+            return int.TryParse(config.CatalogId, out var catalogId) && (catalogId == CatalogIds.WM || catalogId == CatalogIds.Pelbevik);
         }
     }
 }

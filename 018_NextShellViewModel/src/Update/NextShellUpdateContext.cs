@@ -5,7 +5,10 @@ namespace Next.Shell.ViewModel.Update
     using System.IO;
 
     using Microsoft.Win32;
+    using global::Next.Shell.Common.Settings;
+    using global::Next.Shell.Common.Settings.Models;
     using TM.NutShell.Common.Extensions;
+    using TM.NutShell.Common.Logging;
     using TM.NutShell.Updater.Update.Interfaces;
 
     using global::Next.Shell.ViewModel.Update.States;
@@ -56,6 +59,25 @@ namespace Next.Shell.ViewModel.Update
         #region ReadWrite
 
         public IUpdaterState State { get; private set; }
+
+        /// <summary>
+        /// The shell's settings: their proxy and language are the update's.
+        /// </summary>
+        public ISettingsController SettingsController { get; set; }
+
+        public string NextShellUpdaterId
+        {
+            get => UpdaterStateAbstract.UpdaterId;
+            set => UpdaterStateAbstract.UpdaterId = value;
+        }
+
+        public string NextShellApplicationId
+        {
+            get => UpdaterStateAbstract.ApplicationId;
+            set => UpdaterStateAbstract.ApplicationId = value;
+        }
+
+        public string NextShellSystemDisplayName { get; set; }
 
         #endregion//ReadWrite
         #endregion//Public Properties
@@ -112,6 +134,7 @@ namespace Next.Shell.ViewModel.Update
         /// </summary>
         public bool ExistsNewVersion()
         {
+            UseSettings();
             var state = new InitializedState(string.Empty, false);
             state.HandleStateActions();
             state.GetConfigsAndVersionInfos();
@@ -122,15 +145,16 @@ namespace Next.Shell.ViewModel.Update
         /// Drives the state machine until a terminal state. Returns true only when cancelled, and
         /// false when the update completed.
         /// </summary>
-        public bool Update(string commandLineArgs, bool closeNextShell, bool isForcedUpdate = false)
+        public bool Update(ITracer logger, string commandLineArgs, bool closeNextShell, bool isForcedUpdate = false)
         {
-            State = isForcedUpdate ? new ForcedInitialedState(commandLineArgs, closeNextShell) : new InitializedState(commandLineArgs, closeNextShell);
+            UseSettings();
+            State = isForcedUpdate ? new ForcedInitializedState(commandLineArgs, closeNextShell) : new InitializedState(commandLineArgs, closeNextShell);
 
             while (true)
             {
                 // The terminal states are checked after HandleStateActions so they also run their
                 // own, trivial, action before the loop ends.
-                var handled = this.State.HandleStateActions();
+                var handled = this.State.HandleStateActions(logger);
                 if (this.State is CanceledState)
                 {
                     return true;
@@ -146,6 +170,25 @@ namespace Next.Shell.ViewModel.Update
             }
 
             return false;
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        /// <summary>
+        /// The proxy (when one is used) and the language of the settings, for the updater.
+        /// </summary>
+        private void UseSettings()
+        {
+            var generalSettings = SettingsController?.Settings.GetSettings<GeneralSettings>();
+            if (generalSettings == null)
+            {
+                return;
+            }
+
+            UpdaterStateAbstract.Proxy = generalSettings.Proxy.UseProxy ? generalSettings.Proxy.MILATIAWebProxy : null;
+            UpdaterStateAbstract.LanguageId = generalSettings.LanguageId;
         }
 
         #endregion

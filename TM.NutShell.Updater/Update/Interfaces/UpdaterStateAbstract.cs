@@ -93,7 +93,7 @@ namespace TM.NutShell.Updater.Update.Interfaces
         /// <summary>
         /// Asks the update server which version is current; <see cref="NextShellVersions"/> holds the answer.
         /// </summary>
-        protected void GetConfigsAndVersionInfos()
+        public void GetConfigsAndVersionInfos()
         {
             using (var accessController = new AccessController())
             {

@@ -3,7 +3,7 @@ using Microsoft.Win32;
 
 namespace TM.NutShell.Common.Extensions
 {
-    public static class RegistryKeyExtensions
+    public static class RegistryExtensions
     {
         /// <summary>
         /// The value of the key's entry converted to T; default when the key or the entry is missing.

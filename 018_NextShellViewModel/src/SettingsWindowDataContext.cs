@@ -260,17 +260,19 @@ namespace Next.Shell.ViewModel
         // same flag is kept in localCatalogInfos as the baseline for detecting changes.
         bool isChecked = mainSystem.Catalogs.ContainsKey(catalogInfo.Id.ToString());
 
-        observableCatalogInfos.Add(new CatalogMultiSelectModel()
+        var catalog = new CatalogMultiSelectModel()
         {
           Label = catalogInfo.CatalogName,
           Id = catalogInfo.Id.ToString(),
           IsChecked = isChecked
-        });
+        };
+        catalog.PropertyChanged += (sender, e) => SelectedCatalogsCount = observableCatalogInfos.Count(c => c.IsChecked);
+        observableCatalogInfos.Add(catalog);
 
         if (isChecked)
         {
-          // SelectedCatalogsCount is never reset here, so calling this again would add to the
-          // earlier count.
+          // Counted here for the catalogues already loaded; a checkbox the user changes counts
+          // them anew.
           SelectedCatalogsCount++;
         }
 

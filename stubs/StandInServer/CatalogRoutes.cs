@@ -48,6 +48,13 @@ namespace StandInServer
                 return true;
             }
 
+            // The shell tests its connection to the host with a HEAD request on the root.
+            if (method == "HEAD" && path == "/")
+            {
+                Server.Reply(context, 200, "text/plain", new byte[0]);
+                return true;
+            }
+
             if (method != "POST")
             {
                 return false;

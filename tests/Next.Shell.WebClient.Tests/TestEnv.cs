@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Configuration;
 using System.IO;
 using System.Net;
@@ -12,6 +11,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Next.Shell.Common.Settings;
 using Next.Shell.Common.Settings.Models;
+using Next.Shell.Tests;
 using Next.Shell.WebClient.Types.NextCatalog;
 using Next.Shell.WebClient.Types.NextCatalog.ShellConfig;
 using StandInServer;
@@ -44,15 +44,7 @@ namespace Next.Shell.WebClient.Tests
 
         static TestEnv()
         {
-            // Mono has no WPF. LanguageManager (language ids and texts) holds a ResourceDictionary
-            // and its languages a BitmapImage in fields, so Mono can't load the class, although
-            // the members the web client uses touch no WPF type. Empty classes of those names
-            // go into the test folder before the first test; no test reaches a WPF member.
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                Placeholder("PresentationFramework", "namespace System.Windows { public class ResourceDictionary { } }");
-                Placeholder("PresentationCore", "namespace System.Windows.Media.Imaging { public class BitmapImage { } }");
-            }
+            MonoWpf.Placeholders();
         }
 
         public TestEnv(int catalogId = 42)
@@ -174,16 +166,6 @@ namespace Next.Shell.WebClient.Tests
             foreach (string file in Directory.GetFiles(from))
             {
                 File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            }
-        }
-
-        private static void Placeholder(string assembly, string source)
-        {
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, assembly + ".dll");
-            if (!File.Exists(file))
-            {
-                new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters { OutputAssembly = file },
-                    "[assembly: System.Reflection.AssemblyVersion(\"4.0.0.0\")] " + source);
             }
         }
     }

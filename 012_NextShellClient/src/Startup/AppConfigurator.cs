@@ -269,6 +269,16 @@ namespace Next.Shell.Client.Startup
                 SettingsController.Settings.GetSettings<GeneralSettings>().Proxy.MILATIAWebProxy,
                 cefSharpUpdaterId, true);
 
+            // Universal catalogues log in in their tabs: each tab shows its browser (after the
+            // autologin) or its login.
+            if (IsUniversalNextShell)
+            {
+                foreach (var system in Cache.Values)
+                {
+                    system.RaiseHandleLoginLogout();
+                }
+            }
+
             return true;
         }
 

@@ -10,7 +10,6 @@ using System.Windows;
 using MILATIA.Updater.V2.Core.Tests;
 using MILATIA.WPF.Interfaces.Service;
 using MILATIA.WPF.Service;
-using Next.Shell.Tests;
 using Next.Shell.WebClient.Types;
 using Next.Shell.WebClient.Types.NextCatalog.ShellConfig;
 using StandInServer;
@@ -34,7 +33,6 @@ namespace Next.Shell.ViewModel.Tests
 
         static ShellEnv()
         {
-            MonoWpf.Placeholders();
             // The program's own catalogue configuration (Configuration/<CatalogConfigName> beside
             // it), which the web client's settings (SettingsManager) and the migration read.
             string folder = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration")).FullName;

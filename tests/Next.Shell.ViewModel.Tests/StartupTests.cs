@@ -7,7 +7,6 @@ using MILATIA.Updater.V2.Core.Tests;
 using Next.Shell.Client.Startup;
 using Next.Shell.Common.Settings;
 using Next.Shell.Common.Settings.Models;
-using Next.Shell.Tests;
 using Next.Shell.ViewModel.Update;
 using Xunit;
 
@@ -20,11 +19,6 @@ namespace Next.Shell.ViewModel.Tests
     /// </summary>
     public class StartupTests
     {
-        static StartupTests()
-        {
-            MonoWpf.Placeholders();
-        }
-
         [Fact]
         public async Task ConfigMigrationTakesTheSingleCatalogueConfigThenFollowsTheServer()
         {

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Next.Shell.Common.Settings;
 using Next.Shell.Common.Settings.Models;
-using Next.Shell.Tests;
 using Next.Shell.WebClient.Types.NextCatalog;
 using Next.Shell.WebClient.Types.NextCatalog.ShellConfig;
 using StandInServer;
@@ -41,11 +40,6 @@ namespace Next.Shell.WebClient.Tests
         public readonly string Root = Path.Combine(Path.GetTempPath(), "webclient-tests-" + Guid.NewGuid().ToString("N"));
         public readonly Server Server;
         private readonly object configSystem = ConfigSystem?.GetValue(null);
-
-        static TestEnv()
-        {
-            MonoWpf.Placeholders();
-        }
 
         public TestEnv(int catalogId = 42)
         {

@@ -92,11 +92,18 @@ namespace TM.NutShell.Updater.Update.Interfaces
 
         /// <summary>
         /// Asks the update server which version is current; <see cref="NextShellVersions"/> holds the answer.
+        /// Without an installed updater nothing can be updated: the running version is the newest.
         /// </summary>
         public void GetConfigsAndVersionInfos()
         {
             using (var accessController = new AccessController())
             {
+                if (!accessController.IsUpdaterInstalled)
+                {
+                    NextShellVersions.CurrentVersion = NextShellVersions.NewVersion = Client.CurrentVersion;
+                    return;
+                }
+
                 var config = accessController.GenerateConfig(Client.ApplicationId, Client.CurrentVersion, Client.InstallPath,
                     Client.RestartExe, Client.RestartCommands, Client.LanguageId, new List<ClientConfig>(), Client.InternalApplicationId, Client.ShowUI);
                 config = accessController.SetConnectionSettings(config, Connection.Proxy, Connection.KeepAlive, Connection.Expect100Continue);

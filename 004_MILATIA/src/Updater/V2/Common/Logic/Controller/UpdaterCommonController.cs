@@ -1,5 +1,6 @@
 namespace MILATIA.Updater.V2.Common.Logic.Controller
 {
+    using MILATIA.Cryptography;
     using MILATIA.Serialization;
     using MILATIA.Updater.V2.Access.Constants;
     using MILATIA.Updater.V2.Access.DataTypes;
@@ -329,11 +330,7 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
         private static string GetBackupPath(string installPath)
         {
             string installFolder = GetFolderPath(installPath);
-            string hash;
-            using (SHA1 sha = SHA1.Create())
-            {
-                hash = BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(installFolder.ToUpperInvariant()))).Replace("-", string.Empty).Substring(0, 8);
-            }
+            string hash = Hashing<SHA1Managed>.ComputeHashAsString(Encoding.UTF8.GetBytes(installFolder.ToUpperInvariant())).Substring(0, 8);
 
             string name = Path.GetFileName(installFolder);
             return Path.Combine(GetBackupRoot(), string.IsNullOrEmpty(name) ? hash : name + "_" + hash);
@@ -350,9 +347,8 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
         private static string GetChecksum(string filePath)
         {
             using (FileStream stream = File.OpenRead(filePath))
-            using (SHA256Managed sha = new SHA256Managed())
             {
-                return BitConverter.ToString(sha.ComputeHash(stream)).Replace("-", string.Empty);
+                return Hashing<SHA256Managed>.ComputeHashAsString(stream);
             }
         }
 

@@ -41,8 +41,7 @@ namespace StandInServer
 
         public static string Text(JToken item, string name)
         {
-            JToken value = Get(item, name);
-            return value == null || value.Type == JTokenType.Null ? null : (string)value;
+            return (string)Get(item, name);
         }
 
         /// <summary>

@@ -13,7 +13,6 @@ namespace StandInServer
 {
     public sealed class CatalogRedesign
     {
-        private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly XNamespace Basket = "MILATIA.Web.Services.V31";
 
         private readonly CatalogData data;
@@ -82,9 +81,9 @@ namespace StandInServer
         /// </summary>
         private void BasketService(HttpListenerContext context)
         {
-            XElement envelope = XDocument.Parse(Server.ReadBody(context)).Root;
-            XElement operation = envelope.Element(Soap + "Body").Elements().First();
-            string sid = (string)envelope.Element(Soap + "Header")?.Element(Basket + "ManagedSoapHeader")?.Element(Basket + "_SID");
+            XElement envelope = Server.ReadSoap(context);
+            XElement operation = envelope.Element(Server.Soap + "Body").Elements().First();
+            string sid = (string)envelope.Element(Server.Soap + "Header")?.Element(Basket + "ManagedSoapHeader")?.Element(Basket + "_SID");
             JObject user = data.UserOfSession(sid);
             string name = operation.Name.LocalName;
 
@@ -117,9 +116,7 @@ namespace StandInServer
                     return;
             }
 
-            var reply = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap),
-                new XElement(Soap + "Body", new XElement(Basket + (name + "Response"), result)));
-            Server.Reply(context, 200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(reply.ToString(SaveOptions.DisableFormatting)));
+            Server.ReplySoap(context, new XElement(Basket + (name + "Response"), result));
         }
 
         private static XElement Article(JToken part)

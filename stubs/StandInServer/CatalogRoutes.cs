@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using Newtonsoft.Json.Linq;
 
 namespace StandInServer
@@ -63,7 +62,7 @@ namespace StandInServer
             if (path.IndexOf(ElasticIndex, StringComparison.OrdinalIgnoreCase) >= 0)
             {
                 AppendLog(path.Substring(path.LastIndexOf('/') + 1), Server.ReadBody(context));
-                Reply(context, 200, new JObject());
+                Server.ReplyJson(context, 200, new JObject());
             }
             else if (path.StartsWith(Authority, StringComparison.OrdinalIgnoreCase))
             {
@@ -83,7 +82,7 @@ namespace StandInServer
                 if (user != null)
                 {
                     AppendLog("shell", CatalogData.Text(user, "Username") + " " + Server.ReadBody(context));
-                    Reply(context, 200, new JObject());
+                    Server.ReplyJson(context, 200, new JObject());
                 }
             }
             else
@@ -103,21 +102,21 @@ namespace StandInServer
         /// </summary>
         private void Login(HttpListenerContext context, string function)
         {
-            JObject request = JObject.Parse(Server.ReadBody(context));
+            JObject request = Server.ReadJson(context);
             if (function.Equals("GetShellConfig", StringComparison.OrdinalIgnoreCase))
             {
                 string[] ids = ((CatalogData.Get(request, "Ids") as JArray) ?? new JArray()).Select(id => ((string)id).ToLowerInvariant()).ToArray();
                 JObject[] catalogs = data.Catalogs
                     .Where(catalog => ids.Length == 0 || ids.Contains(CatalogData.Text(catalog, "Id")?.ToLowerInvariant()))
                     .OrderBy(catalog => (int?)CatalogData.Get(catalog, "Order") ?? 0).ToArray();
-                Reply(context, 200, new JObject { ["CatalogInfos"] = catalogs.Length == 0 ? null : new JArray(catalogs.Select(CatalogInfo)) });
+                Server.ReplyJson(context, 200, new JObject { ["CatalogInfos"] = catalogs.Length == 0 ? null : new JArray(catalogs.Select(CatalogInfo)) });
                 return;
             }
 
             bool isPartner = function.Equals("GetWMAuthToken", StringComparison.OrdinalIgnoreCase);
             if (!isPartner && !function.Equals("GetAuthToken", StringComparison.OrdinalIgnoreCase))
             {
-                Reply(context, 404, new JObject { ["Message"] = "unknown function " + function });
+                Server.ReplyJson(context, 404, new JObject { ["Message"] = "unknown function " + function });
                 return;
             }
 
@@ -129,11 +128,11 @@ namespace StandInServer
                 || (customerNo != null && customerNo != CatalogData.Text(request, "CustomerNo"))
                 || (!isPartner && traderId != null && traderId != CatalogData.Text(request, "TraderId")))
             {
-                Reply(context, 401, new JObject { ["Message"] = "wrong user, password, customer number or trader id" });
+                Server.ReplyJson(context, 401, new JObject { ["Message"] = "wrong user, password, customer number or trader id" });
                 return;
             }
 
-            Reply(context, 200, new JObject
+            Server.ReplyJson(context, 200, new JObject
             {
                 ["Token"] = data.IssueToken(user),
                 ["Schema"] = "Bearer",
@@ -156,21 +155,21 @@ namespace StandInServer
                 return;
             }
 
-            JObject request = JObject.Parse(Server.ReadBody(context));
+            JObject request = Server.ReadJson(context);
             string workTaskId = CatalogData.Text(request, "WorkTaskId");
             if (function.Equals("ImportVoucher", StringComparison.OrdinalIgnoreCase)
                 || function.Equals("tcdbest/ImportTcdBest3Aw3Xml", StringComparison.OrdinalIgnoreCase))
             {
                 data.StoreVoucher(workTaskId, user, request, context.Request.Headers["Accept-Language"]);
                 string token = context.Request.Headers["Authorization"].Split(' ').Last();
-                Reply(context, 200, new JObject { ["PortalUrl"] = Root(context) + "?token=" + token + "&workTaskId=" + Uri.EscapeDataString(workTaskId ?? string.Empty) });
+                Server.ReplyJson(context, 200, new JObject { ["PortalUrl"] = Root(context) + "?token=" + token + "&workTaskId=" + Uri.EscapeDataString(workTaskId ?? string.Empty) });
                 return;
             }
 
             CatalogData.Voucher voucher = data.FindVoucher(workTaskId);
             if (voucher == null || voucher.User != user)
             {
-                Reply(context, 404, new JObject { ["Message"] = "no voucher of work task " + workTaskId });
+                Server.ReplyJson(context, 404, new JObject { ["Message"] = "no voucher of work task " + workTaskId });
                 return;
             }
 
@@ -190,11 +189,11 @@ namespace StandInServer
                     reply["Aw" + version + "Txt"] = CatalogExport.WorksText(basket, hide);
                     break;
                 default:
-                    Reply(context, 404, new JObject { ["Message"] = "unknown function " + function });
+                    Server.ReplyJson(context, 404, new JObject { ["Message"] = "unknown function " + function });
                     return;
             }
 
-            Reply(context, 200, reply);
+            Server.ReplyJson(context, 200, reply);
         }
 
         /// <summary>
@@ -209,11 +208,11 @@ namespace StandInServer
                 return;
             }
 
-            JObject request = JObject.Parse(Server.ReadBody(context));
+            JObject request = Server.ReadJson(context);
             CatalogData.Voucher voucher = data.FindVoucher(CatalogData.Text(request, "WorkTaskId"));
             if (voucher == null || voucher.User != user)
             {
-                Reply(context, 404, new JObject { ["Message"] = "unknown work task" });
+                Server.ReplyJson(context, 404, new JObject { ["Message"] = "unknown work task" });
                 return;
             }
 
@@ -229,7 +228,7 @@ namespace StandInServer
                 }
             }
 
-            Reply(context, 200, new JObject());
+            Server.ReplyJson(context, 200, new JObject());
         }
 
         /// <summary>
@@ -241,12 +240,12 @@ namespace StandInServer
             JObject user = data.UserOfToken(context.Request.QueryString["token"]);
             if (user == null)
             {
-                Reply(context, 401, new JObject { ["Message"] = "not logged in" });
+                Server.ReplyJson(context, 401, new JObject { ["Message"] = "not logged in" });
                 return;
             }
 
             CatalogData.Voucher voucher = data.FindVoucher(context.Request.QueryString["workTaskId"]);
-            Reply(context, 200, new JObject
+            Server.ReplyJson(context, 200, new JObject
             {
                 ["User"] = CatalogData.Get(user, "Username"),
                 ["Language"] = context.Request.QueryString["lang"],
@@ -266,7 +265,7 @@ namespace StandInServer
             if (user == null)
             {
                 Server.ReadBody(context);
-                Reply(context, 401, new JObject { ["Message"] = "not authorized" });
+                Server.ReplyJson(context, 401, new JObject { ["Message"] = "not authorized" });
             }
 
             return user;
@@ -301,11 +300,6 @@ namespace StandInServer
         private static string Root(HttpListenerContext context)
         {
             return context.Request.Url.GetLeftPart(UriPartial.Authority) + "/";
-        }
-
-        private static void Reply(HttpListenerContext context, int statusCode, JObject body)
-        {
-            Server.Reply(context, statusCode, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(body.ToString(Newtonsoft.Json.Formatting.None)));
         }
     }
 }

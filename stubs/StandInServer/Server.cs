@@ -7,6 +7,8 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace StandInServer
 {
@@ -20,6 +22,8 @@ namespace StandInServer
 
     public sealed class Server : IDisposable
     {
+        public static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
+
         private readonly HttpListener listener = new HttpListener();
         private readonly List<IRoutes> routes = new List<IRoutes>();
 
@@ -57,6 +61,33 @@ namespace StandInServer
             {
                 return reader.ReadToEnd();
             }
+        }
+
+        public static JObject ReadJson(HttpListenerContext context)
+        {
+            return JObject.Parse(ReadBody(context));
+        }
+
+        /// <summary>
+        /// The root (Envelope) of the request's SOAP envelope.
+        /// </summary>
+        public static XElement ReadSoap(HttpListenerContext context)
+        {
+            return XDocument.Parse(ReadBody(context)).Root;
+        }
+
+        public static void ReplyJson(HttpListenerContext context, int statusCode, JObject body)
+        {
+            Reply(context, statusCode, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(body.ToString(Newtonsoft.Json.Formatting.None)));
+        }
+
+        /// <summary>
+        /// Replies with a SOAP envelope whose body holds the response element.
+        /// </summary>
+        public static void ReplySoap(HttpListenerContext context, XElement response)
+        {
+            XElement envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap), new XElement(Soap + "Body", response));
+            Reply(context, 200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(envelope.ToString(SaveOptions.DisableFormatting)));
         }
 
         public static void Reply(HttpListenerContext context, int statusCode, string contentType, byte[] body)

@@ -8,8 +8,9 @@ using System.Net;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
+using MILATIA.Serialization;
 using MILATIA.Updater.V2.Common.DataType.Web.DTO;
-using Newtonsoft.Json;
+using MILATIA.Updater.V2.Common.DataType.Web.MethodNames;
 using Newtonsoft.Json.Linq;
 using WebServiceCommon.Classes.Request;
 using WebServiceCommon.Classes.Response;
@@ -25,7 +26,6 @@ namespace StandInServer
         public const int ErrorDeserializeData = -990011;
         public const int NoDataFound = -998005;
 
-        private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly XNamespace Tempuri = "http://tempuri.org/";
         private static readonly XNamespace WebNamespace = "http://milatia.com/MILATIA.Service.Web/";
 
@@ -56,11 +56,11 @@ namespace StandInServer
             if (method == "POST" && path.Equals("/api/Metadata/GetUpdaterURLV1", StringComparison.OrdinalIgnoreCase))
             {
                 Server.ReadBody(context);
-                ReplyJson(context, new JObject { ["UpdaterURL"] = updaterUrl });
+                Server.ReplyJson(context, 200, new JObject { ["UpdaterURL"] = updaterUrl });
             }
             else if (method == "POST" && path.Equals("/api/Metadata/GetCurrentVersionV1", StringComparison.OrdinalIgnoreCase))
             {
-                JObject request = JObject.Parse(Server.ReadBody(context));
+                JObject request = Server.ReadJson(context);
                 string version = versions.GetCurrentVersion((string)request["ApplicationID"]);
                 if (version == null)
                 {
@@ -69,7 +69,7 @@ namespace StandInServer
                 }
                 else
                 {
-                    ReplyJson(context, new JObject { ["CurrentVersion"] = version });
+                    Server.ReplyJson(context, 200, new JObject { ["CurrentVersion"] = version });
                 }
             }
             else if (method == "POST" && path.Equals("/Service.svc", StringComparison.OrdinalIgnoreCase))
@@ -105,14 +105,14 @@ namespace StandInServer
         /// </summary>
         private void HandleSoap(HttpListenerContext context)
         {
-            XElement operation = XDocument.Parse(Server.ReadBody(context)).Root.Element(Soap + "Body").Elements().First();
+            XElement operation = Server.ReadSoap(context).Element(Server.Soap + "Body").Elements().First();
             int code = 0;
             string data = null;
 
             DataHeader head = null;
             try
             {
-                head = Deserialize<DataHeader>((string)operation.Element(Tempuri + "head"));
+                head = XmlSerializer.DeserializeFromString<DataHeader>((string)operation.Element(Tempuri + "head"));
             }
             catch (InvalidOperationException)
             {
@@ -137,16 +137,11 @@ namespace StandInServer
                 }
             }
 
-            XElement reply = new XElement(Soap + "Envelope",
-                new XAttribute(XNamespace.Xmlns + "s", Soap),
-                new XElement(Soap + "Body",
-                    new XElement(Tempuri + (operation.Name.LocalName + "Response"),
-                        new XElement(Tempuri + (operation.Name.LocalName + "Result"),
-                            new XAttribute(XNamespace.Xmlns + "a", WebNamespace),
-                            new XElement(WebNamespace + "Code", code),
-                            data == null ? null : new XElement(WebNamespace + "Data", data)))));
-
-            Server.Reply(context, 200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(reply.ToString(SaveOptions.DisableFormatting)));
+            Server.ReplySoap(context, new XElement(Tempuri + (operation.Name.LocalName + "Response"),
+                new XElement(Tempuri + (operation.Name.LocalName + "Result"),
+                    new XAttribute(XNamespace.Xmlns + "a", WebNamespace),
+                    new XElement(WebNamespace + "Code", code),
+                    data == null ? null : new XElement(WebNamespace + "Data", data))));
         }
 
         private int Execute(DataHeader head, XElement input, out string data)
@@ -163,22 +158,22 @@ namespace StandInServer
 
             switch (head.Function)
             {
-                case "MILATIA.Updater.V2.WebMethods.MetaData.GetCurrentVersionV1":
+                case UpdaterWebMethods.GetCurrentVersionV1:
                     string currentVersion = versions.GetCurrentVersion(applicationID);
                     return Respond(head, currentVersion == null ? null : new GetCurrentVersionV1Out { CurrentVersion = currentVersion }, out data);
 
-                case "MILATIA.Updater.V2.WebMethods.MetaData.GetConfigV2":
+                case UpdaterWebMethods.GetConfigV2:
                     string config = versions.GetConfig(applicationID, version);
                     return Respond(head, config == null ? null : new GetConfigV2Out { Config = config, UpdaterDataURL = updaterUrl + "data" }, out data);
 
-                case "MILATIA.Updater.V2.WebMethods.MetaData.GetChecksumsV1":
+                case UpdaterWebMethods.GetChecksumsV1:
                     var checksums = versions.GetChecksums(applicationID, version);
                     return Respond(head, checksums == null ? null : new GetChecksumsV1Out { Checksums = checksums }, out data);
 
-                case "MILATIA.Updater.V2.WebMethods.MetaData.GetUpdaterURLV1":
+                case UpdaterWebMethods.GetUpdaterURLV1:
                     return Respond(head, new GetUpdaterURLV1Out { UpdaterURL = updaterUrl }, out data);
 
-                case "MILATIA.Updater.V2.WebMethods.TMA.LogTMADataV1":
+                case UpdaterWebMethods.LogTMADataV1:
                     lock (this)
                     {
                         File.AppendAllText(tmaLogFile, string.Format("{0:o} {1}{2}", head.TimeStamp, (string)input.Element("TMACommand"), Environment.NewLine));
@@ -199,27 +194,8 @@ namespace StandInServer
                 return NoDataFound;
             }
 
-            ResponseData<T> response = new ResponseData<T> { TimeStamp = head.TimeStamp, Data = output };
-            using (StringWriter writer = new StringWriter())
-            {
-                new System.Xml.Serialization.XmlSerializer(typeof(ResponseData<T>)).Serialize(writer, response);
-                data = writer.ToString();
-            }
-
+            data = XmlSerializer.SerializeToString(new ResponseData<T> { TimeStamp = head.TimeStamp, Data = output });
             return 0;
-        }
-
-        private static T Deserialize<T>(string xml)
-        {
-            using (StringReader reader = new StringReader(xml))
-            {
-                return (T)new System.Xml.Serialization.XmlSerializer(typeof(T)).Deserialize(reader);
-            }
-        }
-
-        private static void ReplyJson(HttpListenerContext context, JObject body)
-        {
-            Server.Reply(context, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(body.ToString(Newtonsoft.Json.Formatting.None)));
         }
     }
 }

@@ -76,7 +76,6 @@ namespace Next.Shell.Client
         public IUnhandledExceptionHandler UnhandledExceptionHandler { get; private set; }
 
         private MainWindowDataContext mainDataContext;
-        private NextShellArguments shellArguments;
         private AppConfigurator configurator;
 
         [ImportMany(typeof(IShellPlugin))]
@@ -85,7 +84,7 @@ namespace Next.Shell.Client
         public async Task<bool> Initialize(INutShell shell)
         {
             var shellCommandLineParser = new NextShellCommandLineParser(Environment.GetCommandLineArgs());
-            shellArguments = shellCommandLineParser.Parse();
+            var shellArguments = shellCommandLineParser.Parse();
 
             var isFirstInstance = shell.IsFirstInstance(NextShellConfig.Factory.Create()?.UpdaterId);
 
@@ -475,12 +474,7 @@ namespace Next.Shell.Client
             try
             {
                 var settings = configurator.SettingsController.Settings.GetSettings<GeneralSettings>();
-                var ControlFileWatcher = new ControlFileWatcher(Path.Combine(configurator.NextShellRegistryController.GetEntry(RegistryController.ControlKey), "Controlfile.cf"),
-                        settings.IsKdNameSwitched, settings.IsDeleteNameCommaEnabled);
-
-                ControlFileWatcher.ControlFileConfirmation += this.mainDataContext.OnControlFileConfirmationRequired;
-                ControlFileWatcher.ControlFileChanged += this.mainDataContext.OpenControlFile;
-                ControlFileWatcherProvider.Register(ControlFileWatcher);
+                this.mainDataContext.CreateControlFileWatcher(false, settings.IsKdNameSwitched, settings.IsDeleteNameCommaEnabled);
             }
             catch (Exception ex)
             {

@@ -535,7 +535,7 @@ namespace Next.Shell.ViewModel
         /// <param name="loadControlFile">Indicates whether an existing control file should be loaded right away.</param>
         /// <param name="isKdNameSwitched">isKdNameSwitched.</param>
         /// <param name="isDeleteNameCommaEnabled">isDeleteNameCommaEnabled.</param>
-        private void CreateControlFileWatcher(bool loadControlFile = true, 
+        public void CreateControlFileWatcher(bool loadControlFile = true, 
                                             bool isKdNameSwitched = false, 
                                             bool isDeleteNameCommaEnabled = false)
         { 

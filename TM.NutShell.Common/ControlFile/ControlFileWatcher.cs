@@ -7,24 +7,21 @@ namespace TM.NutShell.Common.ControlFile
     /// <summary>
     /// Watches a control file. When the file is written, ControlFileConfirmation asks whether it is
     /// loaded; once confirmed, ControlFileChanged hands on the file read, and the file is moved out
-    /// of the way: into the "Zvp01" folder beside it, or, with moveToCustomerFolder, into the folder
-    /// named by its customer number ([KDNR]); a file that can't be moved is renamed to ".bak".
+    /// of the way into the "Zvp01" folder beside it; a file that can't be moved is renamed to ".bak".
     /// </summary>
     public class ControlFileWatcher : IDisposable
     {
         private const int ReadAttempts = 10;
         private readonly bool isKdNameSwitched;
         private readonly bool isDeleteNameCommaEnabled;
-        private readonly bool moveToCustomerFolder;
         private readonly FileSystemWatcher watcher;
         private int isProcessing;
 
-        public ControlFileWatcher(string filePath, bool isKdNameSwitched, bool isDeleteNameCommaEnabled, bool moveToCustomerFolder = false)
+        public ControlFileWatcher(string filePath, bool isKdNameSwitched, bool isDeleteNameCommaEnabled)
         {
             FilePath = filePath;
             this.isKdNameSwitched = isKdNameSwitched;
             this.isDeleteNameCommaEnabled = isDeleteNameCommaEnabled;
-            this.moveToCustomerFolder = moveToCustomerFolder;
 
             var directory = Path.GetDirectoryName(Path.GetFullPath(filePath));
             Directory.CreateDirectory(directory);
@@ -86,7 +83,7 @@ namespace TM.NutShell.Common.ControlFile
                     return;
                 }
 
-                MoveAway(controlFile);
+                MoveAway();
                 ControlFileChanged?.Invoke(this, controlFile);
             }
             finally
@@ -113,25 +110,11 @@ namespace TM.NutShell.Common.ControlFile
             return null;
         }
 
-        private void MoveAway(ControlFile controlFile)
+        private void MoveAway()
         {
-            var folder = "Zvp01";
-            if (moveToCustomerFolder)
-            {
-                foreach (var command in controlFile.GetControlFileCommands())
-                {
-                    var customer = command.Attributes.Find(attribute => attribute.Key == "[KDNR]");
-                    if (customer != null)
-                    {
-                        folder = customer.Value;
-                        break;
-                    }
-                }
-            }
-
             try
             {
-                var target = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FilePath)), folder);
+                var target = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FilePath)), "Zvp01");
                 Directory.CreateDirectory(target);
                 target = Path.Combine(target, DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + Path.GetFileName(FilePath));
                 File.Move(FilePath, target);

@@ -20,15 +20,6 @@ namespace TM.NutShell.Common.ControlFile
             }
         }
 
-        /// <summary>
-        /// Stops the current watcher.
-        /// </summary>
-        public static void UnRegister()
-        {
-            current?.Dispose();
-            current = null;
-        }
-
         public static ControlFileWatcher GetControlFileWatcher() => current;
     }
 }

@@ -6,12 +6,8 @@ namespace TM.NutShell.Common.Logging
     public enum ELogService
     {
         DefaultLog,
-        Serilog,
-        ElasticSearch,
         Kibana,
         Debug,
-        Trace,
-        Log4Net,
         NLogFile,
         NextLoginLog
     }

@@ -15,16 +15,5 @@ namespace TM.NutShell.Common.Logging
                 tracer?.Error(exception);
             }
         }
-
-        /// <summary>
-        /// Logs the exception as critical to each given target that is registered.
-        /// </summary>
-        public static void Fatal(this Exception exception, params ITracer[] tracers)
-        {
-            foreach (var tracer in tracers)
-            {
-                tracer?.Critical(exception);
-            }
-        }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using Microsoft.Win32;
+using TM.NutShell.Common.Extensions;
 
 namespace TM.NutShell.Common.Registry
 {
@@ -12,10 +14,7 @@ namespace TM.NutShell.Common.Registry
         /// </summary>
         protected string Read(RegistryKey root, string path, string name)
         {
-            using (var key = root.OpenSubKey(path))
-            {
-                return key.GetValue(name).ToString();
-            }
+            return root.Read<string>(path, name) ?? throw new NullReferenceException($@"Registry entry missing: {path}\{name}");
         }
 
         /// <summary>
@@ -23,10 +22,7 @@ namespace TM.NutShell.Common.Registry
         /// </summary>
         protected void Create(RegistryKey root, string path, string name, string value)
         {
-            using (var key = root.CreateSubKey(path))
-            {
-                key.SetValue(name, value, RegistryValueKind.String);
-            }
+            root.Create(path, name, value);
         }
     }
 }

@@ -533,39 +533,41 @@ namespace Next.Shell.Client.Startup
             ITracer internetConnectionLogger = new ShellLogger(logPath,
                 new TraceSource("InternetConnection"), false);
 
-            try
+            // Until the list is fetched or the user cancels: after a failure the request is sent
+            // again (with the proxy the dialog may have changed).
+            while (true)
             {
-                // The proxy is resolved for the exact request URI, so bypass rules apply to this
-                // host.
-                var proxy = proxySettings.MILATIAWebProxy.GetProxy(requestUri);
-                ConfigServiceController = new ShellConfigController(ConfigurationManager.AppSettings["Host"], ShellConfigV1, proxy, true);
-                return await ConfigServiceController.GetConfigsAsync(null);
-            }
-            catch (Exception ex)
-            {
-                internetConnectionLogger.Error(ex);
-                var connectionErrorwindow = new ConnectionErrorWindowDataContext(new ConnectionErrorParameters
+                try
                 {
-                    Message = LanguageManager.Instance.GetTranslation(95),
-                    WindowTitle = LanguageManager.Instance.GetTranslation(94),
-                    Logger = internetConnectionLogger,
-                    Host = host,
-                    AbsoluteUri = requestUri,
-                    ProxySettings = proxySettings,
-                });
-
-                var viewService = ServiceManager.GetService<IViewService>();
-                viewService.OpenDialog(connectionErrorwindow, null);
-
-                if (connectionErrorwindow.Result == EMessageWindowResult.Cancel)
+                    // The proxy is resolved for the exact request URI, so bypass rules apply to this
+                    // host.
+                    var proxy = proxySettings.MILATIAWebProxy.GetProxy(requestUri);
+                    ConfigServiceController = new ShellConfigController(ConfigurationManager.AppSettings["Host"], ShellConfigV1, proxy, true);
+                    return await ConfigServiceController.GetConfigsAsync(null);
+                }
+                catch (Exception ex)
                 {
-                    internetConnectionLogger.Error(string.Format("User cancelled operation {0}", connectionErrorwindow.Result));
-                    Environment.Exit(-105);
+                    internetConnectionLogger.Error(ex);
+                    var connectionErrorwindow = new ConnectionErrorWindowDataContext(new ConnectionErrorParameters
+                    {
+                        Message = LanguageManager.Instance.GetTranslation(95),
+                        WindowTitle = LanguageManager.Instance.GetTranslation(94),
+                        Logger = internetConnectionLogger,
+                        Host = host,
+                        AbsoluteUri = requestUri,
+                        ProxySettings = proxySettings,
+                    });
+
+                    var viewService = ServiceManager.GetService<IViewService>();
+                    viewService.OpenDialog(connectionErrorwindow, null);
+
+                    if (connectionErrorwindow.Result == EMessageWindowResult.Cancel)
+                    {
+                        internetConnectionLogger.Error(string.Format("User cancelled operation {0}", connectionErrorwindow.Result));
+                        Environment.Exit(-105);
+                    }
                 }
             }
-            // Reached only when the request failed and the user did not cancel: the list is fetched
-            // again (with the proxy the dialog may have changed).
-            return await GetCatalogInfoListAsync(proxySettings);
         }
 
         private async Task<NextShellConfig> GetOldConfigurationAsync(string configDir, string configFilename)

@@ -12,14 +12,7 @@ namespace Next.Shell.Common.Extensions
         /// </summary>
         public static bool HasDMSExecutable(this NextShellConfig config)
         {
-            switch (config.CatalogId)
-            {
-                case CatalogIds.WM:
-                case CatalogIds.Pelbevik:
-                    return true;
-                default:
-                    return false;
-            }
+            return HasDMSExecutable(config.CatalogId);
         }
 
         /// <summary>
@@ -27,7 +20,19 @@ namespace Next.Shell.Common.Extensions
         /// </summary>
         public static bool HasDMSExecutable(this INextShellConfiguration config)
         {
-            return int.TryParse(config.CatalogId, out var catalogId) && (catalogId == CatalogIds.WM || catalogId == CatalogIds.Pelbevik);
+            return int.TryParse(config.CatalogId, out var catalogId) && HasDMSExecutable(catalogId);
+        }
+
+        private static bool HasDMSExecutable(int catalogId)
+        {
+            switch (catalogId)
+            {
+                case CatalogIds.WM:
+                case CatalogIds.Pelbevik:
+                    return true;
+                default:
+                    return false;
+            }
         }
     }
 }

@@ -115,8 +115,7 @@ namespace Next.Shell.Common.Translations
         {
             if (LanguageMappings.Values != null)
             {
-                var mapping = LanguageMappings.FirstOrDefault(lng => lng.Value == isoCode);
-                SetLanguage(mapping.Key);
+                SetLanguage(GetLangaugeId(isoCode));
             }
         }
 

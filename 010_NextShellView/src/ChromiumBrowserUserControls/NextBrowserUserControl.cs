@@ -58,8 +58,6 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
       InitializeContextMenuTranslations();
     }
 
-    public event EventHandler<string> BrowserDownloadAndExecute;
-
     public event EventHandler<string> DownloadAndExecute;
 
     public static readonly DependencyProperty AddressProperty =
@@ -107,25 +105,22 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
     /// </summary>
     public void UpdateContextMenuItems(short languageId)
     {
-      var contextMenuDescriptions = new Dictionary<ECefMenuCommands, string>();
-
-      foreach (var translation in cefCommandTranslationIndexes)
-      {
-        contextMenuDescriptions.Add(translation.Key,
-          LanguageManager.Instance.GetTranslation(translation.Value, languageId));
-      }
-
-      NextBrowser.UpdateDescription(contextMenuDescriptions);
+      UpdateContextMenuItems(index => LanguageManager.Instance.GetTranslation(index, languageId));
     }
 
     public void UpdateContextMenuItems()
+    {
+      UpdateContextMenuItems(index => LanguageManager.Instance.GetTranslation(index));
+    }
+
+    private void UpdateContextMenuItems(Func<int, string> translate)
     {
       var contextMenuDescriptions = new Dictionary<ECefMenuCommands, string>();
 
       foreach (var translation in cefCommandTranslationIndexes)
       {
         contextMenuDescriptions.Add(translation.Key, 
-          LanguageManager.Instance.GetTranslation(translation.Value));
+          translate(translation.Value));
       }
 
       NextBrowser.UpdateDescription(contextMenuDescriptions);
@@ -149,7 +144,6 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
 
     private void OnDownloadAndExecute(object sender, string e)
     {
-      BrowserDownloadAndExecute?.Invoke(sender, e);
       DownloadAndExecute?.Invoke(sender, e);
     }
     

@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using MILATIA.Ftp;
+using TestSupport;
 using Xunit;
 
 namespace MILATIA.Tests
@@ -22,7 +23,7 @@ namespace MILATIA.Tests
         public FtpTests()
         {
             Directory.CreateDirectory(root);
-            var port = WebTests.FreePort();
+            var port = Shared.FreePort();
             address = string.Format("ftp://127.0.0.1:{0}", port);
             server = Process.Start(new ProcessStartInfo("/usr/bin/python3",
                 string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -w -u user -P secret -d \"{1}\"", port, root))

@@ -1,28 +1,19 @@
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using MILATIA.Web;
+using TestSupport;
 using Xunit;
 
 namespace MILATIA.Tests
 {
     public class WebTests
     {
-        internal static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         /// <summary>Serves body with an ETag at /file.bin on 127.0.0.1; any other path is 404.</summary>
         static HttpListener Serve(byte[] body, string etag, out string root)
         {
-            root = string.Format("http://127.0.0.1:{0}/", FreePort());
+            root = string.Format("http://127.0.0.1:{0}/", Shared.FreePort());
             var listener = new HttpListener();
             listener.Prefixes.Add(root);
             listener.Start();

@@ -1,10 +1,8 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using MILATIA.Updater.V2.Access.DataTypes;
 using MILATIA.Updater.V2.Common.DataType;
 using Microsoft.CSharp;
@@ -40,16 +38,6 @@ namespace MILATIA.Updater.V2.Client.Tests
         }
 
         /// <summary>
-        /// An executable shell script.
-        /// </summary>
-        public static string Script(string path, string body)
-        {
-            File.WriteAllText(path, "#!/bin/sh\n" + body + "\n");
-            Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
-            return path;
-        }
-
-        /// <summary>
         /// A setup program that appends its arguments (joined by |) to argsFile and ends with
         /// exitCode: a managed exe, which Mono runs as Windows runs a downloaded setup, without an
         /// executable bit.
@@ -62,19 +50,6 @@ namespace MILATIA.Updater.V2.Client.Tests
             {
                 throw new InvalidOperationException(results.Errors[0].ToString());
             }
-        }
-
-        /// <summary>
-        /// The file's lines once it has count of them (processes started without waiting write it).
-        /// </summary>
-        public static string[] WaitForLines(string file, int count)
-        {
-            for (int i = 0; i < 100 && (!File.Exists(file) || File.ReadAllLines(file).Length < count); i++)
-            {
-                Thread.Sleep(100);
-            }
-
-            return File.ReadAllLines(file);
         }
 
         /// <summary>

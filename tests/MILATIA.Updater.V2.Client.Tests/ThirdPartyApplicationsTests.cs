@@ -49,7 +49,7 @@ namespace MILATIA.Updater.V2.Client.Tests
             try
             {
                 // The service framework's package is installed by msiexec, found on the PATH.
-                Helpers.Script(Path.Combine(folder, "msiexec"), "IFS='|'; echo \"$*\" >> \"" + argsFile + "\"; exit " + exitCode);
+                Env.Script(Path.Combine(folder, "msiexec"), "IFS='|'; echo \"$*\" >> \"" + argsFile + "\"; exit " + exitCode);
                 Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + path);
                 if (setupName == "setup.exe")
                 {

@@ -175,7 +175,7 @@ namespace MILATIA.Updater.V2.Client.Tests
 
                 string serviceInstallPath = env.Folder("service");
                 env.SetRegistry("ServiceInstallPath", serviceInstallPath);
-                Script(Path.Combine(serviceInstallPath, "MILATIA.Updater.V2.Service.exe"), "printf '%s\\n' \"$@\" > \"" + env.Root + "/console.txt\"");
+                Env.Script(Path.Combine(serviceInstallPath, "MILATIA.Updater.V2.Service.exe"), "printf '%s\\n' \"$@\" > \"" + env.Root + "/console.txt\"");
                 logic.RunClientUpdate(updater, newVersion);
                 Assert.Equal(new[] { "/runconsole", "1" }, File.ReadAllLines(Path.Combine(env.Root, "console.txt")));
             }
@@ -258,7 +258,7 @@ namespace MILATIA.Updater.V2.Client.Tests
             using (Env env = new Env())
             {
                 string started = Path.Combine(env.Root, "started.txt");
-                string exe = Script(Path.Combine(env.Root, "app"), "echo \"$*\" >> \"" + started + "\"");
+                string exe = Env.Script(Path.Combine(env.Root, "app"), "echo \"$*\" >> \"" + started + "\"");
                 ClientConfig[] clients = { Config("A", "1", env.Root), Config("B", "1", env.Root), Config("C", "1", env.Root) };
                 foreach (ClientConfig client in clients)
                 {
@@ -268,7 +268,7 @@ namespace MILATIA.Updater.V2.Client.Tests
 
                 new UpdaterClientLogic().RestartApplications(Container(clients));
 
-                Assert.Equal(new[] { "-x", "-y z" }, WaitForLines(started, 2).OrderBy(x => x));
+                Assert.Equal(new[] { "-x", "-y z" }, Env.WaitForLines(started, 2).OrderBy(x => x));
             }
         }
     }

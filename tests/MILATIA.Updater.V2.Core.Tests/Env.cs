@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using MILATIA.Updater.V2.Common.Logic.Properties;
 using Microsoft.Win32;
 using StandInServer;
+using TestSupport;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -47,7 +46,7 @@ namespace MILATIA.Updater.V2.Core.Tests
 
             Directory.CreateDirectory(Path.Combine(Root, "data"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "appdata"));
-            Server = Program.Start(FreePort(), Path.Combine(Root, "data"), handedOutUrl);
+            Server = Program.Start(Shared.FreePort(), Path.Combine(Root, "data"), handedOutUrl);
             Settings.Default["SecureServiceURL"] = Server.BaseUrl.Replace("http:", "https:") + "Service.svc";
             Settings.Default["UnsecureServiceURL"] = Server.BaseUrl + "Service.svc";
 
@@ -64,15 +63,6 @@ namespace MILATIA.Updater.V2.Core.Tests
         }
 
         public string AppData => Path.Combine(Root, "appdata");
-
-        public static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         /// <summary>
         /// A folder under the temp folder with files given as path, content, path, content ...
@@ -111,10 +101,33 @@ namespace MILATIA.Updater.V2.Core.Tests
         /// </summary>
         public string InstallUpdater()
         {
-            string installPath = Folder("updater", "MILATIA.Updater.V2.Client.UI.exe", "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$(dirname \"$0\")/args.txt\"\n");
-            Process.Start("chmod", "+x \"" + Path.Combine(installPath, "MILATIA.Updater.V2.Client.UI.exe") + "\"").WaitForExit();
+            string installPath = Folder("updater");
+            Script(Path.Combine(installPath, "MILATIA.Updater.V2.Client.UI.exe"), "printf '%s\\n' \"$@\" > \"$(dirname \"$0\")/args.txt\"");
             SetRegistry("InstallPath", installPath);
             return installPath;
+        }
+
+        /// <summary>
+        /// An executable shell script.
+        /// </summary>
+        public static string Script(string path, string body)
+        {
+            File.WriteAllText(path, "#!/bin/sh\n" + body + "\n");
+            Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
+            return path;
+        }
+
+        /// <summary>
+        /// The file's lines once it has count of them (processes started without waiting write it).
+        /// </summary>
+        public static string[] WaitForLines(string file, int count)
+        {
+            for (int i = 0; i < 100 && (!File.Exists(file) || File.ReadAllLines(file).Length < count); i++)
+            {
+                Thread.Sleep(100);
+            }
+
+            return File.ReadAllLines(file);
         }
 
         public void SetRegistry(string name, object value)

@@ -10,6 +10,7 @@ using MILATIA.Updater.V2.Common.DataType.Web.WebMethodCall;
 using MILATIA.Updater.V2.Common.Logic;
 using MILATIA.Updater.V2.Common.Logic.Constants;
 using MILATIA.Updater.V2.Common.Logic.Controller;
+using TestSupport;
 using WebServiceCommon.Exceptions;
 using Xunit;
 
@@ -82,7 +83,7 @@ namespace MILATIA.Updater.V2.Core.Tests
         public void ReplyWithAnotherTimeStamp_IsRefused()
         {
             // A server that answers every call with a reply stamped at another time.
-            int port = Env.FreePort();
+            int port = Shared.FreePort();
             using (Env env = new Env())
             using (HttpListener listener = new HttpListener())
             {

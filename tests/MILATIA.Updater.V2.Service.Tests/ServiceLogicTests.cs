@@ -12,6 +12,7 @@ using MILATIA.Updater.V2.Core.Tests;
 using MILATIA.Updater.V2.Service.Logic;
 using Microsoft.Win32;
 using StandInServer;
+using TestSupport;
 using Xunit;
 
 namespace MILATIA.Updater.V2.Service.Tests
@@ -26,7 +27,7 @@ namespace MILATIA.Updater.V2.Service.Tests
         public void CheckServiceURL_StoresAnotherURLTheServerNames_AndTheVersionCheckThenAsksThere(bool serverNamesAnother)
         {
             // The first server offers the installed service version, the one it names a newer one.
-            int otherPort = Env.FreePort();
+            int otherPort = Shared.FreePort();
             string otherUrl = "http://127.0.0.1:" + otherPort + "/";
             using (Env env = new Env(serverNamesAnother ? otherUrl : string.Empty))
             using (Server other = StandInServer.Program.Start(otherPort, Path.Combine(env.Root, "other")))
@@ -97,7 +98,7 @@ namespace MILATIA.Updater.V2.Service.Tests
         public void UpdateClient_WithoutTheDiscSpace_DownloadsNothing()
         {
             using (Env env = new Env())
-            using (Server server = new Server(Env.FreePort()))
+            using (Server server = new Server(Shared.FreePort()))
             {
                 // The stand-in's routes behind one that counts the data files asked for.
                 DataRequests dataRequests = new DataRequests();
@@ -164,13 +165,7 @@ namespace MILATIA.Updater.V2.Service.Tests
 
                 new ServiceLogic().RestartUpdater();
 
-                string argsFile = Path.Combine(installPath, "args.txt");
-                for (int i = 0; i < 100 && (!File.Exists(argsFile) || File.ReadAllLines(argsFile).Length < 2); i++)
-                {
-                    Thread.Sleep(100);
-                }
-
-                Assert.Equal(new[] { "5", "/configs/shell" }, File.ReadAllLines(argsFile));
+                Assert.Equal(new[] { "5", "/configs/shell" }, Env.WaitForLines(Path.Combine(installPath, "args.txt"), 2));
             }
         }
 

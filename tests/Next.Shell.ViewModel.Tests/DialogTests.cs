@@ -4,11 +4,11 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using MILATIA.Updater.V2.Core.Tests;
 using MILATIA.WPF.Enums;
 using Next.Shell.Common.Enums;
 using Next.Shell.Common.Settings.Data;
 using Next.Shell.ViewModel.Parameters;
+using TestSupport;
 using TM.NutShell.Common.Core.Models.FolderPicker;
 using TM.NutShell.Common.Core.Models.TreeView;
 using TM.NutShell.Common.Interfaces;
@@ -59,7 +59,7 @@ namespace Next.Shell.ViewModel.Tests
         {
             using (var env = new ShellEnv())
             {
-                string host = isHostUp ? env.Server.BaseUrl : $"http://127.0.0.1:{Env.FreePort()}/";
+                string host = isHostUp ? env.Server.BaseUrl : $"http://127.0.0.1:{Shared.FreePort()}/";
                 var dialog = new ConnectionErrorWindowDataContext(new ConnectionErrorParameters
                 {
                     Host = host,

@@ -7,12 +7,12 @@ using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
-using MILATIA.Updater.V2.Core.Tests;
 using MILATIA.WPF.Interfaces.Service;
 using MILATIA.WPF.Service;
 using Next.Shell.WebClient.Types;
 using Next.Shell.WebClient.Types.NextCatalog.ShellConfig;
 using StandInServer;
+using TestSupport;
 using TM.NutShell.Common.Logging;
 
 namespace Next.Shell.ViewModel.Tests
@@ -42,13 +42,9 @@ namespace Next.Shell.ViewModel.Tests
         public ShellEnv()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Folder("appdata"));
-            string data = Folder(Path.Combine("data", "catalog"));
-            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog")))
-            {
-                File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-            }
+            Shared.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog"), Path.Combine(Root, "data", "catalog"));
 
-            Server = Program.Start(Env.FreePort(), Path.Combine(Root, "data"));
+            Server = Program.Start(Shared.FreePort(), Path.Combine(Root, "data"));
             SetAppSetting("Host", Server.BaseUrl);
             ServiceManager.RegisterService<IViewService>(Views);
         }

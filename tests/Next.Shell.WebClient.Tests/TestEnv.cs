@@ -3,7 +3,6 @@ using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
@@ -14,6 +13,7 @@ using Next.Shell.Common.Settings.Models;
 using Next.Shell.WebClient.Types.NextCatalog;
 using Next.Shell.WebClient.Types.NextCatalog.ShellConfig;
 using StandInServer;
+using TestSupport;
 using TM.NutShell.Common.Configuration;
 using TM.Protect.ProtectAPI;
 
@@ -45,8 +45,8 @@ namespace Next.Shell.WebClient.Tests
         {
             Directory.CreateDirectory(Path.Combine(Root, "appdata"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "appdata"));
-            CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog"), Path.Combine(Root, "data", "catalog"));
-            Server = Program.Start(FreePort(), Path.Combine(Root, "data"));
+            Shared.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog"), Path.Combine(Root, "data", "catalog"));
+            Server = Program.Start(Shared.FreePort(), Path.Combine(Root, "data"));
             UseCatalog(catalogId);
         }
 
@@ -145,22 +145,5 @@ namespace Next.Shell.WebClient.Tests
             Directory.Delete(Root, true);
         }
 
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-            {
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            }
-        }
     }
 }

@@ -8,7 +8,7 @@ using MILATIA.Net;
 using MILATIA.Net.Enums;
 using Xunit;
 
-namespace MILATIA.WPF.Tests
+namespace MILATIA.Tests
 {
     public class ProxyValidatorTests
     {

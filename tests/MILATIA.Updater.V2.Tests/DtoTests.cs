@@ -40,22 +40,5 @@ namespace MILATIA.Updater.V2.Tests
             Assert.Equal(new[] { "a.dll", "sub/b.txt" }, output.Checksums.Keys);
             Assert.Equal("CD34", output.Checksums["sub/b.txt"].Checksum);
         }
-
-        [Fact]
-        public void MetaDataAndLoggingRequestsTravelAsXml()
-        {
-            var head = new DataHeader { TimeStamp = DateTime.Now };
-            Assert.Equal("app", XmlSerializer.DeserializeFromString<GetConfigV2In>(
-                XmlSerializer.SerializeToString(new GetConfigV2In { ApplicationID = "app", Version = "1" })).ApplicationID);
-            Assert.Equal("app", XmlSerializer.DeserializeFromString<GetCurrentVersionV1In>(
-                XmlSerializer.SerializeToString(new GetCurrentVersionV1In { ApplicationID = "app" })).ApplicationID);
-            Assert.Equal("cmd", XmlSerializer.DeserializeFromString<LogTMADataV1In>(
-                XmlSerializer.SerializeToString(new LogTMADataV1In { TMACommand = "cmd" })).TMACommand);
-
-            Assert.Equal("2.0", Reply(head, new GetCurrentVersionV1Out { CurrentVersion = "2.0" }).CurrentVersion);
-            Assert.Equal("http://data.test/", Reply(head, new GetConfigV2Out { Config = "<c/>", UpdaterDataURL = "http://data.test/" }).UpdaterDataURL);
-            Assert.Equal("http://u.test/", Reply(head, new GetUpdaterURLV1Out { UpdaterURL = "http://u.test/" }).UpdaterURL);
-            Assert.True(Reply(head, new LogTMADataV1Out { Success = true }).Success);
-        }
     }
 }

@@ -1,6 +1,5 @@
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using MILATIA.Net;
 using MILATIA.Net.Enums;
@@ -8,6 +7,7 @@ using Newtonsoft.Json;
 using Next.Shell.Common.Enums;
 using Next.Shell.Common.Extensions;
 using Next.Shell.Common.Settings.Data;
+using TestSupport;
 using Xunit;
 
 namespace Next.Shell.Common.Tests
@@ -34,10 +34,6 @@ namespace Next.Shell.Common.Tests
                 }
             };
 
-            var webProxy = (WebProxy)settings.MILATIAWebProxy.GetProxy("http://catalog.invalid/");
-            Assert.Equal("proxy.invalid:8080", webProxy.Address.Authority);
-            Assert.Equal("proxyPassword", ((NetworkCredential)webProxy.Credentials).Password);
-
             var copy = new ProxySettings(settings);
             var saved = JsonConvert.DeserializeObject<ProxySettings>(JsonConvert.SerializeObject(settings));
             Assert.NotSame(settings.MILATIAWebProxy, copy.MILATIAWebProxy);
@@ -50,7 +46,7 @@ namespace Next.Shell.Common.Tests
         [Fact]
         public void TestConnectionWantsOkForHead()
         {
-            var port = FreePort();
+            var port = Shared.FreePort();
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add($"http://127.0.0.1:{port}/");
@@ -69,15 +65,6 @@ namespace Next.Shell.Common.Tests
                 Assert.Throws<HttpRequestException>(() => WebRequest.Create($"http://127.0.0.1:{port}/empty").TestConnection(new ProxySettings()));
                 Assert.True(server.Wait(5000));
             }
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -101,7 +102,19 @@ namespace MILATIA.Updater.V2.Core.Tests
         {
             Process current = Process.GetCurrentProcess();
 
-            var instances = await new AccessController().GetProcessOpenInstances(current);
+            // Mono reads a process's name from /proc when it is asked: one that ends during the scan
+            // (other test projects start short-lived processes) throws, so the scan is taken again.
+            List<ShutdownProcess> instances = null;
+            for (int attempt = 0; instances == null; attempt++)
+            {
+                try
+                {
+                    instances = (await new AccessController().GetProcessOpenInstances(current)).ToList();
+                }
+                catch (InvalidOperationException) when (attempt < 5)
+                {
+                }
+            }
 
             Assert.Contains(instances, x => x.ProcessId == current.Id && x.Name == current.ProcessName);
         }

@@ -11,6 +11,8 @@ namespace TM.NutShell.Common.Controls
     /// </summary>
     public class TMWindow : Window
     {
+        private static readonly DependencyProperty TitleBarProperty = DependencyProperty.Register("TitleBar", typeof(object), typeof(TMWindow));
+
         private readonly Button minimizeButton = new Button { Content = "\u2013", Width = 32 };
         private readonly Button maximizeButton = new Button { Content = "\u25A1", Width = 32 };
         private readonly Button closeButton = new Button { Content = "\u2715", Width = 32 };
@@ -53,6 +55,7 @@ namespace TM.NutShell.Common.Controls
                     DragMove();
                 }
             };
+            SetValue(TitleBarProperty, titleBar);
 
             var template = new ControlTemplate(typeof(TMWindow));
             var border = new FrameworkElementFactory(typeof(Border));
@@ -62,7 +65,8 @@ namespace TM.NutShell.Common.Controls
             var panel = new FrameworkElementFactory(typeof(DockPanel));
             var bar = new FrameworkElementFactory(typeof(ContentPresenter));
             bar.SetValue(DockPanel.DockProperty, Dock.Top);
-            bar.SetValue(ContentPresenter.ContentProperty, titleBar);
+            // A template takes no Visual as a value: its presenter shows the window's title bar.
+            bar.SetValue(ContentPresenter.ContentProperty, new TemplateBindingExtension(TitleBarProperty));
             panel.AppendChild(bar);
             panel.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
             border.AppendChild(panel);

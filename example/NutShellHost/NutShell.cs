@@ -1,15 +1,16 @@
 using System;
 using System.Threading;
+using System.Windows;
 using TM.NutShell.Common.Abstracts;
 using TM.NutShell.Common.Interfaces;
 
 namespace NutShellHost
 {
     /// <summary>
-    /// The host as the plug-in sees it: one instance per application id, held by a named mutex that
-    /// is released before the plug-in restarts the program.
+    /// The host's application as the plug-in sees it: one instance per application id, held by a
+    /// named mutex that is released before the plug-in restarts the program.
     /// </summary>
-    public sealed class NutShell : INutShell
+    public sealed class NutShell : Application, INutShell
     {
         private Mutex instanceMutex;
 

@@ -17,23 +17,23 @@ namespace NutShellHost
         [STAThread]
         public static void Main()
         {
-            var app = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
+            // The host's Application is the INutShell the plug-in casts Application.Current to.
+            var app = new NutShell { ShutdownMode = ShutdownMode.OnMainWindowClose };
             app.Startup += async (sender, e) =>
             {
                 var catalog = new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory, "Next.Shell.*.dll");
                 var content = new CompositionContainer(catalog).GetExportedValue<INutShellContent>();
-                var shell = new NutShell();
                 app.DispatcherUnhandledException += (s, args) => args.Handled = content.UnhandledExceptionHandler?.Handle(s, args) ?? false;
 
-                if (!await content.Initialize(shell))
+                if (!await content.Initialize(app))
                 {
                     app.Shutdown();
                     return;
                 }
 
-                shell.ResourceProvider?.LoadStyles();
+                app.ResourceProvider?.LoadStyles();
                 app.MainWindow = CreateMainWindow(content);
-                shell.ApplicationManager?.Loaded();
+                app.ApplicationManager?.Loaded();
             };
             app.Run();
         }

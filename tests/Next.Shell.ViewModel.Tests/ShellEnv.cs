@@ -39,10 +39,10 @@ namespace Next.Shell.ViewModel.Tests
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog", "next.ini"), Path.Combine(folder, "Next.ini"), true);
         }
 
-        public ShellEnv()
+        public ShellEnv(string catalog = "catalog")
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Folder("appdata"));
-            Shared.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog"), Path.Combine(Root, "data", "catalog"));
+            Shared.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, catalog), Path.Combine(Root, "data", "catalog"));
 
             Server = Program.Start(Shared.FreePort(), Path.Combine(Root, "data"));
             SetAppSetting("Host", Server.BaseUrl);
@@ -71,10 +71,16 @@ namespace Next.Shell.ViewModel.Tests
 
         public static void SetAppSetting(string key, string value)
         {
-            // The program reads its appSettings only; a test points them at this machine.
+            // The program reads its appSettings only; a test points them at this machine. Mono makes
+            // the collection anew at each read, from the configuration its config system keeps.
             NameValueCollection settings = ConfigurationManager.AppSettings;
             typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
             settings[key] = value;
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
+            if (system?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(system) is System.Configuration.Configuration config)
+            {
+                config.AppSettings.Settings[key].Value = value;
+            }
         }
 
         public void Dispose()

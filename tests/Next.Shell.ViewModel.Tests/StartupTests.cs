@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Next.Shell.Client.Startup;
+using Next.Shell.Common.Configuration;
+using Next.Shell.Common.Translations;
 using Xunit;
 
 namespace Next.Shell.ViewModel.Tests
@@ -35,6 +39,36 @@ namespace Next.Shell.ViewModel.Tests
                     Assert.DoesNotContain("changed", File.ReadAllText(local));
                     migration.Run(await env.CatalogsAsync(), false);
                     Assert.Equal(File.ReadAllText(served), File.ReadAllText(local));
+                }
+            }
+        }
+
+        [Fact]
+        public async Task ExampleHostsFirstStartGivesItsCatalogueTheConfigAndSystemsItReads()
+        {
+            // The example host's CatalogName and stand-in data: the migration writes each config
+            // under CatalogName, the catalogue system reads it under its display name and names
+            // its systems by translation (ToLocalizedDictionary).
+            string example = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "example");
+            string catalogName = XDocument.Load(Path.Combine(example, "App.config")).Descendants("add")
+                .Single(setting => (string)setting.Attribute("key") == "CatalogName").Attribute("value").Value;
+            using (var env = new ShellEnv(Path.Combine("example", "catalog")))
+            {
+                ShellEnv.SetAppSetting("CatalogName", catalogName);
+                try
+                {
+                    var catalogs = await env.CatalogsAsync();
+                    using (var migration = new BackCompatibility())
+                    {
+                        migration.Run(catalogs, false);
+                    }
+
+                    INextShellConfiguration config = new NextShellConfiguration(catalogs.Single().GetLocalConfigFile());
+                    Assert.All(config.Urls.Keys, key => Assert.NotNull(LanguageManager.Instance.GetTranslation(int.Parse(key), LanguageIds.De)));
+                }
+                finally
+                {
+                    ShellEnv.SetAppSetting("CatalogName", "NextShellTests");
                 }
             }
         }

@@ -2,7 +2,10 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using CefSharp;
+using Next.Shell.Common.Configuration;
+using Next.Shell.Common.Settings;
 using Next.Shell.Common.Settings.Data;
+using Next.Shell.Common.Settings.Models;
 using TM.NutShell.Common.CefBrowser;
 using TM.NutShell.Common.Configuration;
 
@@ -11,6 +14,24 @@ namespace Next.Shell.Common
     public class NextShellCefRequestHandler : IRequestHandler
     {
         private const string SessionId = "10=";
+
+        private readonly string catId;
+        private readonly INextShellConfiguration nextShellConfiguration;
+        private readonly ISettingsController settingsController;
+
+        /// <summary>
+        /// Without arguments the page's session id goes into the single-catalogue shell's settings
+        /// when the program's configuration is a redesign one; with a catalogue's id, configuration
+        /// and settings controller into that catalogue's settings when it is a redesign one.
+        /// </summary>
+        public NextShellCefRequestHandler(string catId = null, INextShellConfiguration nextShellConfiguration = null, ISettingsController settingsController = null)
+        {
+            this.catId = catId;
+            this.nextShellConfiguration = nextShellConfiguration;
+            this.settingsController = settingsController;
+        }
+
+        private bool IsRedesign => nextShellConfiguration?.IsRedesign ?? NextShellConfig.Factory.Create(true).IsRedesign;
 
         public virtual bool CanGetCookies(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request)
         {
@@ -42,7 +63,7 @@ namespace Next.Shell.Common
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var address = chromiumWebBrowser.Address;
-                if (NextShellConfig.Factory.Create(true).IsRedesign && !string.IsNullOrWhiteSpace(address))
+                if (IsRedesign && !string.IsNullOrWhiteSpace(address))
                 {
                     var addressParams = address.Split('?');
                     if (addressParams.Length != 2)
@@ -62,7 +83,7 @@ namespace Next.Shell.Common
                         return;
                     }
 
-                    SettingsManager.Instance.Settings.RedesignSettings.SID = sID.Replace(SessionId, string.Empty);
+                    SetSessionId(sID.Replace(SessionId, string.Empty));
                 }
             });
 
@@ -121,7 +142,7 @@ namespace Next.Shell.Common
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var address = chromiumWebBrowser.Address;
-                if (!NextShellConfig.Factory.Create(true).IsRedesign || string.IsNullOrWhiteSpace(address))
+                if (!IsRedesign || string.IsNullOrWhiteSpace(address))
                 {
                     return;
                 }
@@ -132,7 +153,7 @@ namespace Next.Shell.Common
                     return;
                 }
 
-                SettingsManager.Instance.Settings.RedesignSettings.SID = sID.Replace(SessionId, string.Empty);
+                SetSessionId(sID.Replace(SessionId, string.Empty));
             });
         }
 
@@ -150,6 +171,17 @@ namespace Next.Shell.Common
             callback.Dispose();
 
             return false;
+        }
+
+        private void SetSessionId(string sessionId)
+        {
+            if (settingsController == null)
+            {
+                SettingsManager.Instance.Settings.RedesignSettings.SID = sessionId;
+                return;
+            }
+
+            ((IRedesignCatalogSettings)settingsController.Settings.GetSettings(catId)).SessionId = sessionId;
         }
     }
 }

@@ -29,23 +29,24 @@ namespace Next.Shell.View.ChromiumBrowserUserControls
       tMJSEvents = jsEvents;
       tMjsLog = jsLog;
 
-      InitializeBrowser(tMJSEvents.JSEventKey, tMJSEvents, tMjsLog.JSEventKey, tMjsLog);
+      InitializeBrowser(tMJSEvents.JSEventKey, tMJSEvents, tMjsLog.JSEventKey, tMjsLog, new NextShellCefRequestHandler());
     }
 
     public NextBrowserUserControl(NextBrowserUserControlParameters parameters)
     {
       InitializeComponent();
 
-      InitializeBrowser(parameters.JsEvents.JSEventKey, parameters.JsEvents, parameters.TMJsMeta.JSEventKey, parameters.TMJsMeta);
+      InitializeBrowser(parameters.JsEvents.JSEventKey, parameters.JsEvents, parameters.TMJsMeta.JSEventKey, parameters.TMJsMeta,
+        new NextShellCefRequestHandler(parameters.CatId, parameters.NextShellConfiguration, parameters.SettingsController));
     }
 
-    private void InitializeBrowser(string jsEventsKey, object jsEvents, string jsMetaKey, object jsMeta)
+    private void InitializeBrowser(string jsEventsKey, object jsEvents, string jsMetaKey, object jsMeta, NextShellCefRequestHandler requestHandler)
     {
       NextBrowser.RegisterJsObject(jsEventsKey, jsEvents);
       NextBrowser.RegisterJsObject(jsMetaKey, jsMeta);
 
       NextBrowser.CefBrowserContextMenuHandler = new BaseContextMenuHandler(NextBrowser.GetBrowser());
-      NextBrowser.BrowserRequestHandler = new NextShellCefRequestHandler();
+      NextBrowser.BrowserRequestHandler = requestHandler;
       
       var nextBrowserLifeSpanHandler = new NextShellBrowserLifeSpanHandler();
       nextBrowserLifeSpanHandler.DownloadAndExecute += OnDownloadAndExecute;

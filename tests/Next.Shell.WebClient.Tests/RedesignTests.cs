@@ -53,6 +53,19 @@ namespace Next.Shell.WebClient.Tests
         }
 
         [Fact]
+        public async Task LanguageChange_ShowsInTheNextControlFilesAddress()
+        {
+            using (var env = new TestEnv())
+            {
+                var controller = Controller(env, null);
+
+                controller.SetAcceptLanguage(4);
+
+                Assert.Equal(env.Host + "redesign/loginh.aspx?sid=027004&user=anna&PW=secret&VIN=WVW1", await controller.OpenControlFileAsync(env.ControlFile("[PKW]", "[VIN]WVW1")));
+            }
+        }
+
+        [Fact]
         public async Task ExportBasket_WritesTheFilesFromOotransAndTheSoapService_AndEmptiesTheConfirmedBasket()
         {
             using (var env = new TestEnv())

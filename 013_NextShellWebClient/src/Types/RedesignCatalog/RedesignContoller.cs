@@ -371,6 +371,15 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
             throw new InvalidControlFileException("OpenControlFileAsync tried to open an invalid controlfile.");
         }
 
+        /// <summary>
+        /// The catalogue's language goes into the following login, control file and export
+        /// addresses and the SOAP calls.
+        /// </summary>
+        public override void SetAcceptLanguage(short languageId)
+        {
+            this.parameters.CurrentLanguageId = languageId;
+        }
+
         private string GetSelectBy(ControlFileCommand command)
         {
             var searchBy = command.Attributes.SingleOrDefault(a => a.Key == "[SELECTBY]");

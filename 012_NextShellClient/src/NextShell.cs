@@ -256,7 +256,7 @@ namespace Next.Shell.Client
                         webRequest.Method = "HEAD";
 
                         if (proxySettings.UseProxy)
-                            webRequest.Proxy = proxySettings.MILATIAWebProxy.GetProxy(e);
+                            webRequest.Proxy = proxySettings.GetWebProxy().GetProxy(e);
 
                         using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
                         {
@@ -269,7 +269,7 @@ namespace Next.Shell.Client
                         using (var webClient = new System.Net.WebClient())
                         {
                             if (proxySettings.UseProxy)
-                                webClient.Proxy = proxySettings.MILATIAWebProxy.GetProxy(e);
+                                webClient.Proxy = proxySettings.GetWebProxy().GetProxy(e);
 
                             webClient.DownloadFile(uri, filename);
                         }

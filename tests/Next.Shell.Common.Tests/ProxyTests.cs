@@ -8,6 +8,7 @@ using Next.Shell.Common.Enums;
 using Next.Shell.Common.Extensions;
 using Next.Shell.Common.Settings.Data;
 using TestSupport;
+using TM.Protect.ProtectAPI;
 using Xunit;
 
 namespace Next.Shell.Common.Tests
@@ -41,6 +42,34 @@ namespace Next.Shell.Common.Tests
             Assert.True(saved == settings);
             copy.MILATIAWebProxy.ProxyUsername = "other";
             Assert.True(copy != settings);
+        }
+
+        [Fact]
+        public void TestConnectionGivesTheProxyThePassword()
+        {
+            // Slip: the proxy got the password as the settings keep it, encrypted.
+            const string target = "http://catalog.example/";
+            var proxy = Shared.Proxy(target, "user", "secret");
+            try
+            {
+                WebRequest.Create(target).TestConnection(new ProxySettings
+                {
+                    UseProxy = true,
+                    MILATIAWebProxy = new MILATIAWebProxy
+                    {
+                        UseProxy = true,
+                        MILATIAWebProxyServerSettings = EDVSEWebProxyServerSettings.Custom,
+                        MILATIAWebProxyServerAuthentication = EDVSEWebProxyServerAuthentication.Basic,
+                        ProxyServerAddress = $"http://127.0.0.1:{((IPEndPoint)proxy.LocalEndpoint).Port}/",
+                        ProxyUsername = "user",
+                        ProxyPassword = ProtectionService.EncryptInMemoryData("secret")
+                    }
+                });
+            }
+            finally
+            {
+                proxy.Stop();
+            }
         }
 
         [Fact]

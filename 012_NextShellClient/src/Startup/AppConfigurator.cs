@@ -541,7 +541,7 @@ namespace Next.Shell.Client.Startup
                 {
                     // The proxy is resolved for the exact request URI, so bypass rules apply to this
                     // host.
-                    var proxy = proxySettings.MILATIAWebProxy.GetProxy(requestUri);
+                    var proxy = proxySettings.GetWebProxy().GetProxy(requestUri);
                     ConfigServiceController = new ShellConfigController(ConfigurationManager.AppSettings["Host"], ShellConfigV1, proxy, true);
                     return await ConfigServiceController.GetConfigsAsync(null);
                 }

@@ -17,7 +17,7 @@ namespace Next.Shell.Common.Extensions
 
             if (proxySettings.UseProxy)
             {
-                httpClient.Proxy = proxySettings.MILATIAWebProxy.GetProxy(httpClient.Address.ToString());
+                httpClient.Proxy = proxySettings.GetWebProxy().GetProxy(httpClient.Address.ToString());
             }
 
             var response = (HttpWebResponse)httpClient.GetResponse();

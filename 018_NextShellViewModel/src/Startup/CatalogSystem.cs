@@ -134,7 +134,7 @@ namespace Next.Shell.ViewModel.Startup
             ElasticLogger = new ElasticNextClient(Info,
                 SettingsController,
                 new NextClient(catalogSettings.SelectedSystemUrl, "/log/",
-                    generalSettings.Proxy.MILATIAWebProxy.GetProxy(catalogSettings.SelectedSystemUrl)));
+                    generalSettings.Proxy.GetWebProxy().GetProxy(catalogSettings.SelectedSystemUrl)));
 
             // Auto-login runs only when it is enabled and both user and password are non-blank;
             // otherwise LoginUrl keeps its previous value.
@@ -228,7 +228,7 @@ namespace Next.Shell.ViewModel.Startup
                 return redesignController;
             }
 
-            var proxy = generalSettings.Proxy.MILATIAWebProxy.GetProxy(host);
+            var proxy = generalSettings.Proxy.GetWebProxy().GetProxy(host);
             return new NextController(new NextControllerParameters
             {
                 Host = host,

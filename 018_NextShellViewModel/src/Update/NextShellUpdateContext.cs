@@ -187,7 +187,7 @@ namespace Next.Shell.ViewModel.Update
                 return;
             }
 
-            UpdaterStateAbstract.Proxy = generalSettings.Proxy.UseProxy ? generalSettings.Proxy.MILATIAWebProxy : null;
+            UpdaterStateAbstract.Proxy = generalSettings.Proxy.UseProxy ? generalSettings.Proxy.GetWebProxy() : null;
             UpdaterStateAbstract.LanguageId = generalSettings.LanguageId;
         }
 

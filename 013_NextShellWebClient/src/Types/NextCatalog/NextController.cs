@@ -360,7 +360,7 @@ namespace Next.Shell.WebClient.Types.NextCatalog
 
         private IWebProxy GetProxy()
         {
-            return settingsController.Settings.GetSettings<GeneralSettings>().Proxy.MILATIAWebProxy.GetProxy(hostAddress);
+            return settingsController.Settings.GetSettings<GeneralSettings>().Proxy.GetWebProxy().GetProxy(hostAddress);
         }
 
         public async Task CloseExportedOrder(string worktaskId)

@@ -65,6 +65,17 @@ namespace Next.Shell.Common.Settings.Data
             set => milatiaWebProxy = value;
         }
 
+        /// <summary>
+        /// The web proxy to hand on: a copy with the password decrypted, as the stored one is
+        /// encrypted for the current user.
+        /// </summary>
+        public MILATIAWebProxy GetWebProxy()
+        {
+            var proxy = new ProxySettings(this).MILATIAWebProxy;
+            proxy.ProxyPassword = ProtectionService.DecryptInMemoryData(proxy.ProxyPassword, null, DataProtectionScope.CurrentUser);
+            return proxy;
+        }
+
         public bool Expect100Continue { get; set; }
 
         public bool KeepAlive { get; set; }

@@ -1,13 +1,22 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Threading;
+using MILATIA.Net;
+using MILATIA.Net.Enums;
 using MILATIA.WPF.Enums;
+using Next.Shell.Client.Startup;
 using Next.Shell.Common.Enums;
 using Next.Shell.Common.Settings.Data;
+using Next.Shell.Common.Translations;
 using Next.Shell.ViewModel.Parameters;
+using Next.Shell.WebClient.Types.NextCatalog.ShellConfig;
 using TestSupport;
 using TM.NutShell.Common.Core.Models.FolderPicker;
 using TM.NutShell.Common.Core.Models.TreeView;
@@ -72,6 +81,56 @@ namespace Next.Shell.ViewModel.Tests
                 Assert.Equal(isHostUp ? EMessageWindowResult.Retry : EMessageWindowResult.NotSpecified, dialog.Result);
                 Assert.Equal(isHostUp, env.Views.Closed.Contains(dialog));
                 Assert.Equal(isHostUp ? 0 : 1, dialog.RetryCount);
+            }
+        }
+
+        /// <summary>
+        /// The start's catalogue list (AppConfigurator) fails through a dead proxy; the user sets
+        /// another in the connection-error dialog, and the retry reaches the stand-in through it.
+        /// </summary>
+        [Fact]
+        public async Task ConnectionErrorDialogsProxyCarriesTheRetry()
+        {
+            // Slip: the retry's controller got the HttpClient of the first, with the dead proxy.
+            using (var env = new ShellEnv())
+            {
+                int port = new Uri(env.Server.BaseUrl).Port;
+                var proxy = new TcpListener(IPAddress.Loopback, 0);
+                proxy.Start();
+                // It hands the request on to the stand-in as sent there (loopback targets bypass
+                // every WebProxy, and the stand-in's HttpListener takes no other host).
+                _ = Task.Run(async () =>
+                {
+                    using (var client = await proxy.AcceptTcpClientAsync())
+                    using (var server = new TcpClient("127.0.0.1", port))
+                    {
+                        var buffer = new byte[8192];
+                        var latin1 = Encoding.GetEncoding("ISO-8859-1");
+                        var head = latin1.GetString(buffer, 0, await client.GetStream().ReadAsync(buffer, 0, buffer.Length));
+                        buffer = latin1.GetBytes(head.Replace("http://catalog.example/", "/").Replace("Host: catalog.example", "Host: 127.0.0.1:" + port));
+                        await server.GetStream().WriteAsync(buffer, 0, buffer.Length);
+                        await Task.WhenAny(client.GetStream().CopyToAsync(server.GetStream()), server.GetStream().CopyToAsync(client.GetStream()));
+                    }
+                });
+
+                ShellEnv.SetAppSetting("Host", "http://catalog.example/");
+                // What the start's SetLanguage leaves but for WPF's resources (Mono has none).
+                typeof(LanguageManager).GetField("translations", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(LanguageManager.Instance, new Dictionary<int, string>());
+                var proxySettings = new ProxySettings
+                {
+                    UseProxy = true,
+                    MILATIAWebProxy = new MILATIAWebProxy { UseProxy = true, MILATIAWebProxyServerSettings = EDVSEWebProxyServerSettings.Custom, ProxyServerAddress = $"http://127.0.0.1:{Shared.FreePort()}/" }
+                };
+                env.Views.User = viewModel =>
+                {
+                    Assert.IsType<ConnectionErrorWindowDataContext>(Assert.Single(env.Views.Opened));
+                    proxySettings.MILATIAWebProxy.ProxyServerAddress = $"http://127.0.0.1:{((IPEndPoint)proxy.LocalEndpoint).Port}/";
+                };
+                var list = (Task<IEnumerable<CatalogInfo>>)typeof(AppConfigurator).GetMethod("GetCatalogInfoListAsync", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(new AppConfigurator(), new object[] { proxySettings });
+
+                Assert.NotEmpty(await list);
+                proxy.Stop();
             }
         }
 

@@ -75,6 +75,12 @@ namespace Next.Shell.ViewModel.Tests
             NameValueCollection settings = ConfigurationManager.AppSettings;
             typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
             settings[key] = value;
+            // Mono makes that collection anew at each call, from its configuration's section.
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
+            if (system?.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(system) is System.Configuration.Configuration configuration)
+            {
+                configuration.AppSettings.Settings[key].Value = value;
+            }
         }
 
         public void Dispose()

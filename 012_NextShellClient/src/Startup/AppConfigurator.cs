@@ -548,6 +548,8 @@ namespace Next.Shell.Client.Startup
                 catch (Exception ex)
                 {
                     internetConnectionLogger.Error(ex);
+                    // The failed controller's HttpClient goes, so the retry's one takes the dialog's proxy.
+                    ConfigServiceController?.Dispose();
                     var connectionErrorwindow = new ConnectionErrorWindowDataContext(new ConnectionErrorParameters
                     {
                         Message = LanguageManager.Instance.GetTranslation(95),

@@ -36,6 +36,16 @@ namespace Next.Shell.WebClient.Types
         }
 
         /// <summary>
+        /// Disposes the client, which drops its HttpClient from the factory.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && !disposedValue)
+                configClient.Dispose();
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// <inheritdoc cref="GetConfigsAsync(IEnumerable{Guid})"/>
         /// </summary>
         /// <param name="ids"><inheritdoc cref="Request.Ids" path="/summary"/></param>

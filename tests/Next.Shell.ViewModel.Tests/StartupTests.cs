@@ -2,13 +2,18 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Next.Shell.Client.Startup;
+using Next.Shell.Common.Settings;
+using Next.Shell.Common.Settings.Models;
+using TM.Protect.DataShield;
+using TM.Protect.ProtectAPI;
+using TM.Protect.ProtectAPI.Crypton;
 using Xunit;
 
 namespace Next.Shell.ViewModel.Tests
 {
     /// <summary>
     /// The parts of the start-up (AppConfigurator.ConfigureAsync) that touch no WPF type: the
-    /// catalogue configs' migration (the update check: UpdateTests). (The catalogue systems themselves carry a
+    /// catalogue configs' and the oldest settings' migration (the update check: UpdateTests). (The catalogue systems themselves carry a
     /// WPF tab, so Mono can't make them.)
     /// </summary>
     public class StartupTests
@@ -36,6 +41,29 @@ namespace Next.Shell.ViewModel.Tests
                     migration.Run(await env.CatalogsAsync(), false);
                     Assert.Equal(File.ReadAllText(served), File.ReadAllText(local));
                 }
+            }
+        }
+
+        /// <summary>
+        /// The oldest settings (LocalSettings beside UserSettings, passwords under the 256-bit
+        /// cipher) become the settings the start loads.
+        /// </summary>
+        [Fact]
+        public void SettingsLoadMigratesTheOldestSettings()
+        {
+            // Slip: the migration looked for LocalSettings under the path itself and wrote there.
+            using (var env = new ShellEnv())
+            {
+                string path = Path.Combine(env.Folder("settings"), "UserSettings");
+                var general = new GeneralSettings();
+                general.Proxy.MILATIAWebProxy.ProxyPassword = StringCipher.Encrypt("secret", DataShield.Instance.GetStaticVector(), 256);
+                DataShield.Instance.SerializedFile(path.Replace("UserSettings", "LocalSettings"), null, new UserSettings { Collection = { general } }, new[] { typeof(GeneralSettings) });
+
+                ISettingsController controller = new SettingsController(new SettingsControllerParameters(path, path + ".proxy", null, env.Log));
+                controller.LoadSettingsFailed += (sender, e) => Assert.Fail("not loaded");
+                controller.Load();
+
+                Assert.Equal("secret", ProtectionService.DecryptInMemoryData(controller.Settings.GetSettings<GeneralSettings>().Proxy.MILATIAWebProxy.ProxyPassword));
             }
         }
     }

@@ -268,18 +268,21 @@ namespace Next.Shell.Common.Settings
 		}
 
 		/// <summary>
-		/// Re-encrypts passwords in the LocalSettings file from the 256-bit to the 128-bit
-		/// static-vector cipher and writes them to Path. MigrateSettingToJson then picks them up
-		/// through the Local_Settings name.
+		/// Re-encrypts passwords in the LocalSettings file beside Path from the 256-bit to the
+		/// 128-bit static-vector cipher and writes them to Local_Settings beside it, where
+		/// MigrateSettingToJson picks them up. This runs only when neither Path nor Local_Settings
+		/// exists.
 		/// </summary>
 		private void MigrateOld256Setting()
 		{
-			var replaced = this.parameters.Path.Replace("Local_Settings", "LocalSettings");
-			if (File.Exists(this.parameters.Path) == false && File.Exists(replaced))
+			var replaced = this.parameters.Path.Replace("UserSettings", "LocalSettings");
+			var migrationPath = this.parameters.Path.Replace("UserSettings", "Local_Settings");
+			if (File.Exists(this.parameters.Path) == false && File.Exists(migrationPath) == false && File.Exists(replaced))
 			{
 				var userSettings = DataShield.Instance.DeserializeFile<UserSettings>(
 					path: replaced,
-					key: HardwareIdentifier.Instance.HardwareVector);
+					key: HardwareIdentifier.Instance.HardwareVector,
+					additionalTypes: customTypes);
 				foreach (var settings in userSettings.Collection)
 				{
 					if (settings is not CatalogSettings catalogSettings)
@@ -305,7 +308,7 @@ namespace Next.Shell.Common.Settings
 					DataShield.Instance.GetStaticVector(), 128);
 
 				DataShield.Instance.SerializedFile(
-					path: this.parameters.Path,
+					path: migrationPath,
 					key: HardwareIdentifier.Instance.HardwareVector,
 					instance: userSettings,
 					additionalTypes: customTypes);

@@ -65,9 +65,15 @@ namespace MILATIA.WPF.Tests
             Assert.Equal(NotifyCollectionChangedAction.Replace, events[1].Action);
             Assert.Equal("a", ((KeyValuePair<string, Vm>)events[1].NewItems[0]).Key);
 
-            dict["a"] = new Vm();
+            var replaced = new Vm();
+            dict["a"] = replaced;
             added.Name = "y";
             Assert.Equal(3, events.Count);
+
+            // Slip: Clear left its handlers on the values.
+            dict.Clear();
+            replaced.Name = "z";
+            Assert.Equal(4, events.Count);
         }
 
         [Fact]

@@ -152,6 +152,11 @@ namespace MILATIA.WPF.Common.Helpers
 			// Clearing an empty dictionary raises nothing.
 			if (Dictionary.Count > 0)
 			{
+				// Unsubscribe first so the cleared values no longer forward changes.
+				foreach (var value in Dictionary.Values)
+				{
+					value.PropertyChanged -= Item_PropertyChanged;
+				}
 				Dictionary.Clear();
 				OnCollectionChanged();
 			}

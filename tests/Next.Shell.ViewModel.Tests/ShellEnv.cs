@@ -71,15 +71,15 @@ namespace Next.Shell.ViewModel.Tests
 
         public static void SetAppSetting(string key, string value)
         {
-            // The program reads its appSettings only; a test points them at this machine. Mono makes
-            // the collection anew at each read, from the configuration its config system keeps.
+            // The program reads its appSettings only; a test points them at this machine.
             NameValueCollection settings = ConfigurationManager.AppSettings;
             typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
             settings[key] = value;
+            // Mono makes that collection anew at each call, from its configuration's section.
             object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
-            if (system?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(system) is System.Configuration.Configuration config)
+            if (system?.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(system) is System.Configuration.Configuration configuration)
             {
-                config.AppSettings.Settings[key].Value = value;
+                configuration.AppSettings.Settings[key].Value = value;
             }
         }
 

@@ -541,13 +541,15 @@ namespace Next.Shell.Client.Startup
                 {
                     // The proxy is resolved for the exact request URI, so bypass rules apply to this
                     // host.
-                    var proxy = proxySettings.MILATIAWebProxy.GetProxy(requestUri);
+                    var proxy = proxySettings.GetWebProxy().GetProxy(requestUri);
                     ConfigServiceController = new ShellConfigController(ConfigurationManager.AppSettings["Host"], ShellConfigV1, proxy, true);
                     return await ConfigServiceController.GetConfigsAsync(null);
                 }
                 catch (Exception ex)
                 {
                     internetConnectionLogger.Error(ex);
+                    // The failed controller's HttpClient goes, so the retry's one takes the dialog's proxy.
+                    ConfigServiceController?.Dispose();
                     var connectionErrorwindow = new ConnectionErrorWindowDataContext(new ConnectionErrorParameters
                     {
                         Message = LanguageManager.Instance.GetTranslation(95),

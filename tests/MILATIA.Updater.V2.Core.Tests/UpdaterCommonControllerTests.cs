@@ -63,10 +63,12 @@ namespace MILATIA.Updater.V2.Core.Tests
                 controller.BackupCurrentVersion(installPath);
                 File.WriteAllText(Path.Combine(installPath, "a.txt"), "a2");
                 File.Delete(Path.Combine(installPath, "bin", "b.dll"));
+                File.WriteAllText(Path.Combine(installPath, "bin", "extra.dll"), "added");
 
                 Assert.True(controller.RestoreBackup(installPath));
                 Assert.Equal("a1", File.ReadAllText(Path.Combine(installPath, "a.txt")));
                 Assert.Equal("b1", File.ReadAllText(Path.Combine(installPath, "bin", "b.dll")));
+                Assert.False(File.Exists(Path.Combine(installPath, "bin", "extra.dll")));
 
                 controller.CompressBackup(installPath);
                 string archive = Directory.GetFiles(Path.Combine(env.AppData, "MILATIA GmbH", "Updater", "Backup"), "app_*.zip").Single();

@@ -145,8 +145,8 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
         }
 
         /// <summary>
-        /// Copies the backed up files back into the install folder. Returns false when there is no
-        /// backup or a file could not be written.
+        /// Removes the install folder's files that the backup does not hold and copies the backed up
+        /// files back into it. Returns false when there is no backup or a file could not be written.
         /// </summary>
         public bool RestoreBackup(string installPath)
         {
@@ -158,6 +158,16 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
 
             try
             {
+                string installFolder = GetFolderPath(installPath);
+                if (Directory.Exists(installFolder))
+                {
+                    foreach (string installFile in this.helperLogic.FileInfoController.GetAllFiles(installFolder)
+                        .Where(x => !File.Exists(Path.Combine(backupPath, this.helperLogic.FileInfoController.TrimPathFromDirectory(x, installFolder)))))
+                    {
+                        File.Delete(installFile);
+                    }
+                }
+
                 this.CopyFolder(backupPath, installPath);
                 return true;
             }

@@ -468,6 +468,7 @@ namespace MILATIA.Updater.V2.Client.Logic
         /// <param name="clientConfig">Configuration of the client.</param>
         public EUpdateResult Update(ClientConfig clientConfig)
         {
+            DataDownloadInformation dataDownloadInformation = null;
             try
             {
                 if (!CheckIsNewVersionAvailable(clientConfig))
@@ -478,7 +479,7 @@ namespace MILATIA.Updater.V2.Client.Logic
                 // The order of the steps matters. The file lists must exist before the disk check,
                 // the backup must exist before any copy, and every path that is not Successful
                 // ends in RestoreBackup.
-                DataDownloadInformation dataDownloadInformation = GetDataDownloadInformations(clientConfig, 1);
+                dataDownloadInformation = GetDataDownloadInformations(clientConfig, 1);
                 // This event is invoked without a null check, so a subscriber is required, or the
                 // exception is caught below and reported as InternalError after a restore.
                 DownloadInformationsCollectedEvent.Invoke(this, new DownloadInformationsCollectedEventArgs() { DataDownloadInformation = dataDownloadInformation });
@@ -533,6 +534,14 @@ namespace MILATIA.Updater.V2.Client.Logic
                 LoggingManager.LogMessageLocal(LogMessageType.Error, Constants.EParameter.ClientApplicationID, ex);
                 return EUpdateResult.NetworkError;
             }
+            finally
+            {
+                // The download folders go whatever the result.
+                if (dataDownloadInformation != null)
+                {
+                    DeleteDownloadFolders(dataDownloadInformation);
+                }
+            }
         }
 
         /// <summary>
@@ -586,6 +595,10 @@ namespace MILATIA.Updater.V2.Client.Logic
             {
                 LoggingManager.LogMessageLocal(LogMessageType.Error, Constants.EParameter.ClientApplicationID, ex);
                 return EUpdateResult.NetworkError;
+            }
+            finally
+            {
+                DeleteDownloadFolders(dataDownloadInformation);
             }
         }
         #endregion public methods
@@ -714,6 +727,22 @@ namespace MILATIA.Updater.V2.Client.Logic
                     CompressBackupStarted?.Invoke(null, EventArgs.Empty);
                     throw;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Removes the download folders of the tree from the temp folder.
+        /// </summary>
+        private void DeleteDownloadFolders(DataDownloadInformation dataDownloadInformation)
+        {
+            if (Directory.Exists(dataDownloadInformation.DownloadDataFolderPath))
+            {
+                Directory.Delete(dataDownloadInformation.DownloadDataFolderPath, true);
+            }
+
+            foreach (DataDownloadInformation child in dataDownloadInformation.ChildDataDownloadInformations.Values)
+            {
+                DeleteDownloadFolders(child);
             }
         }
 

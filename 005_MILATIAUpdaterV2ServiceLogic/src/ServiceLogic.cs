@@ -177,6 +177,7 @@ namespace MILATIA.Updater.V2.Service.Logic
                 commonLogic.UpdaterCommonController.BackupCurrentVersion(clientConfig.InstallPath);
 
                 // Update
+                string downloadFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
                 try
                 {
                     string urlData = string.Empty;
@@ -195,7 +196,7 @@ namespace MILATIA.Updater.V2.Service.Logic
                         FilesToDownload = fileNamesToDownload,
                         Level = 1,
                         UpdaterURL = urlData,
-                        DownloadDataFolderPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName,
+                        DownloadDataFolderPath = Directory.CreateDirectory(downloadFolder).FullName,
                     };                    
 
                     // Check Disc Space
@@ -277,6 +278,14 @@ namespace MILATIA.Updater.V2.Service.Logic
                     // Rethrows after restoring; only WebServiceException is turned into a result
                     // by the outer catch, and everything else reaches the caller.
                     throw;
+                }
+                finally
+                {
+                    // The download folder goes whatever the result.
+                    if (Directory.Exists(downloadFolder))
+                    {
+                        Directory.Delete(downloadFolder, true);
+                    }
                 }
             }
             catch (WebServiceCommon.Exceptions.WebServiceException wsexc)

@@ -26,14 +26,14 @@ namespace MILATIA.Updater.V2.Client.Tests
         }
 
         /// <summary>
-        /// Removes the download folders that the client logic made in the temp folder for the tree.
+        /// The download folders that the client logic made in the temp folder for the tree are gone.
         /// </summary>
-        public static void DeleteDownloads(DataDownloadInformation information)
+        public static void AssertDownloadsRemoved(DataDownloadInformation information)
         {
-            Directory.Delete(information.DownloadDataFolderPath, true);
+            Xunit.Assert.False(Directory.Exists(information.DownloadDataFolderPath));
             foreach (DataDownloadInformation child in information.ChildDataDownloadInformations.Values)
             {
-                DeleteDownloads(child);
+                AssertDownloadsRemoved(child);
             }
         }
 

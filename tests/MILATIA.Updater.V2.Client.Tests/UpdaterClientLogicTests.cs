@@ -44,7 +44,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal(env.Server.BaseUrl + "data", shell.UpdaterURL);
                 Assert.Equal(EUpdateState.Completed, shell.UpdateState);
                 Assert.Single(Directory.GetFiles(Path.Combine(env.AppData, "MILATIA GmbH", "Updater", "Backup"), "shell_*.zip"));
-                DeleteDownloads(collected);
+                AssertDownloadsRemoved(collected);
             }
         }
 
@@ -68,7 +68,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal(expected == EUpdateResult.NoUpdateAvailable, collected == null);
                 if (collected != null)
                 {
-                    DeleteDownloads(collected);
+                    AssertDownloadsRemoved(collected);
                 }
             }
         }
@@ -91,7 +91,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal(EUpdateResult.NetworkError, logic.Update(Container(Config("Shell", "1.0.0.0", installPath))));
 
                 Assert.Equal("old", File.ReadAllText(Path.Combine(installPath, "a.txt")));
-                DeleteDownloads(collected);
+                AssertDownloadsRemoved(collected);
             }
         }
 
@@ -122,7 +122,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal(EUpdateState.DownloadFailed, collected.ChildDataDownloadInformations["CorruptSecond"].UpdateState);
                 Assert.Equal("old", File.ReadAllText(Path.Combine(first, "a.txt")));
                 Assert.Equal("old", File.ReadAllText(Path.Combine(second, "b.txt")));
-                DeleteDownloads(collected);
+                AssertDownloadsRemoved(collected);
             }
         }
 
@@ -145,7 +145,7 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal("old", File.ReadAllText(Path.Combine(installPath, "a.txt")));
                 Assert.Equal(EUpdateResult.Successful, logic.Update(information));
                 Assert.Equal("new", File.ReadAllText(Path.Combine(installPath, "a.txt")));
-                DeleteDownloads(information);
+                AssertDownloadsRemoved(information);
             }
         }
 

@@ -183,7 +183,9 @@ namespace MILATIA.Updater.V2.Service.Tests
         }
 
         /// <summary>
-        /// UpdateClient(true), then the download folder it leaves in the temp folder is removed.
+        /// UpdateClient(true), which leaves no download folder in the temp folder, whatever its result.
+        /// Other test processes make such folders for a while (the FTP tests): those go, a download
+        /// folder left behind stays.
         /// </summary>
         private static EUpdateResult UpdateClient(ServiceLogic logic)
         {
@@ -194,10 +196,13 @@ namespace MILATIA.Updater.V2.Service.Tests
             }
             finally
             {
-                foreach (string folder in Directory.GetDirectories(Path.GetTempPath()).Except(before).Where(x => Regex.IsMatch(Path.GetFileName(x), "^[0-9a-f]{32}$")))
+                string[] made = Directory.GetDirectories(Path.GetTempPath()).Except(before).Where(x => Regex.IsMatch(Path.GetFileName(x), "^[0-9a-f]{32}$")).ToArray();
+                for (int i = 0; i < 100 && made.Any(Directory.Exists); i++)
                 {
-                    Directory.Delete(folder, true);
+                    Thread.Sleep(100);
                 }
+
+                Assert.DoesNotContain(made, Directory.Exists);
             }
         }
 

@@ -219,8 +219,8 @@ namespace MILATIA.Updater.V2.Service.Logic
                         }
                     }
 
-                    // A non-empty result marks files that failed to copy, and it decides between
-                    // DataCorrupt and Success below.
+                    // A non-empty result marks files that failed to copy; with a failed download
+                    // it decides between DataCorrupt and Success below.
                     List<FileInfo> toBackup = commonLogic.UpdaterCommonController.CopyFiles(dataDownloadInformation.DownloadDataFolderPath, clientConfig.InstallPath, dataDownloadInformation);
 
                     if (toBackup.Count > 0)
@@ -245,13 +245,13 @@ namespace MILATIA.Updater.V2.Service.Logic
                         }
                     }
                         
-                    // The new version is recorded in the client config even when some copies
-                    // failed, before the DataCorrupt result is returned.
+                    // The new version is recorded in the client config even when some downloads
+                    // or copies failed, before the DataCorrupt result is returned.
                     clientConfig.VersionNo = serverVersion;
                     commonLogic.UpdaterCommonController.SaveClientConfig(clientConfig, clientConfig.InstallPath);
                     commonLogic.UpdaterCommonController.CompressBackup(clientConfig.InstallPath);
                     
-                    if(toBackup.Count != 0)
+                    if(toBackup.Count != 0 || dataDownloadInformation.UpdateState == EUpdateState.DownloadFailed)
                     {
                         result = EUpdateResult.DataCorrupt;
                         return result;

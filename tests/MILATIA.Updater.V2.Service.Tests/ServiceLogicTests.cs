@@ -116,6 +116,28 @@ namespace MILATIA.Updater.V2.Service.Tests
         }
 
         [Fact]
+        public void UpdateClient_WithAFailedDownload_IsDataCorrupt_AndKeepsTheClientVersion()
+        {
+            using (Env env = new Env())
+            {
+                env.InstallUpdater();
+                env.SetRegistry("ClientVersion", "2.0.0.0");
+                env.AddVersion(ClientID, "2.5.0.0", null, "a.txt", "new");
+                // The server packs the version on this first request; its archive is then removed (404).
+                new CommonLogic().WebServiceController.GetHashcodeFile(ClientID, "2.5.0.0");
+                foreach (string archive in Directory.GetFiles(Path.Combine(Path.GetTempPath(), "StandInServer"), "a.txt.zip", SearchOption.AllDirectories).Where(x => x.Contains(ClientID)))
+                {
+                    File.Delete(archive);
+                }
+
+                ServiceLogic logic = new ServiceLogic();
+
+                Assert.Equal(EUpdateResult.DataCorrupt, UpdateClient(logic));
+                Assert.Equal("2.0.0.0", logic.GetRegistryValue("ClientVersion", null));
+            }
+        }
+
+        [Fact]
         public void UpdateClient_FailingAfterTheCopy_RestoresTheBackup()
         {
             using (Env env = new Env())

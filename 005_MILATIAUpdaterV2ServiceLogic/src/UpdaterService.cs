@@ -32,13 +32,14 @@ namespace MILATIA.Updater.V2.Service
         {
             this.serviceLogic = new ServiceLogic();
 
-            // The checks wait for the server and the updater client, so the start returns at once.
-            Task.Run(() => Run(() =>
+            // The checks wait for the server and the updater client, so the start returns at once;
+            // each runs whatever the one before it did.
+            Task.Run(() =>
             {
-                this.serviceLogic.CheckServiceURL(true);
-                this.serviceLogic.CheckServiceVersion();
-                this.serviceLogic.UpdateClient(false);
-            }));
+                Run(() => this.serviceLogic.CheckServiceURL(true));
+                Run(this.serviceLogic.CheckServiceVersion);
+                Run(() => this.serviceLogic.UpdateClient(false));
+            });
         }
 
         protected override void OnCustomCommand(int command)

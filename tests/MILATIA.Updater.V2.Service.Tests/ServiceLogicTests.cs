@@ -3,12 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using MILATIA.Updater.V2.Access.DataTypes;
 using MILATIA.Updater.V2.Common.DataType.Constants;
 using MILATIA.Updater.V2.Common.Logic;
 using MILATIA.Updater.V2.Core.Tests;
+using MILATIA.Updater.V2.Service;
 using MILATIA.Updater.V2.Service.Logic;
 using Microsoft.Win32;
 using StandInServer;
@@ -134,6 +136,27 @@ namespace MILATIA.Updater.V2.Service.Tests
 
                 Assert.Equal(EUpdateResult.DataCorrupt, UpdateClient(logic));
                 Assert.Equal("2.0.0.0", logic.GetRegistryValue("ClientVersion", null));
+            }
+        }
+
+        [Fact]
+        public void ServiceStart_WithoutAServiceVersionOnTheServer_StillUpdatesTheClient()
+        {
+            using (Env env = new Env())
+            {
+                env.InstallUpdater();
+                env.SetRegistry("ClientVersion", "2.0.0.0");
+                env.AddVersion(ClientID, "2.5.0.0", null, "a.txt", "new");
+                ServiceLogic logic = new ServiceLogic();
+
+                typeof(UpdaterService).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new UpdaterService(), new object[] { new string[0] });
+
+                for (int i = 0; i < 100 && !"2.5.0.0".Equals(logic.GetRegistryValue("ClientVersion", null)); i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                Assert.Equal("2.5.0.0", logic.GetRegistryValue("ClientVersion", null));
             }
         }
 

@@ -1,16 +1,20 @@
 using System.Collections.Generic;
 using MILATIA.Updater.V2.Access.DataTypes;
 using MILATIA.Updater.V2.Common.DataType.Constants;
+using MILATIA.Updater.V2.Common.DataType.MVVMHelper;
 
 namespace MILATIA.Updater.V2.Common.DataType
 {
     /// <summary>
     /// Everything one application of an update run needs: its client config, the server's version
     /// and version config, the files to fetch from the data URL and the folder they are unzipped
-    /// into. Children are keyed by application id.
+    /// into. Children are keyed by application id. UpdateState notifies the progress list as the
+    /// run changes it.
     /// </summary>
-    public class DataDownloadInformation
+    public class DataDownloadInformation : ViewModelBase
     {
+        private EUpdateState updateState;
+
         public DataDownloadInformation()
         {
             Details = new ExtendedObservableCollection<ProgressDetail>();
@@ -50,6 +54,10 @@ namespace MILATIA.Updater.V2.Common.DataType
         /// </summary>
         public string UpdaterURL { get; set; }
 
-        public EUpdateState UpdateState { get; set; }
+        public EUpdateState UpdateState
+        {
+            get { return updateState; }
+            set { updateState = value; RaisePropertyChanged(nameof(UpdateState)); }
+        }
     }
 }

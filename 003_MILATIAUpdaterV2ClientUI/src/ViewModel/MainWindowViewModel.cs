@@ -374,6 +374,12 @@ namespace MILATIA.Updater.V2.Client.UI.ViewModel
       {
         // The cast accepts any integer, including values that no EUpdaterStartType member defines.
         this.updaterStartType = (EUpdaterStartType)updaterStartType;
+        // RunServiceUpdate's start: the given (the service's) config is updated as in
+        // ClientUpdateOnly, without the client's and the service's checks, and the client ends.
+        if (this.updaterStartType == EUpdaterStartType.StartInConsoleMode_CheckNew)
+        {
+          this.updaterStartType = EUpdaterStartType.ClientUpdateOnly;
+        }
       }
       else
       {

@@ -177,6 +177,7 @@ namespace MILATIA.Updater.V2.Service.Logic
                 commonLogic.UpdaterCommonController.BackupCurrentVersion(clientConfig.InstallPath);
 
                 // Update
+                string downloadFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
                 try
                 {
                     string urlData = string.Empty;
@@ -195,7 +196,7 @@ namespace MILATIA.Updater.V2.Service.Logic
                         FilesToDownload = fileNamesToDownload,
                         Level = 1,
                         UpdaterURL = urlData,
-                        DownloadDataFolderPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName,
+                        DownloadDataFolderPath = Directory.CreateDirectory(downloadFolder).FullName,
                     };                    
 
                     // Check Disc Space
@@ -218,8 +219,8 @@ namespace MILATIA.Updater.V2.Service.Logic
                         }
                     }
 
-                    // A non-empty result marks files that failed to copy, and it decides between
-                    // DataCorrupt and Success below.
+                    // A non-empty result marks files that failed to copy; with a failed download
+                    // it decides between DataCorrupt and Success below.
                     List<FileInfo> toBackup = commonLogic.UpdaterCommonController.CopyFiles(dataDownloadInformation.DownloadDataFolderPath, clientConfig.InstallPath, dataDownloadInformation);
 
                     if (toBackup.Count > 0)
@@ -244,13 +245,13 @@ namespace MILATIA.Updater.V2.Service.Logic
                         }
                     }
                         
-                    // The new version is recorded in the client config even when some copies
-                    // failed, before the DataCorrupt result is returned.
+                    // The new version is recorded in the client config even when some downloads
+                    // or copies failed, before the DataCorrupt result is returned.
                     clientConfig.VersionNo = serverVersion;
                     commonLogic.UpdaterCommonController.SaveClientConfig(clientConfig, clientConfig.InstallPath);
                     commonLogic.UpdaterCommonController.CompressBackup(clientConfig.InstallPath);
                     
-                    if(toBackup.Count != 0)
+                    if(toBackup.Count != 0 || dataDownloadInformation.UpdateState == EUpdateState.DownloadFailed)
                     {
                         result = EUpdateResult.DataCorrupt;
                         return result;
@@ -277,6 +278,14 @@ namespace MILATIA.Updater.V2.Service.Logic
                     // Rethrows after restoring; only WebServiceException is turned into a result
                     // by the outer catch, and everything else reaches the caller.
                     throw;
+                }
+                finally
+                {
+                    // The download folder goes whatever the result.
+                    if (Directory.Exists(downloadFolder))
+                    {
+                        Directory.Delete(downloadFolder, true);
+                    }
                 }
             }
             catch (WebServiceCommon.Exceptions.WebServiceException wsexc)

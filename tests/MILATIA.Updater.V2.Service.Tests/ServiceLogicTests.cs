@@ -3,12 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using MILATIA.Updater.V2.Access.DataTypes;
 using MILATIA.Updater.V2.Common.DataType.Constants;
 using MILATIA.Updater.V2.Common.Logic;
 using MILATIA.Updater.V2.Core.Tests;
+using MILATIA.Updater.V2.Service;
 using MILATIA.Updater.V2.Service.Logic;
 using Microsoft.Win32;
 using StandInServer;
@@ -116,6 +118,49 @@ namespace MILATIA.Updater.V2.Service.Tests
         }
 
         [Fact]
+        public void UpdateClient_WithAFailedDownload_IsDataCorrupt_AndKeepsTheClientVersion()
+        {
+            using (Env env = new Env())
+            {
+                env.InstallUpdater();
+                env.SetRegistry("ClientVersion", "2.0.0.0");
+                env.AddVersion(ClientID, "2.5.0.0", null, "a.txt", "new");
+                // The server packs the version on this first request; its archive is then removed (404).
+                new CommonLogic().WebServiceController.GetHashcodeFile(ClientID, "2.5.0.0");
+                foreach (string archive in Directory.GetFiles(Path.Combine(Path.GetTempPath(), "StandInServer"), "a.txt.zip", SearchOption.AllDirectories).Where(x => x.Contains(ClientID)))
+                {
+                    File.Delete(archive);
+                }
+
+                ServiceLogic logic = new ServiceLogic();
+
+                Assert.Equal(EUpdateResult.DataCorrupt, UpdateClient(logic));
+                Assert.Equal("2.0.0.0", logic.GetRegistryValue("ClientVersion", null));
+            }
+        }
+
+        [Fact]
+        public void ServiceStart_WithoutAServiceVersionOnTheServer_StillUpdatesTheClient()
+        {
+            using (Env env = new Env())
+            {
+                env.InstallUpdater();
+                env.SetRegistry("ClientVersion", "2.0.0.0");
+                env.AddVersion(ClientID, "2.5.0.0", null, "a.txt", "new");
+                ServiceLogic logic = new ServiceLogic();
+
+                typeof(UpdaterService).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new UpdaterService(), new object[] { new string[0] });
+
+                for (int i = 0; i < 100 && !"2.5.0.0".Equals(logic.GetRegistryValue("ClientVersion", null)); i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                Assert.Equal("2.5.0.0", logic.GetRegistryValue("ClientVersion", null));
+            }
+        }
+
+        [Fact]
         public void UpdateClient_FailingAfterTheCopy_RestoresTheBackup()
         {
             using (Env env = new Env())
@@ -183,7 +228,9 @@ namespace MILATIA.Updater.V2.Service.Tests
         }
 
         /// <summary>
-        /// UpdateClient(true), then the download folder it leaves in the temp folder is removed.
+        /// UpdateClient(true), which leaves no download folder in the temp folder, whatever its result.
+        /// Other test processes make such folders for a while (the FTP tests): those go, a download
+        /// folder left behind stays.
         /// </summary>
         private static EUpdateResult UpdateClient(ServiceLogic logic)
         {
@@ -194,10 +241,13 @@ namespace MILATIA.Updater.V2.Service.Tests
             }
             finally
             {
-                foreach (string folder in Directory.GetDirectories(Path.GetTempPath()).Except(before).Where(x => Regex.IsMatch(Path.GetFileName(x), "^[0-9a-f]{32}$")))
+                string[] made = Directory.GetDirectories(Path.GetTempPath()).Except(before).Where(x => Regex.IsMatch(Path.GetFileName(x), "^[0-9a-f]{32}$")).ToArray();
+                for (int i = 0; i < 100 && made.Any(Directory.Exists); i++)
                 {
-                    Directory.Delete(folder, true);
+                    Thread.Sleep(100);
                 }
+
+                Assert.DoesNotContain(made, Directory.Exists);
             }
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using MILATIA.Updater.V2.Access.DataTypes;
 using MILATIA.Updater.V2.Common.DataType;
@@ -150,6 +151,34 @@ namespace MILATIA.Updater.V2.Core.Tests
                 Assert.Equal("x.txt", failed.Single().Name);
                 Assert.Equal(EFileState.CopyIgnoringLater, information.Details.Single(x => x.FileName == Path.Combine("a", "x.txt")).FileState);
                 Assert.Equal(EFileState.Copied, information.Details.Single(x => x.FileName == "b.txt").FileState);
+            }
+        }
+
+        [Fact]
+        public void CopyFiles_OnAWorkerThread_AddsEachDetailAndItsNotificationUnderTheViewsLock()
+        {
+            using (Env env = new Env())
+            {
+                string source = env.Folder("download", "a.txt", "new");
+                string installPath = env.Folder("app");
+                UpdaterCommonController controller = new CommonLogic().UpdaterCommonController;
+                DataDownloadInformation information = new DataDownloadInformation();
+                List<object> received = new List<object>();
+                information.Details.CollectionChanged += (sender, e) => received.AddRange(e.NewItems.Cast<object>());
+                Thread worker = new Thread(() => controller.CopyFiles(source, installPath, information));
+
+                // Held as a view holds it while it reads: the worker's add and its notification wait.
+                lock (information.Details.SyncLock)
+                {
+                    worker.Start();
+                    Assert.False(worker.Join(500));
+                    Assert.Empty(information.Details);
+                    Assert.Empty(received);
+                }
+
+                worker.Join();
+                Assert.Equal("a.txt", ((ProgressDetail)received.Single()).FileName);
+                Assert.Equal(EFileState.Copied, information.Details.Single().FileState);
             }
         }
     }

@@ -17,6 +17,7 @@ using MILATIA.Updater.V2.Common.DataType.MVVMHelper.Command;
 using MILATIA.Updater.V2.Common.Helper.Logging;
 using MILATIA.Updater.V2.Client.UI.WPFControls.WaitControl;
 using System.Windows;
+using System.Windows.Data;
 using System.ComponentModel;
 using MILATIA.Updater.V2.Client.UI.WPFControls.Progress;
 using MILATIA.Updater.V2.Client.UI.ViewModel.Message;
@@ -526,6 +527,8 @@ namespace MILATIA.Updater.V2.Client.UI.ViewModel
       this.IsExpanderVisible = true;
       this.IsExpanded = true;
       this.DetailsUserControlViewModel = new DetailsUserControlViewModel();
+      // The run adds details on its worker thread; the view then reads them under the collection's lock.
+      BindingOperations.EnableCollectionSynchronization(e.SelectedDataDownloadInformation.Details, e.SelectedDataDownloadInformation.Details.SyncLock);
       this.DetailsUserControlViewModel.DetailsList = e.SelectedDataDownloadInformation.Details;
     }
 

@@ -58,9 +58,17 @@ namespace MILATIA.Updater.V2.Core.Tests
         {
             using (Env env = new Env())
             {
-                WebServiceException error = Assert.Throws<WebServiceException>(() => new CommonLogic().WebServiceController.GetCurrentVersion("Unknown"));
+                WebServiceController controller = new CommonLogic().WebServiceController;
+                WebServiceException error = Assert.Throws<WebServiceException>(() => controller.GetCurrentVersion("Unknown"));
 
                 Assert.Equal((int)EError.NoDataFound, error.InternalError);
+
+                // The asynchronous call still calls back, without data.
+                AsyncWebMethodResult asyncResult = null;
+                ManualResetEvent done = new ManualResetEvent(false);
+                controller.GetCurrentVersionAsync("Unknown", result => { asyncResult = result; done.Set(); });
+                Assert.True(done.WaitOne(20000));
+                Assert.Null(asyncResult.Data);
             }
         }
 

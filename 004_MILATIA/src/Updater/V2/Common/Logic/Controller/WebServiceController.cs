@@ -155,7 +155,7 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
             this.webMethodsAsyncDelegates.Add(callID, webMethodCompletedDelegate);
             var methodCaller = new Func<string, string, object, string, WebMehtodCompletedEventArgs>(this.ExecuteWebMethodInternal<TOutput>);
             var callBack = new AsyncCallback(this.AsyncWebMethodCallback<TOutput>);
-            methodCaller.BeginInvoke(sessionID, methodName, inputData, callID, callBack, methodCaller);
+            methodCaller.BeginInvoke(sessionID, methodName, inputData, callID, callBack, Tuple.Create(methodCaller, callID, methodName));
         }
 
         #endregion WebMethods
@@ -210,8 +210,21 @@ namespace MILATIA.Updater.V2.Common.Logic.Controller
 
         private void AsyncWebMethodCallback<TOutput>(IAsyncResult result)
         {
-            var methodCaller = (result.AsyncState as Func<string, string, object, string, WebMehtodCompletedEventArgs>);
-            WebMehtodCompletedEventArgs webMethodData = methodCaller.EndInvoke(result);
+            var state = (result.AsyncState as Tuple<Func<string, string, object, string, WebMehtodCompletedEventArgs>, string, string>);
+            var methodCaller = state.Item1;
+            WebMehtodCompletedEventArgs webMethodData;
+            try
+            {
+                webMethodData = methodCaller.EndInvoke(result);
+            }
+            catch (Exception)
+            {
+                webMethodData = new WebMehtodCompletedEventArgs()
+                {
+                    CallID = state.Item2,
+                    WebMethod = state.Item3
+                };
+            }
 
             WebMethodCompletedDelegate webMethodCompletedDelegate = this.webMethodsAsyncDelegates[webMethodData.CallID];
 

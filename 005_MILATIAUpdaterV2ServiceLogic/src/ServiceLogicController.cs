@@ -45,17 +45,17 @@ namespace MILATIA.Updater.V2.Service.Logic
         }
 
         /// <summary>
-        /// Prefers the UUID qualifier of the first processor WMI returns; falls back to a random
+        /// Prefers the SMBIOS UUID of the first computer system product WMI returns; falls back to a random
         /// GUID, which stays stable only once written to the registry.
         /// </summary>
         private String GeneratePCIdentifier()
         {
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_Processor");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UUID FROM Win32_ComputerSystemProduct");
                 ManagementObjectCollection coll = searcher.Get();
                 ManagementObject obj = null;
-                // Only the first processor is used, so multi-socket machines still yield one
+                // Only the first instance is used, so the query always yields one
                 // value.
                 foreach (ManagementObject tmp in coll)
                 {
@@ -65,7 +65,7 @@ namespace MILATIA.Updater.V2.Service.Logic
 
                 if (obj != null)
                 {
-                    return obj.Qualifiers["UUID"].Value.ToString();
+                    return obj["UUID"].ToString();
                 }
                 else
                 {

@@ -14,7 +14,7 @@ namespace MILATIA.Updater.V2.Client.Tests
         [InlineData("87864F9FD75F41828E5F73D3D145AD88", @"SOFTWARE\Microsoft\Office\14.0\Access Connectivity Engine\InstallRoot", "Path", true)]
         [InlineData("5E00B29DBEF34E83A517B8F4844B2010", @"SOFTWARE\Microsoft\Office\14.0\Access Connectivity Engine\InstallRoot", "Path", false)]
         [InlineData("A6B8FC49468C4303AFC5F647AB5E12B4", @"SOFTWARE\WOW6432Node\dotnet\Setup\InstalledVersions\x64\sharedfx\Microsoft.NETCore.App", "6.0.8", true)]
-        [InlineData("6CBFCD1EAFDE47E98DCAE0BDC4785B73", @"SOFTWARE\WOW6432Node\dotnet\Setup\InstalledVersions\x86\sdk", "6.0.8", false)]
+        [InlineData("6CBFCD1EAFDE47E98DCAE0BDC4785B73", @"SOFTWARE\dotnet\Setup\InstalledVersions\x86\sdk", "6.0.8", false)]
         [InlineData("B7C89E3189334C0A81A783EEAC1AD34B", @"SOFTWARE\MILATIA GmbH\APOLLO.ServiceFramework", "Installpath", true)]
         [InlineData("118C54A65F3C4BB8A5CA3E560FF37B7C", @"SOFTWARE\MILATIA GmbH\APOLLO.ServiceFramework", "Installpath", false)]
         public void Requirements_AreMetWhenNotInstalledAndTheArchitectureFits(string id, string keyPath, string valueName, bool x64)

@@ -22,7 +22,7 @@ namespace MILATIA.Updater.V2.ThirdPartySoftware.Software
                 try
                 {
                     //initialize key
-                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\dotnet\Setup\InstalledVersions\x86\sharedfx\Microsoft.NETCore.App"))
+                    using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(@"SOFTWARE\dotnet\Setup\InstalledVersions\x86\sharedfx\Microsoft.NETCore.App"))
                     {
                         version = key?.GetValueNames()?.FirstOrDefault(x => x.StartsWith("6.0.8"));
                     }
@@ -30,7 +30,7 @@ namespace MILATIA.Updater.V2.ThirdPartySoftware.Software
                     if (string.IsNullOrEmpty(version))
                     {
                         //initialize key
-                        using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\dotnet\Setup\InstalledVersions\x86\sdk"))
+                        using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(@"SOFTWARE\dotnet\Setup\InstalledVersions\x86\sdk"))
                         {
                             version = key?.GetValueNames()?.FirstOrDefault(x => x.StartsWith("6.0.8"));
                         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows;
 
@@ -63,6 +64,7 @@ namespace MILATIA.WPF.Async
 
         private static void Remove(IAsyncVM asyncVM, WaitCallback waitCallback)
         {
+            var settle = false;
             lock (threadPoolLock) {
                 if (threadPool.Value.TryGetValue(asyncVM, out var asyncVMThreadCallbacks)) {
                     asyncVMThreadCallbacks.Remove(waitCallback);
@@ -70,12 +72,15 @@ namespace MILATIA.WPF.Async
                     // completes. Earlier completions leave it true.
                     if (asyncVMThreadCallbacks.Count == 0) {
                         threadPool.Value.Remove(asyncVM);
-                        asyncVM.ShowLoading = CheckFrameworkElement(asyncVM);
+                        settle = true;
                     }
                 }
                 else
                     asyncVM.ShowLoading = false;
             }
+
+            if (settle)
+                asyncVM.ShowLoading = CheckFrameworkElement(asyncVM);
         }
 
         private static WaitCallback PrepareWaitCallback(IAsyncVM asyncVM, Action execute, Action finished)
@@ -87,14 +92,26 @@ namespace MILATIA.WPF.Async
                 // after execute returns.
                 execute.BeginInvoke((result) =>
                 {
+                    ExceptionDispatchInfo error = null;
+                    try {
+                        execute.EndInvoke(result);
+                    }
+                    catch (Exception ex) {
+                        error = ExceptionDispatchInfo.Capture(ex);
+                    }
+
                     // Send blocks until finished has run on the UI thread, so Remove only runs
                     // after finished.
-                    asyncVM.Context.Send((contextState) =>
-                    {
-                        finished();
-                    }, null);
+                    if (error == null)
+                        asyncVM.Context.Send((contextState) =>
+                        {
+                            finished();
+                        }, null);
 
                     Remove(asyncVM, state as WaitCallback);
+
+                    if (error != null)
+                        asyncVM.Context.Post((contextState) => error.Throw(), null);
                 }, state);
             };
         }
@@ -111,12 +128,24 @@ namespace MILATIA.WPF.Async
                 }
                 execute.BeginInvoke((result) =>
                 {
-                    asyncVM.Context.Send((contextState) =>
-                    {
-                        finished();
-                    }, null);
+                    ExceptionDispatchInfo error = null;
+                    try {
+                        execute.EndInvoke(result);
+                    }
+                    catch (Exception ex) {
+                        error = ExceptionDispatchInfo.Capture(ex);
+                    }
+
+                    if (error == null)
+                        asyncVM.Context.Send((contextState) =>
+                        {
+                            finished();
+                        }, null);
 
                     Remove(asyncVM, state as WaitCallback);
+
+                    if (error != null)
+                        asyncVM.Context.Post((contextState) => error.Throw(), null);
                 }, state);
             };
         }

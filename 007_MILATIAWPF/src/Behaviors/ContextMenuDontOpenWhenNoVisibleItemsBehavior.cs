@@ -17,17 +17,23 @@ namespace MILATIA.WPF.Behaviors
         {
             base.OnAttached();
             AssociatedObject.IsVisibleChanged += AssociatedObject_IsVisibleChanged;
+            AssociatedObject.Closed += AssociatedObject_Closed;
         }
         protected override void OnDetaching()
         {
             base.OnDetaching();
             AssociatedObject.IsVisibleChanged -= AssociatedObject_IsVisibleChanged;
+            AssociatedObject.Closed -= AssociatedObject_Closed;
+        }
+
+        private void AssociatedObject_Closed(object sender, RoutedEventArgs e)
+        {
+            AssociatedObject.Visibility = Visibility.Visible;
         }
 
         private void AssociatedObject_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Only the change to visible is handled; nothing here sets the menu back to Visible
-            // once it has been collapsed.
+            // Only the change to visible is handled; the menu is set back to Visible when it closes.
             if ((bool)e.NewValue)
             {
                 var visibleMenuItems = AssociatedObject.Items.OfType<FrameworkElement>().ToList();

@@ -120,10 +120,20 @@ namespace MILATIA.WPF.Behaviors
                     switch (ParentType)
                     {
                         case EFrameworkElementParentType.TreeView:
-                            VisualTreeHelpers.GetAncestorOfType<TreeViewItem>((sender as FrameworkElement));
+                            var treeViewItem = VisualTreeHelpers.GetAncestorOfType<TreeViewItem>((sender as FrameworkElement));
+                            if (treeViewItem != null)
+                            {
+                                treeViewItem.IsSelected = true;
+                                SelectedItem = treeViewItem.DataContext;
+                            }
                             break;
                         case EFrameworkElementParentType.ListView:
-                            VisualTreeHelpers.GetAncestorOfType<ListViewItem>((sender as FrameworkElement));
+                            var listViewItem = VisualTreeHelpers.GetAncestorOfType<ListViewItem>((sender as FrameworkElement));
+                            if (listViewItem != null)
+                            {
+                                listViewItem.IsSelected = true;
+                                SelectedItem = listViewItem.DataContext;
+                            }
                             break;
                         default:
                             break;

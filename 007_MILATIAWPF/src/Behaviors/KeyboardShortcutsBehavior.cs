@@ -38,7 +38,7 @@ namespace MILATIA.WPF.Behaviors
                         var keyBinding = (sender as UIElement).InputBindings.OfType<KeyBinding>()
                             .FirstOrDefault(kb => kb.Key == e.Key && kb.Modifiers == e.KeyboardDevice.Modifiers);
 
-                        if (keyBinding != null && keyBinding.Command.CanExecute(keyBinding.CommandParameter))
+                        if (keyBinding != null && keyBinding.Command != null && keyBinding.Command.CanExecute(keyBinding.CommandParameter))
                         {
                             // With no text on the clipboard, the key is marked handled so the
                             // default paste is suppressed and only the bound command runs.

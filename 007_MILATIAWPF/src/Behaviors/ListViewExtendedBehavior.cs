@@ -55,9 +55,8 @@ namespace MILATIA.WPF.Behaviors
         {
             base.OnAttached();
             AssociatedObject.SelectionChanged += AssociatedObject_SelectionChanged;
-            // Only the collection present at attach time is watched. A source set later is not
-            // subscribed, so it never triggers AutoScroll.
-            var notifyCollection = AssociatedObject.Items.SourceCollection as INotifyCollectionChanged;
+            // The ListView's item collection is watched, so a source set later also triggers AutoScroll.
+            var notifyCollection = AssociatedObject.Items as INotifyCollectionChanged;
 
             if (notifyCollection != null)
                 notifyCollection.CollectionChanged += Collection_CollectionChanged;
@@ -67,9 +66,8 @@ namespace MILATIA.WPF.Behaviors
         {
             AssociatedObject.SelectionChanged -= AssociatedObject_SelectionChanged;
 
-            // Unsubscribes from the collection current at detach time. If ItemsSource changed
-            // after OnAttached, this is a different collection from the one subscribed there.
-            var notifyCollection = AssociatedObject.Items.SourceCollection as INotifyCollectionChanged;
+            // Unsubscribes from the ListView's item collection, the same one subscribed in OnAttached.
+            var notifyCollection = AssociatedObject.Items as INotifyCollectionChanged;
             if (notifyCollection != null)
                 notifyCollection.CollectionChanged -= Collection_CollectionChanged;
 
@@ -86,14 +84,21 @@ namespace MILATIA.WPF.Behaviors
 
                 if (collection != null)
                 {
-                    if (args.OldValue != null && collection.Contains(args.OldValue))
+                    var oldItems = args.OldValue as IList;
+                    var newItems = args.NewValue as IList;
+
+                    if (oldItems != null)
                     {
-                        collection.Remove(args.OldValue);
+                        foreach (var item in new ArrayList(oldItems))
+                            if (collection.Contains(item) && (newItems == null || !newItems.Contains(item)))
+                                collection.Remove(item);
                     }
 
-                    if (args.NewValue != null && !collection.Contains(args.NewValue))
+                    if (newItems != null)
                     {
-                        collection.Add(args.NewValue);
+                        foreach (var item in new ArrayList(newItems))
+                            if (!collection.Contains(item))
+                                collection.Add(item);
                     }
                 }
             }

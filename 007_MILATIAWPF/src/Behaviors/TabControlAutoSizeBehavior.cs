@@ -53,7 +53,7 @@ namespace MILATIA.WPF.Behaviors
       {
         TabControlAutoSizeBehavior tabControlAutoSizeBehavior = dependencyObject as TabControlAutoSizeBehavior;
 
-        if (tabControlAutoSizeBehavior.AssociatedObject.Items != null)
+        if (tabControlAutoSizeBehavior.AssociatedObject != null && tabControlAutoSizeBehavior.AssociatedObject.Items != null)
         {
           // Example: width 400 with 3 tabs gives Truncate(133.33) = 133, so each tab is 133 - 1.55
           // = 131.45 wide.
@@ -75,7 +75,10 @@ namespace MILATIA.WPF.Behaviors
     private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
     {
       // ActualWidth is only known after layout, which is why sizing waits for Loaded.
-      this.AutoSizeTabItems = true;
+      if (this.AutoSizeTabItems)
+        OnAutoSizeTabItemsChanged(this, new DependencyPropertyChangedEventArgs(AutoSizeTabItemsProperty, false, true));
+      else
+        this.AutoSizeTabItems = true;
     }
   }
 }

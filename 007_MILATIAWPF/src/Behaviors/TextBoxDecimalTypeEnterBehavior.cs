@@ -145,7 +145,7 @@ namespace MILATIA.WPF.Behaviors
 					int selectionStart = associatedObject.SelectionStart - 1;
 					associatedObject.SelectionStart = selectionStart;
 				}
-				text = base.AssociatedObject.Text.Remove(base.AssociatedObject.SelectionStart - 1, 1);
+				text = base.AssociatedObject.SelectionStart > 0 ? base.AssociatedObject.Text.Remove(base.AssociatedObject.SelectionStart - 1, 1) : base.AssociatedObject.Text;
 			}
 			else if (e.Key == Key.Delete && !TreatSelectedText(out text) && base.AssociatedObject.Text.Length > base.AssociatedObject.SelectionStart)
 			{
@@ -157,7 +157,7 @@ namespace MILATIA.WPF.Behaviors
 					int selectionStart2 = associatedObject2.SelectionStart + 1;
 					associatedObject2.SelectionStart = selectionStart2;
 				}
-				text = base.AssociatedObject.Text.Remove(base.AssociatedObject.SelectionStart, 1);
+				text = base.AssociatedObject.SelectionStart < base.AssociatedObject.Text.Length ? base.AssociatedObject.Text.Remove(base.AssociatedObject.SelectionStart, 1) : base.AssociatedObject.Text;
 			}
 			// If the edited text would still be non-empty, the key is left to the text box to
 			// perform the deletion normally.

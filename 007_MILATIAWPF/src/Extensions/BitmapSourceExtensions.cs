@@ -98,6 +98,12 @@ namespace MILATIA.WPF.Extensions
         {
             var windowsMediaImage = source?.GetAsWindowsMediaImage(stretch);
 
+            if (windowsMediaImage != null)
+            {
+                windowsMediaImage.MaxWidth = maxWidth;
+                windowsMediaImage.MaxHeight = maxHeight;
+            }
+
             return CreateContentControl(windowsMediaImage, behavior);
         }
 

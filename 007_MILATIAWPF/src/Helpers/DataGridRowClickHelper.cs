@@ -46,11 +46,14 @@ namespace MILATIA.WPF.Helpers
         }
 
         /// <summary>
-        /// Each change of Command on a DataGrid builds a helper that hooks that grid's rows; the
+        /// The first change of Command on a DataGrid builds a helper that hooks that grid's rows; the
         /// helper itself is not kept.
         /// </summary>
         public static readonly DependencyProperty CommandProperty =
-            DependencyProperty.RegisterAttached("Command", typeof(RelayCommand<object>), typeof(DataGridRowClickHelper), new PropertyMetadata((o, e) => { var dataGrid = o as DataGrid; if (dataGrid != null) new DataGridRowClickHelper(dataGrid); }));
+            DependencyProperty.RegisterAttached("Command", typeof(RelayCommand<object>), typeof(DataGridRowClickHelper), new PropertyMetadata((o, e) => { var dataGrid = o as DataGrid; if (dataGrid != null && !(bool)dataGrid.GetValue(HookedProperty)) { dataGrid.SetValue(HookedProperty, true); new DataGridRowClickHelper(dataGrid); } }));
+
+        private static readonly DependencyProperty HookedProperty =
+            DependencyProperty.RegisterAttached("Hooked", typeof(bool), typeof(DataGridRowClickHelper), new PropertyMetadata(false));
 
         public static RelayCommand<object> GetCommand(DependencyObject dependencyObject) => (RelayCommand<object>)dependencyObject.GetValue(CommandProperty);
 

@@ -42,6 +42,10 @@ namespace MILATIA.WPF.Helpers
             // Members are looked up by the value's name, so the attribute must sit on the named
             // enum member.
             MemberInfo[] enumMembers = enumValue.GetType().GetMember(enumValue.ToString());
+            if (enumMembers.Length == 0)
+            {
+                return null;
+            }
             object[] attributes = enumMembers[0].GetCustomAttributes(typeof(T), false);
             // Only the first two members with that name are checked; the first match wins.
             if (attributes.Length == 0 && enumMembers.Length > 1)

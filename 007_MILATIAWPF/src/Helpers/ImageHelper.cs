@@ -284,10 +284,9 @@ namespace MILATIA.WPF.Helpers
                 return null;
             }
 
-            using (MemoryStream ms = new MemoryStream(array))
-            {
-                return System.Drawing.Image.FromStream(ms, true);
-            }
+            // The stream stays open for the lifetime of the image, as GDI+ requires.
+            MemoryStream ms = new MemoryStream(array);
+            return System.Drawing.Image.FromStream(ms, true);
         }
 
         public static BitmapImage GetImageFromFile(string source)
@@ -321,6 +320,7 @@ namespace MILATIA.WPF.Helpers
 
                     coder.Frames.Add(BitmapFrame.Create(mem));
                     coder.Save(memoryStream);
+                    memoryStream.Position = 0;
 
                     image.BeginInit();
                     // OnLoad decodes now, so the image stays valid after the PNG stream is closed.

@@ -219,7 +219,7 @@ namespace MILATIA.WPF.Controls.CustomControls.TabControl.Structure
 
             foreach (UIElement child in InternalChildren)
             {
-                if (child.Visibility == Visibility.Visible)
+                if (child.Visibility != Visibility.Collapsed)
                 {
                     result++;
                 }

@@ -57,6 +57,11 @@ namespace MILATIA.WPF.Controls.CustomControls.TabControl.Structure
 
             foreach (UIElement child in this.InternalChildren)
             {
+                if (child.Visibility == Visibility.Collapsed)
+                {
+                    continue;
+                }
+
                 // Each child keeps its own desired height, not the panel height.
                 var bounds = new Rect(currentX, 0, childWidth, child.DesiredSize.Height);
 
@@ -69,8 +74,15 @@ namespace MILATIA.WPF.Controls.CustomControls.TabControl.Structure
 
         private double CalculateChildWidth(Size size)
         {
-            // All children count, including collapsed ones.
-            int childCount = this.InternalChildren.Count;
+            // Only children that are not collapsed count.
+            int childCount = 0;
+            foreach (UIElement child in this.InternalChildren)
+            {
+                if (child.Visibility != Visibility.Collapsed)
+                {
+                    childCount++;
+                }
+            }
 
             if (childCount > 0)
             {

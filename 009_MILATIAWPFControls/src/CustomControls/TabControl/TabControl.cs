@@ -82,7 +82,11 @@ namespace MILATIA.WPF.Controls.CustomControls.TabControl
             tabControlList?.Remove(this);
             PreviewMouseDown -= TabControl_PreviewMouseDown;
             IsVisibleChanged -= TabControl_IsVisibleChanged;
-            System.Windows.Application.Current.MainWindow.PreviewKeyDown -= MainWindow_PreviewKeyDown;
+            var mainWindow = System.Windows.Application.Current?.MainWindow;
+            if (mainWindow != null)
+            {
+                mainWindow.PreviewKeyDown -= MainWindow_PreviewKeyDown;
+            }
         }
 
         protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)

@@ -562,7 +562,7 @@ namespace MILATIA.WPF.Controls.UserControls
                 // Resetting to false lets a later set to true count as a change again; without it
                 // a second request would raise no callback and focus nothing. The reset re-enters
                 // this callback, but the false value skips the branch.
-                internalTextBox.FocusTextBox = false;
+                internalTextBox.SetCurrentValue(FocusTextBoxProperty, false);
             }
         }
         /// <summary>
@@ -590,7 +590,7 @@ namespace MILATIA.WPF.Controls.UserControls
             if (string.IsNullOrEmpty(TextBoxText) && IsTextBoxEnabled && IsEditable && !string.IsNullOrEmpty(LabelText))
             {
                 EmptyTextPlaceholder.Visibility = Visibility.Visible;
-                IsClearButtonEnabled = false;
+                SetCurrentValue(IsClearButtonEnabledProperty, false);
             }
         }
 
@@ -618,7 +618,7 @@ namespace MILATIA.WPF.Controls.UserControls
 
             // set clear button enable from change to empty to typing some text
             if (!string.IsNullOrWhiteSpace(TextBoxText))
-                IsClearButtonEnabled = true;
+                SetCurrentValue(IsClearButtonEnabledProperty, true);
 
             // raise text changed event to handle changes globally
             TextChanged?.Invoke(sender, e);

@@ -171,7 +171,7 @@ namespace MILATIA.Cryptography
             using(var encryptor = CreateEncryptor(encryptionPassword, encryptionSalt))
                 {
                 inStream.Position = 0;
-                var cryptoOutStream = new CryptoStream(outStream, encryptor, CryptoStreamMode.Write);
+                var cryptoOutStream = new CryptoStream(outStream, encryptor, CryptoStreamMode.Write, true);
 
                 using (cryptoOutStream)
                     {

@@ -103,9 +103,20 @@ namespace MILATIA.Parallel.Common
         public bool Equals(Immutable<T> other)
         {
             // Immutable<T> has no == operator, so this is a reference null check, and a null
-            // holder is never equal. Only these typed overloads compare by value. Equals(object)
-            // and GetHashCode come from object.
+            // holder is never equal. These typed overloads and GetHashCode work by value.
+            // Equals(object) comes from object.
             return other != null && EqualityComparer<T>.Default.Equals(Value, other.Value);
+        }
+
+        /// <summary>
+        /// Returns a hash code for this instance based on the held value.
+        /// </summary>
+        /// <returns>
+        /// A hash code for this instance.
+        /// </returns>
+        public override int GetHashCode()
+        {
+            return EqualityComparer<T>.Default.GetHashCode(value);
         }
     }
 }

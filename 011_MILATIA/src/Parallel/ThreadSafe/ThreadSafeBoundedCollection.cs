@@ -286,7 +286,7 @@ namespace MILATIA.Parallel.ThreadSafe
             {
                 EnterWriteLock();
 
-                return innerDictionary.Remove(item.Key);
+                return innerDictionary.Remove(item);
             }
             finally
             {
@@ -320,9 +320,10 @@ namespace MILATIA.Parallel.ThreadSafe
 
         public TValue TryAddAndGet(TKey key, TValue value)
         {
-            if (ContainsKey(key))
+            TValue existing;
+            if (TryGetValue(key, out existing))
             {
-                return this[key];
+                return existing;
             }
 
             try

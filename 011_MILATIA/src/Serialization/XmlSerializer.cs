@@ -34,7 +34,7 @@ namespace MILATIA.Serialization
             System.Xml.Serialization.XmlSerializer xmlSerializer = null;
             if (extraTypes != null && extraTypes.Length > 0)
             {
-                xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof (T), extraTypes);
+                xmlSerializer = GetCachedSerializer(typeof (T), extraTypes);
             }
             else
             {
@@ -62,7 +62,7 @@ namespace MILATIA.Serialization
             System.Xml.Serialization.XmlSerializer xmlSerializer = null;
             if (extraTypes != null && extraTypes.Length > 0)
             {
-                xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof (T), extraTypes);
+                xmlSerializer = GetCachedSerializer(typeof (T), extraTypes);
             }
             else
             {
@@ -112,7 +112,7 @@ namespace MILATIA.Serialization
             System.Xml.Serialization.XmlSerializer xmlSerializer = null;
             if (extraTypes != null && extraTypes.Length > 0)
             {
-                xmlSerializer = new System.Xml.Serialization.XmlSerializer(serializableData.GetType(), extraTypes);
+                xmlSerializer = GetCachedSerializer(serializableData.GetType(), extraTypes);
             }
             else
             {
@@ -144,7 +144,7 @@ namespace MILATIA.Serialization
             System.Xml.Serialization.XmlSerializer xmlSerializer = null;
             if (extraTypes != null && extraTypes.Length > 0)
             {
-                xmlSerializer = new System.Xml.Serialization.XmlSerializer(serializableData.GetType(), extraTypes);
+                xmlSerializer = GetCachedSerializer(serializableData.GetType(), extraTypes);
             }
             else
             {
@@ -227,6 +227,16 @@ namespace MILATIA.Serialization
             {
                 SerializeToStream(zipDeflateStream, serializableData, extraTypes);
             }
+        }
+
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, System.Xml.Serialization.XmlSerializer> SerializerCache =
+            new System.Collections.Concurrent.ConcurrentDictionary<string, System.Xml.Serialization.XmlSerializer>();
+
+        private static System.Xml.Serialization.XmlSerializer GetCachedSerializer(Type type, Type[] extraTypes)
+        {
+            var key = type.AssemblyQualifiedName + "|" +
+                      string.Join("|", Array.ConvertAll(extraTypes, t => t == null ? string.Empty : t.AssemblyQualifiedName));
+            return SerializerCache.GetOrAdd(key, k => new System.Xml.Serialization.XmlSerializer(type, extraTypes));
         }
 
         private class UTF8StringWriter : StringWriter

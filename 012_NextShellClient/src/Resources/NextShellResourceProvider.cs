@@ -23,11 +23,12 @@ namespace Next.Shell.Client.Resources
                 ConfigBase.ClientSkin);
 
             // The skin is optional: a missing file or a failed DataShield load leaves only the
-            // shared view styles, skipping the merge and LoadStyles.
+            // shared view styles, skipping the merge.
             if (!File.Exists(skinPath)
                 || !DataShield.Instance.LoadResourceFile(
                     skinPath, out var rd))
             {
+                LoadStyles();
                 return;
             }
 

@@ -44,6 +44,13 @@ namespace Next.Shell.ViewModel.Tests
                     Assert.DoesNotContain("changed", File.ReadAllText(local));
                     migration.Run(await env.CatalogsAsync(), false);
                     Assert.Equal(File.ReadAllText(served), File.ReadAllText(local));
+
+                    // A config whose catalogue the server no longer lists is left as it is.
+                    string gone = Path.Combine(ShellEnv.LocalConfigs, "Gone - Old", "Next.ini");
+                    Directory.CreateDirectory(Path.GetDirectoryName(gone));
+                    File.WriteAllText(gone, "old");
+                    migration.Run(await env.CatalogsAsync(), false);
+                    Assert.Equal("old", File.ReadAllText(gone));
                 }
             }
         }

@@ -60,6 +60,10 @@ namespace Next.Shell.Client.Startup
                     // The subfolder name supplies wholesaler and catalogue, each trimmed.
                     // SingleOrDefault throws if the server list has more than one matching entry.
                     var catalogInfo = catalogInfos.SingleOrDefault(c => c.WholesalerName == localCatalogParts[0].Trim() && c.CatalogName == localCatalogParts[1].Trim());
+                    if (catalogInfo == null)
+                    {
+                        continue;
+                    }
 
                     var decodedLocalBytes = DataShield.Instance.LoadFile(cfg);
                     var decodedOnlineBytes = DataShield.Instance.GetBytes(catalogInfo.Config);
@@ -81,6 +85,10 @@ namespace Next.Shell.Client.Startup
                 {
                     var localCatalogParts = cfg.GetLocalConfigParts();
                     var catalogInfo = catalogInfos.SingleOrDefault(c => c.WholesalerName == localCatalogParts[0].Trim() && c.CatalogName == localCatalogParts[1].Trim());
+                    if (catalogInfo == null)
+                    {
+                        continue;
+                    }
 
                     // Same root as LocalConfigsDir plus a "<Wholesaler> - <Catalog>" subfolder,
                     // e.g. "A - B".
@@ -104,6 +112,10 @@ namespace Next.Shell.Client.Startup
             if (oldConfig != null)
             {
                 var catalogInfo = catalogInfos.SingleOrDefault(c => c.SystemDisplayName == oldConfig.SystemDisplayName);
+                if (catalogInfo == null)
+                {
+                    return;
+                }
 
                 var newFolder = Path.Combine(appDataDir, Log.MILATIAGmbh, wholesalerDir, ConfigurationManager.AppSettings["LogDir"], "Configuration", $"{catalogInfo.WholesalerName} - {catalogInfo.CatalogName}");
                 if (!Directory.Exists(newFolder))

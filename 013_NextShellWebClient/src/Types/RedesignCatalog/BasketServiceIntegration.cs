@@ -34,7 +34,7 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
             var partsGroups = partsTask.Result.Items.GroupBy(p => p.VehicleInformation?.FirstOrDefault()?.TypeId ?? string.Empty)
                 .ToDictionary(group => group.Key, group => group.ToList());
 
-            var worksGroups = repairTimesTask.Result.Items.GroupBy(r => r.VehicleInformation?.FirstOrDefault()?.TypeId)
+            var worksGroups = repairTimesTask.Result.Items.GroupBy(r => r.VehicleInformation?.FirstOrDefault()?.TypeId ?? string.Empty)
                 .ToDictionary(group => group.Key, group => group.ToList());
 
             // The union gives one instance per vehicle type that has parts, repair times or both.

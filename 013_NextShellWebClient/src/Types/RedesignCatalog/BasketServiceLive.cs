@@ -38,7 +38,7 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
             var partsGroups = partsTask.Result.Items.GroupBy(p => p.VehicleInformation?.FirstOrDefault()?.TypeId ?? string.Empty)
                 .ToDictionary(group => group.Key, group => group.ToList());
 
-            var worksGroups = repairTimesTask.Result.Items.GroupBy(r => r.VehicleInformation?.FirstOrDefault()?.TypeId)
+            var worksGroups = repairTimesTask.Result.Items.GroupBy(r => r.VehicleInformation?.FirstOrDefault()?.TypeId ?? string.Empty)
                 .ToDictionary(group => group.Key, group => group.ToList());
 
             var groupKeys = new System.Collections.Generic.HashSet<string>();

@@ -117,6 +117,15 @@ namespace Next.Shell.Common.Tests
             Assert.Equal("user", manager.Settings.NextUserName);
             Assert.Equal("secret", ProtectionService.DecryptInMemoryData(manager.Settings.NextPassword));
             Assert.Equal(EAuthenticationOption.None, manager.Settings.ProxySettings.AuthenticationOption);
+
+            // A broken file gives fresh settings; a proxy file that can't be read is deleted, and
+            // the default proxy is taken.
+            var proxyFile = Path.Combine(TestEnv.AppData, Log.MILATIAGmbh, "NextShellCommonTests", "ProxySettings");
+            File.WriteAllText(proxyFile, "broken");
+            File.WriteAllText(manager.SettingsFilePath, "broken");
+            manager.LoadSettings();
+            Assert.False(File.Exists(proxyFile));
+            Assert.Equal(EServerOption.InternetExplorer, manager.Settings.ProxySettings.ServerOption);
         }
 
         [Theory]

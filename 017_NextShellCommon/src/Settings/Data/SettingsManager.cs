@@ -88,14 +88,20 @@ namespace Next.Shell.Common.Settings.Data {
                 };
 
                 // One-time import: a ProxySettings file beside the project folders seeds the proxy
-                // settings and is deleted afterwards. This step runs outside the try block, so its
-                // errors reach the caller.
+                // settings and is deleted afterwards. A file that cannot be read is deleted as well
+                // and the default proxy settings are used.
                 string filePath = Path.Combine(GetFolderPath(SpecialFolder.ApplicationData), Log.MILATIAGmbh, NextShellConfig.Factory.Create(true).SystemName, InitialProxySettingsFileName);
                 if (File.Exists(filePath)) {
-                    NextShellMILATIAProxyData nextShellMILATIAProxyData =
-                        DataShield.Instance.DeserializeFile<NextShellMILATIAProxyData>(filePath,
-                            HardwareIdentifier.Instance.HardwareVector, null);
-                    Settings.ProxySettings = new ProxySettings(nextShellMILATIAProxyData);
+                    try {
+                        NextShellMILATIAProxyData nextShellMILATIAProxyData =
+                            DataShield.Instance.DeserializeFile<NextShellMILATIAProxyData>(filePath,
+                                HardwareIdentifier.Instance.HardwareVector, null);
+                        Settings.ProxySettings = new ProxySettings(nextShellMILATIAProxyData);
+                    }
+                    catch (System.Exception e) {
+                        e.Error(LogServiceProvider.Instance.Get(ELogService.Kibana), LogServiceProvider.Instance.Get(ELogService.Debug));
+                        Settings.ProxySettings = null;
+                    }
                     File.Delete(filePath);
                 }
             }
@@ -199,7 +205,7 @@ namespace Next.Shell.Common.Settings.Data {
                 localSettings.NextPassword = StringCipher.Encrypt(
                     StringCipher.Decrypt(localSettings.NextPassword, DataShield.Instance.GetStaticVector()),
                     DataShield.Instance.GetStaticVector(), 128);
-                if (localSettings.ProxySettings != null) {
+                if (!string.IsNullOrEmpty(localSettings.ProxySettings?.MILATIAWebProxy.ProxyPassword)) {
                     localSettings.ProxySettings.MILATIAWebProxy.ProxyPassword = StringCipher.Encrypt(
                         StringCipher.Decrypt(localSettings.ProxySettings.MILATIAWebProxy.ProxyPassword,
                             DataShield.Instance.GetStaticVector()),

@@ -470,7 +470,7 @@ namespace Next.Shell.Common.Settings.Models
 
 
 			List<LoginCredential> creds = null;
-			if (Settings.HasTraderId ? SavedTraderCredentials.TryGetValue(traderId, out creds) : SavedCustomerCredentials.TryGetValue(CustomerNumber, out creds))
+			if (Settings.HasTraderId ? (traderId.HasValue && SavedTraderCredentials.TryGetValue(traderId, out creds)) : SavedCustomerCredentials.TryGetValue(CustomerNumber, out creds))
 			{
 				creds.Remove(creds.FirstOrDefault(c => c.Username == user));
 				SavedUsers.Remove(user);

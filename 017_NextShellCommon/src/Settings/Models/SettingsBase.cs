@@ -87,15 +87,15 @@ namespace Next.Shell.Common.Settings.Models
         {
             unchecked
             {
-                // Throws while Id is null, for example after disposal. Example: base 1, Id hash 2,
-                // label 6 gives (1*397 ^ 2)*397 ^ 6 = 399*397 ^ 6 = 158405.
-                return (base.GetHashCode() * 397 ^ Id.GetHashCode()) * 397 ^ DisplayLabelId.GetHashCode();
+                // A null Id hashes as 0, for example after disposal. Example: Id hash 2,
+                // label 6 gives 2*397 ^ 6 = 794 ^ 6 = 796.
+                return ((Id != null ? Id.GetHashCode() : 0) * 397) ^ DisplayLabelId.GetHashCode();
             }
         }
 
         protected override void OnDisposeManaged()
         {
-            // After this, Equals still works but GetHashCode throws.
+            // After this, Equals and GetHashCode still work.
             Id = null;
         }
         #endregion

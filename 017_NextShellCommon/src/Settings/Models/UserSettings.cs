@@ -105,16 +105,20 @@ namespace Next.Shell.Common.Settings.Models
                 return true;
             }
 
-            // Only items of this collection are compared; items present only in other are not
-            // looked at. Passing an object calls the most derived Equals override of each item.
+            if (Collection.Count != other.Collection.Count)
+            {
+                return false;
+            }
+
+            // Both collections hold the same number of items, so an item present only in other
+            // leaves some item of this collection unmatched. Passing an object calls the most
+            // derived Equals override of each item.
             foreach (SettingsBase item in Collection)
             {
-                // First throws InvalidOperationException when no item in other has this Id, so a
-                // missing Id ends in an exception rather than false.
-                object otherSettings = other.GetSettings(item.Id)
-                                       ?? throw new InvalidOperationException($"{nameof(this.Equals)} - Type: {item.GetType()} not found");
+                // When no item in other has this Id, the objects are not equal.
+                object otherSettings = other.Collection.FirstOrDefault(s => s.Id == item.Id);
 
-                if (!item.Equals(otherSettings))
+                if (otherSettings == null || !item.Equals(otherSettings))
                 {
                     return false;
                 }
@@ -132,7 +136,7 @@ namespace Next.Shell.Common.Settings.Models
         {
             unchecked
             {
-                Int32 hashCode = base.GetHashCode();
+                Int32 hashCode = 0;
 
                 foreach (SettingsBase settings in Collection)
                 {

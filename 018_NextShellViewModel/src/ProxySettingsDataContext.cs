@@ -162,7 +162,7 @@ namespace Next.Shell.ViewModel
             {
                 var webProxy = CreateMILATIAWebProxy();
                 // Only manual servers or Basic credentials are tested. Auto detection with Windows
-                // or Digest skips validation and keeps the current IsValid.
+                // or Digest skips validation and counts as valid.
                 if (AuthenticationOption == EAuthenticationOption.BasicAuthentication ||
                     ServerOption == EServerOption.Manual)
                 {
@@ -174,9 +174,13 @@ namespace Next.Shell.ViewModel
                         Dispatcher.CurrentDispatcher.Invoke(() => IsValid = validator.Validate());
                     });
                 }
+                else
+                {
+                    IsValid = true;
+                }
 
-                // IsValid can still be false from an earlier failed attempt. When validation is
-                // skipped, a later save then fails again.
+                // IsValid holds the result of this attempt, or true when validation was
+                // skipped.
                 if (!IsValid)
                 {
                     // Thrown to reuse the catch path, which marks the form invalid, logs the error

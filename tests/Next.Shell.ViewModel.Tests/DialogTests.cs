@@ -61,6 +61,26 @@ namespace Next.Shell.ViewModel.Tests
             }
         }
 
+        [Fact]
+        public async Task ProxyDialogSavesAfterAFailedAttempt()
+        {
+            using (var env = new ShellEnv())
+            {
+                var dialog = new ProxySettingsDataContext(new ProxySettings(), env.Log)
+                {
+                    ServerOption = EServerOption.Manual,
+                    ServerAddress = "no address"
+                };
+                await dialog.SaveCommandAsync.ExecuteAsync();
+                Assert.NotEqual(EMessageWindowResult.Ok, dialog.Result);
+
+                // Auto detection is not tested, so this save counts as valid.
+                dialog.ServerOption = EServerOption.InternetExplorer;
+                await dialog.SaveCommandAsync.ExecuteAsync();
+                Assert.Equal(EMessageWindowResult.Ok, dialog.Result);
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

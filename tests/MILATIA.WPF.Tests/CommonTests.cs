@@ -70,7 +70,7 @@ namespace MILATIA.WPF.Tests
             added.Name = "y";
             Assert.Equal(3, events.Count);
 
-            // Slip: Clear left its handlers on the values.
+            // Clear takes its handlers off the values.
             dict.Clear();
             replaced.Name = "z";
             Assert.Equal(4, events.Count);

@@ -47,7 +47,7 @@ namespace Next.Shell.Common.Tests
         [Fact]
         public void TestConnectionGivesTheProxyThePassword()
         {
-            // Slip: the proxy got the password as the settings keep it, encrypted.
+            // The proxy gets the password decrypted, not as the settings keep it.
             const string target = "http://catalog.example/";
             var proxy = Shared.Proxy(target, "user", "secret");
             try

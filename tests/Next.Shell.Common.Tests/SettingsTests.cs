@@ -63,7 +63,7 @@ namespace Next.Shell.Common.Tests
         [Fact]
         public void ProxyEditIsAMandatoryChange()
         {
-            // Slip: GeneralSettings(other) shared other's proxy, so the snapshot saw every edit.
+            // GeneralSettings(other) copies other's proxy, so the snapshot does not see the edit.
             var (controller, general, _, _) = SavedController();
             general.Proxy.MILATIAWebProxy.ProxyServerAddress = "http://proxy.invalid:8080";
 
@@ -133,7 +133,7 @@ namespace Next.Shell.Common.Tests
         [InlineData(true)]
         public void DeletingASavedLoginRemovesItFromTheSettings(bool byTrader)
         {
-            // Slip: the delete commands left the entry in SavedLoginCredentials, so it was saved again.
+            // The delete commands take the entry out of SavedLoginCredentials, so it is not saved again.
             LoginData Login(string customer, int trader) => new LoginData { CustomerNr = customer, TraderId = trader, Credentials = new List<LoginCredential> { new LoginCredential { Username = "user" } } };
             var settings = new CatalogSettings { HasTraderId = byTrader };
             settings.SavedLoginCredentials.AddRange(new[] { Login("1", 7), Login("2", 8) });

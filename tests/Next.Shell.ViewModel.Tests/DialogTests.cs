@@ -111,7 +111,7 @@ namespace Next.Shell.ViewModel.Tests
         [Fact]
         public async Task ConnectionErrorDialogsProxyCarriesTheRetry()
         {
-            // Slip: the retry's controller got the HttpClient of the first, with the dead proxy.
+            // The retry's controller gets its own HttpClient, with the proxy the dialog changed.
             using (var env = new ShellEnv())
             {
                 int port = new Uri(env.Server.BaseUrl).Port;

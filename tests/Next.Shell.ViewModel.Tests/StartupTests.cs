@@ -92,7 +92,7 @@ namespace Next.Shell.ViewModel.Tests
         [Fact]
         public void SettingsLoadMigratesTheOldestSettings()
         {
-            // Slip: the migration looked for LocalSettings under the path itself and wrote there.
+            // The migration looks for LocalSettings beside the path and writes the path itself.
             using (var env = new ShellEnv())
             {
                 string path = Path.Combine(env.Folder("settings"), "UserSettings");

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Dynamic;
 using TM.NutShell.Common.ControlFile;
 using Next.Shell.Common;
-using System.Dynamic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Next.Shell.Common;
 
 namespace Next.Shell.WebClient.Types.Common
 {

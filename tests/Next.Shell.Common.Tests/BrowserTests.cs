@@ -29,7 +29,7 @@ namespace Next.Shell.Common.Tests
             handler.DownloadAndExecute += (sender, address) => downloaded = address;
             var noScript = false;
 
-            var result = ((ILifeSpanHandler)handler).OnBeforePopup(null, null, null, url, null, WindowOpenDisposition.NewPopup, true, null, null, null, ref noScript, out var newBrowser);
+            var result = handler.OnBeforePopup(null, null, null, url, null, WindowOpenDisposition.NewPopup, true, null, null, null, ref noScript, out var newBrowser);
 
             Assert.Equal(isHandled, result);
             Assert.Null(newBrowser);

@@ -119,7 +119,7 @@ namespace Next.Shell.ViewModel.Tests
         /// </summary>
         private static NextShellUpdateContext Context()
         {
-            var settings = (ISettingsController)new SettingsController();
+            ISettingsController settings = new SettingsController();
             settings.Settings.Collection.Add(new GeneralSettings { LanguageId = 2055 });
             var context = NextShellUpdateContext.Instance;
             context.SettingsController = settings;

@@ -70,7 +70,7 @@ namespace MILATIA.WPF.Service
             OnUiThread(() =>
             {
                 FindWindow(viewModel)?.Close();
-                return (bool?)null;
+                return null;
             });
         }
 
@@ -84,7 +84,7 @@ namespace MILATIA.WPF.Service
                     window.Visibility = isVisible ? Visibility.Visible : Visibility.Hidden;
                 }
 
-                return (bool?)null;
+                return null;
             });
         }
 

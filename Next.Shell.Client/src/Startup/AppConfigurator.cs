@@ -552,8 +552,8 @@ namespace Next.Shell.Client.Startup
                     ConfigServiceController?.Dispose();
                     var connectionErrorwindow = new ConnectionErrorWindowDataContext(new ConnectionErrorParameters
                     {
-                        Message = LanguageManager.Instance.GetTranslation(95),
-                        WindowTitle = LanguageManager.Instance.GetTranslation(94),
+                        Message = LanguageManager.Instance.GetTranslation(TranslationIndexes.ConnectionFailedNST),
+                        WindowTitle = LanguageManager.Instance.GetTranslation(TranslationIndexes.ConnectionErrorNST),
                         Logger = internetConnectionLogger,
                         Host = host,
                         AbsoluteUri = requestUri,

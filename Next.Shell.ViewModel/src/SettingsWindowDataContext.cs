@@ -483,16 +483,16 @@ namespace Next.Shell.ViewModel
       {
         // Credentials are checked only for the catalogue tab that is currently selected. Other
         // tabs are saved without this check.
-        if (SelectedSettings is CatalogSettingsDataContextBase dataContext1)
+        if (SelectedSettings is CatalogSettingsDataContextBase catalogSettingsDataContext)
         {
-          if (!dataContext1.AreCredentialsValid())
+          if (!catalogSettingsDataContext.AreCredentialsValid())
           {
-            MessageWindowViewModel dataContext = new MessageWindowViewModel(dataContext1.ErrorMessage, true);
+            MessageWindowViewModel dataContext = new MessageWindowViewModel(catalogSettingsDataContext.ErrorMessage, true);
             ServiceManager.GetService<IViewService>().OpenDialogInParent(dataContext, this);
             return false;
           }
 
-          Application.Current.Dispatcher.Invoke(() => dataContext1.SaveCredentialsToLocalSettings());
+          Application.Current.Dispatcher.Invoke(() => catalogSettingsDataContext.SaveCredentialsToLocalSettings());
         }
 
         foreach (CatalogSettings catalogSettings in mainSystem.SettingsController.GetChangedDmsCatalogSettings())

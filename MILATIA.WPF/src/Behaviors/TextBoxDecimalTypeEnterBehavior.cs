@@ -119,9 +119,7 @@ namespace MILATIA.WPF.Behaviors
 			// over it instead of inserting a second one.
 			if (e.Text == CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator && base.AssociatedObject.Text.Length > base.AssociatedObject.SelectionStart && base.AssociatedObject.Text.Substring(base.AssociatedObject.SelectionStart, 1) == CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)
 			{
-				TextBox associatedObject = base.AssociatedObject;
-				int selectionStart = associatedObject.SelectionStart + 1;
-				associatedObject.SelectionStart = selectionStart;
+				base.AssociatedObject.SelectionStart += 1;
 			}
 			// Scaling by 100 and checking the remainder rejects a third fractional digit: 1.25
 			// gives 125 and is accepted, 1.255 gives 125.5 and is rejected.
@@ -141,9 +139,7 @@ namespace MILATIA.WPF.Behaviors
 			{
 				if (base.AssociatedObject.Text.Substring(base.AssociatedObject.SelectionStart - 1, 1) == CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)
 				{
-					TextBox associatedObject = base.AssociatedObject;
-					int selectionStart = associatedObject.SelectionStart - 1;
-					associatedObject.SelectionStart = selectionStart;
+					base.AssociatedObject.SelectionStart -= 1;
 				}
 				text = base.AssociatedObject.SelectionStart > 0 ? base.AssociatedObject.Text.Remove(base.AssociatedObject.SelectionStart - 1, 1) : base.AssociatedObject.Text;
 			}
@@ -153,9 +149,7 @@ namespace MILATIA.WPF.Behaviors
 				// it.
 				if (base.AssociatedObject.Text.Substring(base.AssociatedObject.SelectionStart, 1) == CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)
 				{
-					TextBox associatedObject2 = base.AssociatedObject;
-					int selectionStart2 = associatedObject2.SelectionStart + 1;
-					associatedObject2.SelectionStart = selectionStart2;
+					base.AssociatedObject.SelectionStart += 1;
 				}
 				text = base.AssociatedObject.SelectionStart < base.AssociatedObject.Text.Length ? base.AssociatedObject.Text.Remove(base.AssociatedObject.SelectionStart, 1) : base.AssociatedObject.Text;
 			}

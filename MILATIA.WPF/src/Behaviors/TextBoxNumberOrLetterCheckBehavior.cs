@@ -108,8 +108,7 @@ namespace MILATIA.WPF.Behaviors
 		{
 			if (!string.IsNullOrEmpty(text))
 			{
-				string text2 = text;
-				foreach (char c in text2)
+				foreach (char c in text)
 				{
 					if (!char.IsLetter(c) && !char.IsNumber(c))
 					{

@@ -78,24 +78,24 @@ namespace MILATIA.Misc
         {
             T1   maxEntity = default(T1);
             var  first     = true;
-            var  val1      = default(T2);
-            var  num       = default(T2);
+            var  maxKey    = default(T2);
+            var  key       = default(T2);
 
             // An empty source returns default(T1). Only a strictly greater key replaces the
             // current element, so ties keep the earlier one.
             foreach ( var item in source )
             {
-                num = selector( item );
+                key = selector( item );
                 if ( first )
                 {
                     first     = false;
                     maxEntity = item;
-                    val1      = num;
+                    maxKey    = key;
                 }
-                else if ( num.CompareTo( val1 ) > 0 )
+                else if ( key.CompareTo( maxKey ) > 0 )
                 {
                     maxEntity = item;
-                    val1      = num;
+                    maxKey    = key;
                 }
             }
 

@@ -90,29 +90,7 @@ namespace MILATIA.WPF.Async
                 asyncVM.ShowLoading = true;
                 // Delegate BeginInvoke runs execute on another pool thread. The callback fires
                 // after execute returns.
-                execute.BeginInvoke((result) =>
-                {
-                    ExceptionDispatchInfo error = null;
-                    try {
-                        execute.EndInvoke(result);
-                    }
-                    catch (Exception ex) {
-                        error = ExceptionDispatchInfo.Capture(ex);
-                    }
-
-                    // Send blocks until finished has run on the UI thread, so Remove only runs
-                    // after finished.
-                    if (error == null)
-                        asyncVM.Context.Send((contextState) =>
-                        {
-                            finished();
-                        }, null);
-
-                    Remove(asyncVM, state as WaitCallback);
-
-                    if (error != null)
-                        asyncVM.Context.Post((contextState) => error.Throw(), null);
-                }, state);
+                execute.BeginInvoke((result) => Complete(asyncVM, execute, finished, result), state);
             };
         }
 
@@ -126,28 +104,36 @@ namespace MILATIA.WPF.Async
                     // not yet been checked.
                     uiElementsToLoad.Value[asyncVM] = uiElementToLoad;
                 }
-                execute.BeginInvoke((result) =>
-                {
-                    ExceptionDispatchInfo error = null;
-                    try {
-                        execute.EndInvoke(result);
-                    }
-                    catch (Exception ex) {
-                        error = ExceptionDispatchInfo.Capture(ex);
-                    }
-
-                    if (error == null)
-                        asyncVM.Context.Send((contextState) =>
-                        {
-                            finished();
-                        }, null);
-
-                    Remove(asyncVM, state as WaitCallback);
-
-                    if (error != null)
-                        asyncVM.Context.Post((contextState) => error.Throw(), null);
-                }, state);
+                execute.BeginInvoke((result) => Complete(asyncVM, execute, finished, result), state);
             };
+        }
+
+        /// <summary>
+        /// Runs on the pool thread once execute has returned; the result's state is the queued
+        /// callback, whose entry Remove takes out.
+        /// </summary>
+        private static void Complete(IAsyncVM asyncVM, Action execute, Action finished, IAsyncResult result)
+        {
+            ExceptionDispatchInfo error = null;
+            try {
+                execute.EndInvoke(result);
+            }
+            catch (Exception ex) {
+                error = ExceptionDispatchInfo.Capture(ex);
+            }
+
+            // Send blocks until finished has run on the UI thread, so Remove only runs
+            // after finished.
+            if (error == null)
+                asyncVM.Context.Send((contextState) =>
+                {
+                    finished();
+                }, null);
+
+            Remove(asyncVM, result.AsyncState as WaitCallback);
+
+            if (error != null)
+                asyncVM.Context.Post((contextState) => error.Throw(), null);
         }
 
         private static bool CheckFrameworkElement(IAsyncVM asyncVM)

@@ -100,7 +100,6 @@ namespace Next.Shell.Common.Settings.Data {
                     }
                     catch (System.Exception e) {
                         e.Error(LogServiceProvider.Instance.Get(ELogService.Kibana), LogServiceProvider.Instance.Get(ELogService.Debug));
-                        Settings.ProxySettings = null;
                     }
                     File.Delete(filePath);
                 }

@@ -163,15 +163,14 @@ namespace MILATIA.Updater.V2.Service.Logic
                     SetRegistryValue(UpdaterStateKey, UpdaterUpdateState);
                 }
 
-                // Running clients are stopped before the version comparison, so they are killed
-                // even when there is nothing to install.
-                KillUpdaterClients();
-
                 if (clientConfig.VersionNo.Equals(serverVersion))
                 {
                     result = EUpdateResult.NothingToDo;
                     return result;
                 }
+
+                // Running clients are stopped only when a new version is to be installed.
+                KillUpdaterClients();
                 // The backup is taken before any file is touched so the inner catch can restore
                 // it; the NothingToDo path never creates one.
                 commonLogic.UpdaterCommonController.BackupCurrentVersion(clientConfig.InstallPath);

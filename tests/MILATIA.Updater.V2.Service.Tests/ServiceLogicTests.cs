@@ -90,9 +90,15 @@ namespace MILATIA.Updater.V2.Service.Tests
                 }
 
                 env.AddVersion(ClientID, "2.5.0.0", null, "a.txt", "new");
+                // A running updater client is left running when nothing is installed.
+                string exe = Path.Combine(env.Folder("client"), "MILATIA.Updater.V2.Client.UI");
+                File.Copy("/bin/sleep", exe);
+                Process client = Process.Start(exe, "60");
 
                 Assert.Equal(expected, new ServiceLogic().UpdateClient(true));
                 Assert.Equal("old", File.ReadAllText(Path.Combine(installPath, "a.txt")));
+                Assert.False(client.HasExited);
+                client.Kill();
             }
         }
 

@@ -398,7 +398,9 @@ namespace MILATIA.Updater.V2.Client.Logic
                 {
                     try
                     {
-                        service.WaitForStatus(ServiceControllerStatus.Running);
+                        // A service that fails to start never runs, so the wait ends after 30
+                        // seconds with a TimeoutException, which is logged below.
+                        service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                         // 129 is a custom service command code. Windows only accepts custom
                         // commands in the range 128 to 255.
                         service.ExecuteCommand(129);
@@ -1099,9 +1101,19 @@ namespace MILATIA.Updater.V2.Client.Logic
         private void PrepareUpdateCompleted(IAsyncResult result)
         {
             Func<ClientConfig, DataDownloadInformation> worker = (Func<ClientConfig, DataDownloadInformation>)result.AsyncState;
-            // EndInvoke rethrows any exception from the preparation on this callback thread, and
-            // PrepareUpdateCompletedEvent is then never raised.
-            DataDownloadInformation dataDownloadInformation = worker.EndInvoke(result);
+            // EndInvoke rethrows any exception from the preparation; it is logged, and the event
+            // then carries no DataDownloadInformation.
+            DataDownloadInformation dataDownloadInformation;
+            try
+            {
+                dataDownloadInformation = worker.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                LoggingManager.LogMessageLocal(LogMessageType.Error, Constants.EParameter.ClientApplicationID, ex);
+                PrepareUpdateCompletedEvent.Invoke(this, new PrepareUpdateCompletedEventArgs());
+                return;
+            }
 
             foreach (ProgressDetail progress in dataDownloadInformation.Details)
             {

@@ -146,6 +146,13 @@ namespace MILATIA.Updater.V2.Client.Tests
                 Assert.Equal(EUpdateResult.Successful, logic.Update(information));
                 Assert.Equal("new", File.ReadAllText(Path.Combine(installPath, "a.txt")));
                 AssertDownloadsRemoved(information);
+
+                // A preparation that fails, for an application the server does not know, ends
+                // with no download information.
+                prepared = new TaskCompletionSource<DataDownloadInformation>();
+                logic.PrepareUpdateAsync(Config("Unknown", "1.0.0.0", installPath));
+                Assert.True(prepared.Task.Wait(30000));
+                Assert.Null(prepared.Task.Result);
             }
         }
 

@@ -49,6 +49,11 @@ namespace Next.Shell.Common.Tests
             Assert.True(controller.HasChanged());
             Assert.False(controller.HasMandatoryChanges());
 
+            // A second catalogue with another DMS, saved: no DMS changed.
+            controller.Settings.Collection.Add(new CatalogSettings { Id = "other", Password = ProtectionService.EncryptInMemoryData("pw"), SelectedDms = "DmsC" });
+            controller.Save();
+            Assert.Empty(controller.GetChangedDmsCatalogSettings());
+
             catalog.SelectedDms = "DmsB";
             Assert.Same(catalog, Assert.Single(controller.GetChangedDmsCatalogSettings()));
             catalog.CustomerNumber = "2";

@@ -527,8 +527,7 @@ namespace Next.Shell.Common.Settings
 		}
 
 		/// <summary>
-		/// Each new entry is compared with every old entry that has a DMS, not only the one with
-		/// the same Id. An entry is yielded once for each old entry whose DMS differs from it.
+		/// Each new entry is compared with the old entry of the same Id, when that one has a DMS.
 		/// </summary>
 		IEnumerable<CatalogSettings> ISettingsController.GetChangedDmsCatalogSettings()
 		{
@@ -538,7 +537,7 @@ namespace Next.Shell.Common.Settings
 			{
 				foreach (var newCatalogSettings in newCatalogSettingsToCheck)
 				{
-					var oldCatalogSettingsToCheck = this.localSettings.Collection.Where(c => (c.GetType() == typeof(CatalogSettings)) && (string.IsNullOrEmpty(((CatalogSettings)c).SelectedDms) == false));
+					var oldCatalogSettingsToCheck = this.localSettings.Collection.Where(c => (c.GetType() == typeof(CatalogSettings)) && (string.IsNullOrEmpty(((CatalogSettings)c).SelectedDms) == false) && (c.Id == newCatalogSettings.Id));
 
 					foreach (var oldCatalogSettings in oldCatalogSettingsToCheck)
 					{

@@ -91,10 +91,17 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
                 
                 var position = 0;
                 
-                // Only parts are read for the universal group, and it gets no vehicle information.
+                // The universal group gets no vehicle information.
                 if (partsGroups.TryGetValue(string.Empty, out var parts))
                 {
                     instance.Parts = new PartsCollection(parts.Select(p => new Part(position++, p)));
+                }
+
+                position = 0;
+
+                if (worksGroups.TryGetValue(string.Empty, out var works))
+                {
+                    instance.MainWorks = new MainWorkCollection(works.Select(w => new MainWork(position++, w)));
                 }
 
                 instances.Add(instance);

@@ -19,8 +19,8 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
         }
 
         /// <summary>
-        /// Builds one export instance per vehicle type, plus a trailing group for parts that fit no
-        /// vehicle.
+        /// Builds one export instance per vehicle type, plus a trailing group for parts and works
+        /// that fit no vehicle.
         /// </summary>
         public override async Task<Document> CreateTcdbest3Aw3Async(int languageId)
         {
@@ -96,6 +96,13 @@ namespace Next.Shell.WebClient.Types.RedesignCatalog
                 if (partsGroups.TryGetValue(string.Empty, out var parts))
                 {
                     instance.Parts = new PartsCollection(parts.Select(p => new Part(position++, p)));
+                }
+
+                position = 0;
+
+                if (worksGroups.TryGetValue(string.Empty, out var works))
+                {
+                    instance.MainWorks = new MainWorkCollection(works.Select(w => new MainWork(position++, w)));
                 }
 
                 instances.Add(instance);

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Net;
+using System.Runtime.InteropServices;
 using MILATIA.Net;
 using MILATIA.Net.Enums;
 using MILATIA.Serialization;
@@ -47,6 +49,16 @@ namespace MILATIA.Tests
 
             var back = XmlSerializer.DeserializeFromString<MILATIAWebProxy>(xml);
             Assert.Equal(new[] { "user", "secret", "corp" }, new[] { back.ProxyUsername, back.ProxyPassword, back.ProxyDomain });
+        }
+
+        [Fact]
+        public void NetResourceHasTheNativeFieldOrder()
+        {
+            // NETRESOURCE: dwScope, dwType, dwDisplayType, dwUsage, then the four name pointers.
+            var fields = new[] { "Scope", "Type", "DisplayType", "Usage", "LocalName", "RemoteName", "Comment", "Provider" };
+            var offsets = fields.Select(field => (int)Marshal.OffsetOf(typeof(NetResource.NETRESOURCE), field)).ToArray();
+            Assert.Equal(offsets.OrderBy(offset => offset), offsets);
+            Assert.Equal(new[] { 0, 4, 8, 12, 16 }, offsets.Take(5));
         }
     }
 }

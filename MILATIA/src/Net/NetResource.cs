@@ -16,30 +16,32 @@ namespace MILATIA.Net
         /// </summary>
         public struct NETRESOURCE
         {
-            /// <summary>
-            /// LPStr marshals these strings as ANSI text. Structs default to sequential layout, so
-            /// the native side sees the fields in the order they are declared.
-            /// </summary>
-            [MarshalAs(UnmanagedType.LPStr)]
-            public string Comment;
+            public int Scope;
+            public int Type;
 
             /// <summary>
             /// Display type of the resource.
             /// </summary>
             public int DisplayType;
 
+            public int Usage;
+
+            /// <summary>
+            /// LPStr marshals these strings as ANSI text. Structs default to sequential layout, so
+            /// the native side sees the fields in the order they are declared, which is the order
+            /// of the native structure.
+            /// </summary>
             [MarshalAs(UnmanagedType.LPStr)]
             public string LocalName;
 
             [MarshalAs(UnmanagedType.LPStr)]
-            public string Provider;
-
-            [MarshalAs(UnmanagedType.LPStr)]
             public string RemoteName;
 
-            public int Scope;
-            public int Type;
-            public int Usage;
+            [MarshalAs(UnmanagedType.LPStr)]
+            public string Comment;
+
+            [MarshalAs(UnmanagedType.LPStr)]
+            public string Provider;
         }
     }
 }

@@ -342,7 +342,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                CarouselItemTemplate = (ControlTemplate)e.NewValue;
+                SetCurrentValue(CarouselItemTemplateProperty, e.NewValue);
                 PrepareItemsSource(ItemsSource);
             }
         }
@@ -351,10 +351,11 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                // Writing back through the clamping setter keeps values set by bindings or styles
-                // in range. 1.5 is stored as 1, which raises this callback once more with 1; there
-                // the value no longer changes, so it stops. Layout is reset on both passes.
-                Fade = (double)e.NewValue;
+                // Writing back the clamped value as the current value keeps values set by bindings
+                // or styles in range without replacing the binding or style. 1.5 is stored as 1,
+                // which raises this callback once more with 1; there the value no longer changes,
+                // so it stops. Layout is reset on both passes.
+                SetCurrentValue(FadeProperty, Math.Min(Math.Max((double)e.NewValue, 0), 1));
                 ResetLayout();
             }
         }
@@ -387,10 +388,11 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
                     CarouselControl_CollectionChanged;
             }
 
+            // A null source leaves the panel empty.
+            PrepareItemsSource(e.NewValue as IEnumerable);
+
             if (e.NewValue != null)
             {
-                PrepareItemsSource(e.NewValue as IEnumerable);
-
                 if (ItemsSource is INotifyCollectionChanged)
                 {
                     (ItemsSource as INotifyCollectionChanged).CollectionChanged +=
@@ -418,7 +420,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
             if (e.NewValue != null)
             {
                 // Same write-back as Fade, keeping the divisor between 2 and 10.
-                HorizontalPositionDivisor = (double)e.NewValue;
+                SetCurrentValue(HorizontalPositionDivisorProperty, Math.Min(Math.Max((double)e.NewValue, 2), 10));
                 ResetLayout();
             }
         }
@@ -427,7 +429,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                VerticalPositionDivisor = (double)e.NewValue;
+                SetCurrentValue(VerticalPositionDivisorProperty, Math.Min(Math.Max((double)e.NewValue, 2), 10));
                 ResetLayout();
             }
         }
@@ -438,7 +440,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
             {
                 var newValue = (int)e.NewValue;
                 // Zero or negative counts become 1.
-                NumberOfUnselectedItemsToShowOnEachSide = newValue > 0 ? newValue : 1;
+                SetCurrentValue(NumberOfUnselectedItemsToShowOnEachSideProperty, newValue > 0 ? newValue : 1);
                 ResetLayout();
             }
         }
@@ -447,7 +449,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                Orientation = (Orientation)e.NewValue;
+                SetCurrentValue(OrientationProperty, e.NewValue);
                 ResetLayout();
             }
         }
@@ -457,7 +459,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
             if (e.NewValue != null)
             {
                 // No layout reset here. The new speed applies from the next timer tick.
-                RotationSpeed = (double)e.NewValue;
+                SetCurrentValue(RotationSpeedProperty, Math.Min(Math.Max((double)e.NewValue, 1), 1000));
             }
         }
 
@@ -484,7 +486,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                HorizontalTiltInDegrees = (double)e.NewValue;
+                SetCurrentValue(HorizontalTiltInDegreesProperty, Math.Min(Math.Max((double)e.NewValue, -180), 180));
                 ResetLayout();
             }
         }
@@ -493,7 +495,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                VerticalTiltInDegrees = (double)e.NewValue;
+                SetCurrentValue(VerticalTiltInDegreesProperty, Math.Min(Math.Max((double)e.NewValue, -180), 180));
                 ResetLayout();
             }
         }
@@ -502,7 +504,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                UnselectedItemsShrinkCoefficient = (double)e.NewValue;
+                SetCurrentValue(UnselectedItemsShrinkCoefficientProperty, Math.Min(Math.Max((double)e.NewValue, 0), 1));
                 ResetLayout();
             }
         }
@@ -511,7 +513,7 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         {
             if (e.NewValue != null)
             {
-                UseScrollAndMouseGesturesToNavigate = (bool)e.NewValue;
+                SetCurrentValue(UseScrollAndMouseGesturesToNavigateProperty, e.NewValue);
                 if (UseScrollAndMouseGesturesToNavigate)
                 {
                     MouseLeftButtonDown += HandleMouseDownForNavigation;
@@ -619,11 +621,21 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
         /// </summary>
         private void CarouselControl_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            // A reset, such as Clear, names no items, so the children are rebuilt from the source.
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                PrepareItemsSource(ItemsSource);
+            }
+
             if (e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
-                    Children.Add(CarouselControlHelpers.CreateControl(item, CarouselItemTemplate));
+                    var child = CarouselControlHelpers.CreateControl(item, CarouselItemTemplate);
+                    child.MouseLeftButtonDown += ItemMouseLeftButtonDown;
+                    child.Unloaded += Unloaded_Handler;
+                    child.Cursor = Cursors.Hand;
+                    Children.Add(child);
                     SetElementPositions();
                 }
             }
@@ -676,11 +688,11 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
                 {
                     var temporaryRotationSpeed = RotationSpeed;
 
-                    RotationSpeed = 1000;
+                    SetCurrentValue(RotationSpeedProperty, 1000.0);
 
                     SelectElement(GetChild(0), ECarouselControlRotationType.ShortestRotation);
 
-                    RotationSpeed = temporaryRotationSpeed;
+                    SetCurrentValue(RotationSpeedProperty, temporaryRotationSpeed);
                 }
                 else
                 {

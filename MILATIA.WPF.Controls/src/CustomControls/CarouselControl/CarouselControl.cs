@@ -653,10 +653,11 @@ namespace MILATIA.WPF.Controls.CustomControls.CarouselControl
                         }
                     }
 
-                    // Layout and selection are redone only when the removed item was on screen and
-                    // children remain. If the selected item itself was removed, the first item is
-                    // selected.
-                    if (visibleItems.ContainsKey(item) && Children.Count > 0)
+                    // Layout and selection are redone when the removed item was on screen or lay
+                    // before the selected item, which moves the selected item's index, and children
+                    // remain. If the selected item itself was removed, the first item is selected.
+                    if ((visibleItems.ContainsKey(item) || GetChildIndex(SelectedItem) != selectedItemIndex) &&
+                        Children.Count > 0)
                     {
                         ResetLayout();
 
